@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Reflection;
 using Microsoft.Office.Core;
+using CalriTix.MyClass;
+using CalriTix.UserForms;
 
 namespace CalriTix
 {
@@ -33,6 +35,60 @@ namespace CalriTix
             // The host passes its ribbon interface here on load, and it is kept so callbacks can
             // refer to the ribbon.
             this.ribbon = ribbonUI;
+        }
+
+        public void button_MakeQuestion_Click(Microsoft.Office.Core.IRibbonControl control)
+        {
+            UserControl_MakeQuestion userControl = new UserControl_MakeQuestion();
+            userControl.SetPanelName(NewDocument("問題", userControl));
+            Globals.ThisAddIn.userControlMakeQuestion = userControl;
+        }
+
+        public void button_MakePrint_Click(Microsoft.Office.Core.IRibbonControl control)
+        {
+            UserControl_MakePrint userControl = new UserControl_MakePrint();
+            userControl.SetPanelName(NewDocument("プリント", userControl));
+        }
+
+        public void button_MyPrint_Click(Microsoft.Office.Core.IRibbonControl control)
+        {
+            new Form_FolderChange().ShowDialog();
+        }
+
+        public void button_Settings_Click(Microsoft.Office.Core.IRibbonControl control)
+        {
+            Globals.ThisAddIn.formSettings = new Form_Settings();
+            Globals.ThisAddIn.formSettings.Show();
+        }
+
+        public void button_KanriMenu_Click(Microsoft.Office.Core.IRibbonControl control)
+        {
+            new Form_KanriMenu().Show();
+        }
+
+        public bool button_KanriMenu_GetVisible(Microsoft.Office.Core.IRibbonControl control)
+        {
+            return Globals.ThisAddIn.KanrishaMode;
+        }
+
+        /// <summary>
+        /// Asks the host to query the control's callbacks again.
+        /// </summary>
+        public void InvalidateControl(string controlID)
+        {
+            if (this.ribbon != null) this.ribbon.InvalidateControl(controlID);
+        }
+
+        // A new document saved as TempFolder\<新規…_n>.docx, with its task pane.
+        private static string NewDocument(string strBunrui, System.Windows.Forms.UserControl userControl)
+        {
+            object missing = Type.Missing;
+            Microsoft.Office.Interop.Word.Document doc = Globals.ThisAddIn.Application.Documents.Add(ref missing, ref missing, ref missing, ref missing);
+            object fileName = ClsDB.GetSettings("TempFolder") + @"\" + ClsWord.GetNewDocumentName(strBunrui) + ".docx";
+            doc.SaveAs(ref fileName);
+            string strPanelName = ClsWord.GetNewControlName(strBunrui);
+            Globals.ThisAddIn.CustomTaskPanes.Add(userControl, strPanelName).Visible = true;
+            return strPanelName;
         }
         #endregion
 

@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Ionic.Zip;
 using CalriTix.MyClass;
-using Microsoft.Office.Tools.Word;
 using Microsoft.VisualBasic;
 using System.Data;
 

@@ -5,10 +5,7 @@ using System.Data.SqlClient;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml;
-using CalriTix.Dlg;
 using System.Data.SqlServerCe;
-using Microsoft.Office.Tools.Word;
-using Sysavel_Ifo.HoJo.Dlg;
 
 namespace CalriTix.MyClass
 {

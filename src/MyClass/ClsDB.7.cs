@@ -44,7 +44,7 @@ namespace CalriTix.MyClass
             }
             if (myflg == true)
             {
-                strPath = LocalPath + @"\KeirinkanDB\" + strUserID + @"\" + kyokaID + @"\" + kyokaID + strVal;
+                strPath = LocalPath + @"\SysavelDB\" + strUserID + @"\" + kyokaID + @"\" + kyokaID + strVal;
                 // In the user's own folder, every kind except my_print lives one level deeper, in
                 // MyData.
                 if (id != "my_print")
@@ -54,7 +54,7 @@ namespace CalriTix.MyClass
             }
             else
             {
-                strPath = NetworkPath + @"\KeirinkanDB\" + strGakkouID + @"\" + kyokaID + @"\" + kyokaID + strVal;
+                strPath = NetworkPath + @"\SysavelDB\" + strGakkouID + @"\" + kyokaID + @"\" + kyokaID + strVal;
             }
             return strPath;
         }
@@ -72,8 +72,8 @@ namespace CalriTix.MyClass
             string ret = "";
             string strKyokaID = Globals.ThisAddIn.CurrentKyokaID;
             string strUserID = Globals.ThisAddIn.UserID;
-            string instRepo = Globals.ThisAddIn.LocalPath + @"\KeirinkanJH\" + strKyokaID + "\\Repository.sdf";
-            string curRepo = Globals.ThisAddIn.LocalPath + @"\KeirinkanJH\" + strKyokaID + @"\Current\Repository.sdf";
+            string instRepo = Globals.ThisAddIn.LocalPath + @"\SysavelJH\" + strKyokaID + "\\Repository.sdf";
+            string curRepo = Globals.ThisAddIn.LocalPath + @"\SysavelJH\" + strKyokaID + @"\Current\Repository.sdf";
             try
             {
                 // Current is overwritten with the installed Repository.sdf before any rows are
@@ -86,10 +86,10 @@ namespace CalriTix.MyClass
                 return ex.Message;
             }
 
-            string strPath = Globals.ThisAddIn.LocalPath + @"\KeirinkanJH\" + strKyokaID + @"\" + strUserID;
+            string strPath = Globals.ThisAddIn.LocalPath + @"\SysavelJH\" + strKyokaID + @"\" + strUserID;
             string strConnMy = "Data Source=" + strPath + @"\Repository.sdf;Password=;Persist Security Info=False";
   
-            string strPath1 = Globals.ThisAddIn.LocalPath + @"\KeirinkanJH\" + strKyokaID + @"\Current";
+            string strPath1 = Globals.ThisAddIn.LocalPath + @"\SysavelJH\" + strKyokaID + @"\Current";
             string strConnCr = "Data Source=" + strPath1 + @"\Repository.sdf;Password=;Persist Security Info=False";
             
  
@@ -147,9 +147,9 @@ namespace CalriTix.MyClass
             string strKyokaID = Globals.ThisAddIn.CurrentKyokaID;
             string strUserID = Globals.ThisAddIn.UserID;
 
-            string strPath = Globals.ThisAddIn.LocalPath + @"\KeirinkanJH\" + strKyokaID + @"\" + strUserID;
+            string strPath = Globals.ThisAddIn.LocalPath + @"\SysavelJH\" + strKyokaID + @"\" + strUserID;
             string strConnMy = "Data Source=" + strPath + @"\Repository.sdf;Password=;Persist Security Info=False";
-            string strPath1 = Globals.ThisAddIn.LocalPath + @"\KeirinkanJH\" + strKyokaID + @"\Current";
+            string strPath1 = Globals.ThisAddIn.LocalPath + @"\SysavelJH\" + strKyokaID + @"\Current";
             string strConnCr = "Data Source=" + strPath1 + @"\Repository.sdf;Password=;Persist Security Info=False";
  
             string strPath2 = strPath + @"\BACK";
@@ -588,12 +588,12 @@ namespace CalriTix.MyClass
             }
             string strUserID = Globals.ThisAddIn.UserID;
             string strKyokaID = Globals.ThisAddIn.CurrentKyokaID;
-            string sourceFile = strSysavelRoot + @"\KeirinkanJH\" + strKyokaID + @"\" + strUserID + strSubDir + strName;
-            string targetFile = strSysavelRoot + @"\KeirinkanJH\" + strKyokaID + strSubDir + strName;
+            string sourceFile = strSysavelRoot + @"\SysavelJH\" + strKyokaID + @"\" + strUserID + strSubDir + strName;
+            string targetFile = strSysavelRoot + @"\SysavelJH\" + strKyokaID + strSubDir + strName;
             System.IO.File.Copy(sourceFile, targetFile, true);
             //thumbnail
-            sourceFile = strSysavelRoot + @"\KeirinkanJH\" + strKyokaID + @"\" + strUserID + strSubDir + strBasicName + @"-0.png";
-            targetFile = strSysavelRoot + @"\KeirinkanJH\" + strKyokaID + strSubDir + strBasicName + @"-0.png";
+            sourceFile = strSysavelRoot + @"\SysavelJH\" + strKyokaID + @"\" + strUserID + strSubDir + strBasicName + @"-0.png";
+            targetFile = strSysavelRoot + @"\SysavelJH\" + strKyokaID + strSubDir + strBasicName + @"-0.png";
             // Only names have a "-0.png" thumbnail copied with them; templates copy the document
             // alone.
             if (kubun == "names")

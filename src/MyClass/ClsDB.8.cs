@@ -90,7 +90,7 @@ namespace CalriTix.MyClass
                     return "";
             }
             //ネットワークパス
-            string stNetworkPath = Globals.ThisAddIn.NetworkPath + @"\KeirinkanDB\" + Globals.ThisAddIn.CurrentGakkouID + @"\" + strFileName;
+            string stNetworkPath = Globals.ThisAddIn.NetworkPath + @"\SysavelDB\" + Globals.ThisAddIn.CurrentGakkouID + @"\" + strFileName;
 
             try
             {
@@ -117,7 +117,7 @@ namespace CalriTix.MyClass
                 string PCNAME = System.Environment.MachineName;
                 // The user list goes to the share under a name prefixed with this machine's name,
                 // so each PC keeps its own copy instead of overwriting another PC's list.
-                string setteiUsersPath = Globals.ThisAddIn.NetworkPath + @"\KeirinkanDB\" + Globals.ThisAddIn.CurrentGakkouID + @"\" + PCNAME + "_Users.txt";
+                string setteiUsersPath = Globals.ThisAddIn.NetworkPath + @"\SysavelDB\" + Globals.ThisAddIn.CurrentGakkouID + @"\" + PCNAME + "_Users.txt";
                 using (System.IO.StreamWriter objLocal = new System.IO.StreamWriter(fpath, false, Encoding.GetEncoding("Shift_JIS")))
                 {
                     // Each entry is written as key|value on one line, so a key containing "|"
@@ -168,7 +168,7 @@ namespace CalriTix.MyClass
                     return "";
             }
             //ネットワークパス
-            string stNetworkPath = Globals.ThisAddIn.NetworkPath + @"\KeirinkanDB\" + Globals.ThisAddIn.CurrentGakkouID + @"\" + strFileName;
+            string stNetworkPath = Globals.ThisAddIn.NetworkPath + @"\SysavelDB\" + Globals.ThisAddIn.CurrentGakkouID + @"\" + strFileName;
 
             try
             {

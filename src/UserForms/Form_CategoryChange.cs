@@ -61,7 +61,7 @@ namespace CalriTix.UserForms
 			string nenji_path		= ClsDB.GetKyokaID();
 			string root_path		= ClsDB.GetSysavelRoot();
 
-			string dir_path			= root_path + @"\KeirinkanJH\" + nenji_path;
+			string dir_path			= root_path + @"\SysavelJH\" + nenji_path;
 			string category_path	= dir_path  + @"\print_category.xml";
 
 			// Clears the designer's sample tree so only the tree loaded from the subject's XML

@@ -12,7 +12,6 @@ using System.Security.AccessControl;
 using CalriTix;
 using CalriTix.MyClass;
 using Word = Microsoft.Office.Interop.Word;
-using Excel = Microsoft.Office.Interop.Excel;
 
 namespace CalriTix.UserForms
 {
@@ -148,8 +147,8 @@ namespace CalriTix.UserForms
 
             // パス
             String strRoot = ClsDB.GetSysavelRoot();
-            // The category XML lives at <root>\KeirinkanJH\<subject id>\print_category.xml.
-            String strKyokaPath = strRoot + @"\KeirinkanJH\" + strKyokaID;
+            // The category XML lives at <root>\SysavelJH\<subject id>\print_category.xml.
+            String strKyokaPath = strRoot + @"\SysavelJH\" + strKyokaID;
             String xmlFilePath = strKyokaPath + @"\print_category.xml";
 
             this.treeView_Categories.Nodes.Clear();
@@ -750,7 +749,7 @@ namespace CalriTix.UserForms
                 // カテゴリ
                 //------------------
                 String strRoot = ClsDB.GetSysavelRoot();
-                String strKyokaPath = strRoot + @"\KeirinkanJH\" + strKyokaID;
+                String strKyokaPath = strRoot + @"\SysavelJH\" + strKyokaID;
                 String xmlFilePath = strKyokaPath + @"\print_category.xml";
 
                 this.treeView_Categories.Nodes.Clear();
@@ -1176,8 +1175,7 @@ namespace CalriTix.UserForms
         private String GetXmlFullPath(String strTagID, String strRoot)
         {
             String strRootPath = ClsDB.GetSysavelRoot();
-            // This path uses "sysavel", while Load reads the tree from "SysavelJH".
-            String strSysavelPath = strRootPath + @"\keirinkan";
+            String strSysavelPath = strRootPath + @"\SysavelJH";
             String strKyokaPath = strSysavelPath + @"\" + strKyokaID;
             String xmlFilePath = strKyokaPath + @"\print_category.xml";
             try

@@ -8,13 +8,11 @@ using CalriTix.UserForms;
 using System.Data.SqlClient;
 using System.Data.SqlServerCe;
 using System.Data;
-using CalriTix.Schema;
 using CalriTix.MyClass;
 using System.IO;
 using Word = Microsoft.Office.Interop.Word;
 using System.Reflection;
 using System.Xml;
-using CalriTix.Class;
 using Microsoft.SqlServer.Server;
 
 namespace CalriTix.UserForms
@@ -846,7 +844,7 @@ namespace CalriTix.UserForms
                     string strRoot = ClsDB.GetSysavelRoot();
                     // The category tree file lives under the application root in a fixed subfolder
                     // for each subject.
-                    string strCategory = strRoot + @"\KeirinkanJH\" + kyokaID;
+                    string strCategory = strRoot + @"\SysavelJH\" + kyokaID;
                     string strXMLcateg = strCategory + @"\question_category.xml";
                     // g_strTag is cleared before the search so that an unmatched category saves an
                     // empty category_code instead of a value left over from the previous row.

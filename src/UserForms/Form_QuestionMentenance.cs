@@ -3,9 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using word = Microsoft.Office.Interop.Word;
 using wordframework = Microsoft.Office.Tools;
-using FrameworkUtil = Microsoft.Office.Tools.Common;
 using Microsoft.Office.Interop;
-using Excel = Microsoft.Office.Interop.Excel;
 using Ionic.Zip;
 
 namespace CalriTix.UserForms

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Data;
 using System.IO;
 using System.Windows.Forms;
-using Microsoft.Office.Tools.Ribbon;
 
 using System.Data.SqlServerCe;
 using System.Security.Principal;

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Ionic.Zip;
 using System.Data.SqlServerCe;
 using System.Data.Common;
-using CalriTix.SysavelCom;
 using System.Windows.Xps.Packaging;
 using System.Windows.Xps;
 using System.Printing;

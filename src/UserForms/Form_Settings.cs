@@ -26,12 +26,12 @@ namespace CalriTix.UserForms
             if (strKyokaID == "MATH")
             {
                 strRoot = fromPath + @"\" + strKyokaID + "_画像集";
-                strCdPath = @"\KeirinkanDB_Install\数学画像集";
+                strCdPath = @"\SysavelDB_Install\数学画像集";
             }
             else
             {
                 strRoot = fromPath + @"\" + strKyokaID + "_画像集";
-                strCdPath = @"\KeirinkanDB_Install\理科画像集";
+                strCdPath = @"\SysavelDB_Install\理科画像集";
             }
 
             // When the image folder is not next to fromPath, the images are taken from a system CD
@@ -290,8 +290,7 @@ namespace CalriTix.UserForms
             if (st == DialogResult.OK)
             {
                 //管理メニューの設定
-                ((Microsoft.Office.Tools.Ribbon.RibbonControl)
-                        Globals.Ribbons.Ribbon1.button_KanriMenu).Visible = true;
+                Globals.ThisAddIn.Ribbon.InvalidateControl("button_KanriMenu");
 
                 //管理者モードステータス保存
                 Globals.ThisAddIn.KanrishaMode = true;
@@ -340,9 +339,9 @@ namespace CalriTix.UserForms
             string drv = Globals.ThisAddIn.LocalPath;
             // Only subjects whose database folder exists for this user id are backed up; a missing
             // subject is skipped without a message.
-            string kczM = drv + @"\KeirinkanJH\MATH\" + pcId;
+            string kczM = drv + @"\SysavelJH\MATH\" + pcId;
             bool mathF = Directory.Exists(kczM);
-            string kczS = drv + @"\KeirinkanJH\SCIENCE\" + pcId;
+            string kczS = drv + @"\SysavelJH\SCIENCE\" + pcId;
             bool scienceF = Directory.Exists(kczS);
 
             try
@@ -357,7 +356,7 @@ namespace CalriTix.UserForms
                 //DATAフォルダコピー
                 string fromPath = copyToFolder2;
                 string toUserData = Globals.ThisAddIn.UserPath;
-                string toPath = toUserData + @"\KeirinkanDB\" + pcId;
+                string toPath = toUserData + @"\SysavelDB\" + pcId;
                 progressBar2.Visible = true;
                 // The variable names are swapped here: toPath is the live source and fromPath the
                 // backup destination.
@@ -375,7 +374,7 @@ namespace CalriTix.UserForms
                     }
 
                     fromPath = copyToFolder3;
-                    toPath = drv + @"\KeirinkanJH\MATH\" + pcId;
+                    toPath = drv + @"\SysavelJH\MATH\" + pcId;
 
                     progressBar2.Visible = true;
                     CopyDirectory(toPath + @"\", fromPath + @"\", true);
@@ -392,7 +391,7 @@ namespace CalriTix.UserForms
                     }
 
                     fromPath = copyToFolder3;
-                    toPath = drv + @"\KeirinkanJH\SCIENCE\" + pcId;
+                    toPath = drv + @"\SysavelJH\SCIENCE\" + pcId;
 
                     progressBar2.Visible = true;
                     CopyDirectory(toPath + @"\", fromPath + @"\", true);
@@ -467,11 +466,11 @@ namespace CalriTix.UserForms
 
             string pcId = Globals.ThisAddIn.UserID;
             string drv = Globals.ThisAddIn.LocalPath;
-            string kczM = drv + @"\KeirinkanJH\MATH\" + pcId;
+            string kczM = drv + @"\SysavelJH\MATH\" + pcId;
             bool mathF2 = Directory.Exists(kczM);
             string kczM2 = copyToFolder + @"\DB\MATH\" + pcId;
             bool mathF3 = Directory.Exists(kczM2);
-            string kczS = drv + @"\KeirinkanJH\SCIENCE\" + pcId;
+            string kczS = drv + @"\SysavelJH\SCIENCE\" + pcId;
             bool scienceF2 = Directory.Exists(kczS);
             string kczS2 = copyToFolder + @"\DB\SCIENCE\" + pcId;
             bool scienceF3 = Directory.Exists(kczS2);
@@ -491,7 +490,7 @@ namespace CalriTix.UserForms
                 //DATAフォルダコピー
                 string fromPath = copyToFolder2;
                 string toUserData = Globals.ThisAddIn.UserPath;
-                string toPath = toUserData + @"\KeirinkanDB\" + pcId;
+                string toPath = toUserData + @"\SysavelDB\" + pcId;
                 progressBar2.Visible = true;
                 // The user data folder is copied back before the subject databases, so it is
                 // restored even if a later step fails.
@@ -505,7 +504,7 @@ namespace CalriTix.UserForms
                     if (mathF3)
                     {
                         //DBフォルダ
-                        toPath = drv + @"\KeirinkanJH\MATH\" + pcId;
+                        toPath = drv + @"\SysavelJH\MATH\" + pcId;
                         fromPath = copyToFolder + @"\DB\MATH\" + pcId;
                         progressBar2.Visible = true;
                         CopyDirectory(fromPath + @"\", toPath + @"\", true);
@@ -526,7 +525,7 @@ namespace CalriTix.UserForms
                     if (scienceF3)
                     {
                         //DBフォルダ
-                        toPath = drv + @"\KeirinkanJH\SCIENCE\" + pcId;
+                        toPath = drv + @"\SysavelJH\SCIENCE\" + pcId;
                         fromPath = copyToFolder + @"\DB\SCIENCE\" + pcId;
                         progressBar2.Visible = true;
                         CopyDirectory(fromPath + @"\", toPath + @"\", true);
@@ -583,7 +582,7 @@ namespace CalriTix.UserForms
             //        114		自編教材退避・復旧時にＤＢも退避・復旧する
 
             //SysavelJH\KYOZYU_MATH
-            string srcPath = ClsDB.GetSysavelRoot() + @"\KeirinkanJH\" + kyokaId;
+            string srcPath = ClsDB.GetSysavelRoot() + @"\SysavelJH\" + kyokaId;
             string dstPath = kyokaRoot + @"\" + kyokaId;
             if (!Directory.Exists(dstPath))
             {
@@ -662,14 +661,14 @@ namespace CalriTix.UserForms
             //        2014 / 05 / 18
             //        114		自編教材退避・復旧時にＤＢも退避・復旧する
             //SysavelJH\KYOZYU_MATH\names
-            string dstPath = ClsDB.GetSysavelRoot() + @"\KeirinkanJH\" +  kyokaId + @"\names";
+            string dstPath = ClsDB.GetSysavelRoot() + @"\SysavelJH\" +  kyokaId + @"\names";
             string srcPath = kyokaRoot + @"\" + kyokaId +  @"\names";
             progressBar2.Visible = true;
             CopyDirectory(srcPath + @"\", dstPath + @"\", true);
             progressBar2.Visible = false;
 
             //SysavelJH\KYOZYU_MATH\templates
-            dstPath = ClsDB.GetSysavelRoot() + @"\KeirinkanJH\" + kyokaId + @"\templates";
+            dstPath = ClsDB.GetSysavelRoot() + @"\SysavelJH\" + kyokaId + @"\templates";
             srcPath = kyokaRoot + @"\" + kyokaId + @"\templates";
             progressBar2.Visible = true;
             CopyDirectory(srcPath + @"\", dstPath + @"\", true);

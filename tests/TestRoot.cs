@@ -12,7 +12,7 @@ namespace CalriTix.Tests
     public static class TestRoot
     {
         public static readonly string Root = ClsDB.GetSysavelRoot().Replace('\\', '/');
-        private static readonly string Pristine = Path.GetTempPath() + "SysavelDB.pristine";
+        private static readonly string Pristine = Path.GetTempPath() + "SysavelDB.pristine." + Process.GetCurrentProcess().Id;
         public static readonly string Repo = FindRepo();
         public static readonly string JH = Root + "/SysavelJH";
         private static bool built;

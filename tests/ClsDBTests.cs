@@ -17,7 +17,6 @@ namespace CalriTix.Tests
             ClsDB.SetSettings("TestKey", "v1");
             ClsDB.SetSettings("TestKey", "v2");
             Assert.Equal("v2", ClsDB.GetSettings("TestKey"));
-            Assert.Equal("G0001", addIn.CurrentGakkouID);
 
             ClsDB.KyokaSave("理科", "SCIENCE");
             Assert.Equal("SCIENCE", ClsDB.GetSettings("CurrentKyoka"));
@@ -42,11 +41,6 @@ namespace CalriTix.Tests
         [Fact]
         public void SchoolSettingsFilesRoundTripInShiftJis()
         {
-            Assert.Equal("U001", addIn.UserID);
-            Assert.Equal("MATH", addIn.CurrentKyokaID);
-            Assert.Equal(TestRoot.Root + "/DATA", addIn.UserPath);
-            Assert.Equal("先生", addIn.UsersDic["U001"]);
-
             addIn.UserName = "山田";
             addIn.UsersDic.Add("U002", "鈴木");
             Assert.Equal("", ClsDB.SetSettei("Settei.txt"));

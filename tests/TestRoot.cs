@@ -30,19 +30,27 @@ namespace CalriTix.Tests
             if (!built)
             {
                 built = true;
-                if (Directory.Exists(Pristine)) Directory.Delete(Pristine, true);
-                if (Directory.Exists(Root)) Directory.Delete(Root, true);
+                Clear(Root);
                 Run("bash", Path.Combine(Repo, "data", "setup.sh"));
-                Run("cp", "-a " + Root + " " + Pristine);
+                Clear(Pristine);
+                Run("cp", "-a " + Root + "/. " + Pristine);
             }
             else
             {
-                Directory.Delete(Root, true);
-                Run("cp", "-a " + Pristine + " " + Root);
+                Clear(Root);
+                Run("cp", "-a " + Pristine + "/. " + Root);
             }
             ThisAddIn addIn = new ThisAddIn(new Word.Application());
             addIn.Start();
             return addIn;
+        }
+
+        // Empties a folder (the data root may be a mount point, so the folder itself stays).
+        private static void Clear(string dir)
+        {
+            Directory.CreateDirectory(dir);
+            foreach (string d in Directory.GetDirectories(dir)) Directory.Delete(d, true);
+            foreach (string f in Directory.GetFiles(dir)) File.Delete(f);
         }
 
         public static void Run(string file, string args)

@@ -6,7 +6,7 @@ namespace CalriTix.UserForms
     public class Form_QuestionSavedMess : Form
     {
         private System.ComponentModel.IContainer components = null;
-        private System.Windows.Forms.Label label1;
+        protected System.Windows.Forms.Label label1;
         private System.Windows.Forms.Button button_OK;
 
         public Form_QuestionSavedMess()

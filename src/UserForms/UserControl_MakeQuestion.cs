@@ -7,7 +7,8 @@
  * tree's children at the path built so far. Controls in the flow panel are found by their Tag
  * string, so the tags are the link between this code and whatever controls sit in the panel.
  * Saving to the database first copies the current Repository.sdf aside, then calls
- * ClsWord.SaveQuestion and the merge, and copies the backup back if the save reports a failure.
+ * ClsWord.SaveQuestion, merges into the user database when it succeeds, and copies the backup
+ * back if the save reports a failure.
  */
 using System;
 using System.Collections.Generic;
@@ -932,16 +933,16 @@ namespace CalriTix.UserForms
             treeView_Categories.Visible = false;    //データベースに保存する間treeviewを一時的にクローズしてみた
             //表示用データベースに保存----
             int intRes = CalriTix.MyClass.ClsWord.SaveQuestion(strPanelName);       //問題と選択肢
-            // DbMargeCurennt runs whatever SaveQuestion returned. The return code then picks the
-            // outcome: 0 means success, -9 leaves everything as it is with no message, and any
+            // The return code picks the outcome: 0 means success (the user database is then
+            // refreshed from Current), -9 leaves everything as it is with no message, and any
             // other value restores the backup.
-            CalriTix.MyClass.ClsDB.DbMargeCurennt();
 
             treeView_Categories.Visible = true;
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 
             if (intRes == 0)
             {
+                CalriTix.MyClass.ClsDB.DbMargeCurennt();
                 string strMessage = "";
                 // When Sushiki30_F is set, a separate message form replaces the plain message box.
                 // The flag is cleared so the next save starts from false.

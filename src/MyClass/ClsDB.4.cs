@@ -341,6 +341,7 @@ namespace CalriTix.MyClass
             {
                 return;
             }
+            Globals.ThisAddIn.CurrentKyokaID = strCode;
 
             string strCnn = GetConnectString();
 

@@ -420,6 +420,7 @@ namespace CalriTix.UserForms
                 {
                     this.labelSentaku.Visible = false;
                     this.textBoxSentaku.Visible = false;
+                    this.textBoxSentaku.Text = "";
 
                     if (strKeishiki == "4")
                     {
@@ -435,6 +436,7 @@ namespace CalriTix.UserForms
                     dbArry.Add("input_option", "");
 
                 }
+                dbArry.Add("input_method", this.comboBoxKeisiki.Text);
             }
 
             //基本項目
@@ -493,7 +495,7 @@ namespace CalriTix.UserForms
                 {
                     int seq = int.Parse(this.textBoxSeq.Text);
                     // Sort must be an integer from 0 to 99; parse failure and out-of-range input
-                    // get the same message. An empty box skips the check here.
+                    // get the same message. An empty box is refused below, as DBAddNew does.
                     if (seq < 0 || seq > 99)
                     {
                         MessageBox.Show("並び順が間違っています！");
@@ -507,6 +509,12 @@ namespace CalriTix.UserForms
                     this.textBoxSeq.Focus();
                     return;
                 }
+            }
+            else
+            {
+                MessageBox.Show("並び順を入力してください！");
+                this.textBoxSeq.Focus();
+                return;
             }
 
             string strMessage = "赤く表示された項目が更新されます。更新しますか？";
@@ -617,10 +625,9 @@ namespace CalriTix.UserForms
                             try
                             {
                                 string old = dbArry[text];
-                                // The combo is compared by its display text, such as "選択", not by
-                                // the stored code "2". The entry is therefore always marked as
-                                // changed whenever it is enabled, and the code flows into the
-                                // raw-number SQL in DBUpdate.
+                                // The combo is compared by its display text, such as "選択", which
+                                // SetItems keeps; a change is written as its code (1, 2 or 4), as
+                                // DBAddNew writes it.
                                 if (old != cboObj.Text)
                                 {
                                     //マーク
@@ -628,7 +635,7 @@ namespace CalriTix.UserForms
                                     
                                     try
                                     {
-                                        dbUpdateArry.Add(text, cboObj.Text);
+                                        dbUpdateArry.Add(text, new[] { "1", "2", "4" }[cboObj.SelectedIndex]);
                                     }
                                     catch { }
                                 }
@@ -893,7 +900,7 @@ namespace CalriTix.UserForms
                             // Choices are edited one per line but stored joined by '|'. Example:
                             // "A\r\nB\r\n" becomes "A|B|", and the trailing '|' is then removed to
                             // leave "A|B".
-                            val = val.Replace("\r", "|").Replace("\n", "");
+                            val = val.Replace("\r", "").Replace("\n", "|");
                             //最後の|を取る
                             if (val.Length > 0 && val.LastIndexOf("|") == val.Length - 1)
                             {
@@ -922,8 +929,7 @@ namespace CalriTix.UserForms
                         {
                             // Turning distribution on sets regist and search to 1 and seq to the
                             // current sort text; turning it off zeroes all three. The seq value is
-                            // read from the box, so an empty sort box gives "seq = ," and the
-                            // statement fails.
+                            // read from the box, which buttonUpdate_Click has checked.
                             if (val == "1")
                             {
                                 strSql += " regist = 1, search = 1,";
@@ -1136,7 +1142,7 @@ namespace CalriTix.UserForms
 
                 // This is the same line-to-'|' conversion as in DBUpdate. Here the text is known
                 // to be non-empty, so the trailing '|' check is made without a length guard.
-                strSentaku = strSentaku.Replace("\r", "|").Replace("\n", "");
+                strSentaku = strSentaku.Replace("\r", "").Replace("\n", "|");
                 //最後の|を取る
                 if (strSentaku.LastIndexOf("|") == strSentaku.Length - 1)
                 {

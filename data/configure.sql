@@ -62,6 +62,8 @@ INSERT INTO repositories VALUES
 --   [3] value (the display value stored in property_values; ClsDB.2 returns "[4]|[3]"),
 --   [4] kubun (exactly ONE character: callers cut "[4]|" off with Substring(2); for 問題種 it is the
 --             class, where "2"/"3" get the n/m placeholder filled by ExcelPropertySave).
+-- 収録冊子（名称）: the CSV code is a 4-character number followed by the name (ExcelPropertySave
+-- stores the code minus its first 4 characters; the question CSV export writes the code).
 -- 問題種: "Ga" is turned into "Gam" (MATH) / "Gas" (SCIENCE) before the lookup, so there is no "Ga"
 -- row; "Ho1" has its text replaced by the code ("n章補充問題" / "n単元補充問題").
 CREATE TABLE PropertyConv (
@@ -81,8 +83,8 @@ INSERT INTO PropertyConv (id, bunrui, kigo, value, kubun) VALUES
     (22, '収録冊子（分類）', 'WB',  '問題集',               '1'),
     (23, '収録冊子（分類）', 'NY',  '入試問題',             '1'),
     (24, '収録冊子（分類）', 'EX',  '解説',                 '1'),
-    (31, '収録冊子（名称）', 'K01', 'くり返しワーク',       '1'),
-    (32, '収録冊子（名称）', 'K02', '定期テスト対策問題集', '1'),
+    (31, '収録冊子（名称）', '0001くり返しワーク',       'くり返しワーク',       '1'),
+    (32, '収録冊子（名称）', '0002定期テスト対策問題集', '定期テスト対策問題集', '1'),
     (41, '問題種',           'To',  '問',                   '1'),
     (42, '問題種',           'Re',  '練習問題',             '1'),
     (43, '問題種',           'Ki',  '基本の確かめ',         '1'),

@@ -12,6 +12,7 @@
 #   root/SysavelJH/<K>/<UserID>/names|templates      the user's parts (CopyWordPing reads them)
 #   root/SysavelJH/<K>/{question,print}_category.xml, print_directory.xml
 #   root/SysavelJH/<K>/names|templates/*.docx        files of the seeded names/templates rows
+#   root/SysavelJH/<K>/templates/問題.docx            the question template (GetTemplatePath)
 #   root/<Gakkou>/Settei.txt, Users.txt              Shift_JIS (GetSettei / SetSettei)
 #   <NetworkPath>/SysavelDB/<Gakkou>/<K>/<K>_問題|_プリント|_画像集     (GetPathNameNew, myflg false)
 #   <UserPath>/SysavelDB/<UserID>/<K>/<K>_問題|_プリント|_画像集/MyData, <K>_マイプリント/マイプリント/..
@@ -175,6 +176,8 @@ for K in $SUBJECTS; do
     while IFS='|' read -r title; do
         make_docx "$KD/templates/$title.docx" "$title"
     done < <(sqlite3 "$KD/Repository.sdf" "SELECT title FROM templates ORDER BY id")
+    # The empty document a question opened in Word starts from (Form_QuestionMentenance.GetTemplatePath).
+    make_docx "$KD/templates/問題.docx"
 
     # School (network) folders: provided questions/prints live in <id block>\<nn>000 below them.
     # MyData beside them: Form_Settings' Taihishori/Fukyushori copy GetPathNameNew(.., false)\MyData.

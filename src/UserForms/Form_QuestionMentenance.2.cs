@@ -44,8 +44,9 @@ namespace CalriTix.UserForms
             {
                 AllClear();
                 // Cells[1] is the hidden id column, because MakeDataGrid puts the checkbox column
-                // at index 0. Only 6-character ids open the question detail.
-                if (dataGridView1.Rows[0].Cells[1].Value.ToString().Length == 6)
+                // at index 0. Only 8-character ids (block + serial, as GetMondaiID2 makes them) open
+                // the question detail.
+                if (dataGridView1.Rows[0].Cells[1].Value.ToString().Length == 8)
                     MondaiDisp(dataGridView1.Rows[0].Cells[1].Value.ToString());
             }
             else
@@ -424,17 +425,17 @@ namespace CalriTix.UserForms
                     myComboBoxes[i].SelectedIndexChanged += new System.EventHandler(myComboBoxes_SelectedIndexChanged);
                     flowLayoutPanel1.Controls.Add(myComboBoxes[i]);
                     flowLayoutPanel1.SetFlowBreak(myComboBoxes[i], true);
-                    // 1030 lists the children of the root "カテゴリ" node.
+                    // 1030 lists the children of the root "提供問題" node.
                     if (intID == "1030")
                     {
-                        string path = "カテゴリ";
+                        string path = "提供問題";
                         string[] items = GetTreeItems(path);
                         myComboBoxes[i].Items.AddRange(items);
                     }
-                    // 1017 starts with the children of "カテゴリ\小1", whatever 1030 shows.
+                    // 1017 starts with the children of "提供問題\小1", whatever 1030 shows.
                     if (intID == "1017")
                     {
-                        string[] items = GetTreeItems("カテゴリ\\小1");
+                        string[] items = GetTreeItems("提供問題\\小1");
                         myComboBoxes[i].Items.AddRange(items);
                     }
                     // 1018 is filled from the first 1017 item, so the 1017 row must come before
@@ -445,7 +446,7 @@ namespace CalriTix.UserForms
                         ComboBox cb1017 = GetComboBox("1017");
                         if (cb1017.Items.Count > 0)
                         {
-                            string path = "カテゴリ\\小1" + "\\" + cb1017.Items[0].ToString();
+                            string path = "提供問題\\小1" + "\\" + cb1017.Items[0].ToString();
                             string[] items = GetTreeItems(path);
                             myComboBoxes[i].Items.AddRange(items);
                         }
@@ -493,8 +494,8 @@ namespace CalriTix.UserForms
 
         /// <summary>
         /// Depth-first search that returns the first match. The start node is compared by Text and
-        /// its descendants by FullPath, so a path like "カテゴリ\小1" matches the child "小1" under the
-        /// root "カテゴリ". FullPath joins names with the TreeView's PathSeparator, which is "\" by
+        /// its descendants by FullPath, so a path like "提供問題\小1" matches the child "小1" under the
+        /// root "提供問題". FullPath joins names with the TreeView's PathSeparator, which is "\" by
         /// default, so the paths built here rely on that separator.
         /// </summary>
         private TreeNode GetTreeNode(TreeNode inNode, string strPath)
@@ -619,7 +620,7 @@ namespace CalriTix.UserForms
                 if (cb.Tag.ToString() == "1030")
                 {
                     ComboBox kamoku = GetComboBox("1017");
-                    string path = "カテゴリ" + "\\" + cb.Text;
+                    string path = "提供問題" + "\\" + cb.Text;
                     string[] items = GetTreeItems(path);
                     kamoku.Items.Clear();
                     kamoku.Items.AddRange(items);
@@ -631,7 +632,7 @@ namespace CalriTix.UserForms
 
                 if (cb.Tag.ToString() == "1017")
                 {
-                    string path = "カテゴリ" + "\\";
+                    string path = "提供問題" + "\\";
                     ComboBox chapter2 = GetComboBox("1030");
                     // The 1030 text joins the path only when 1030 has items.
                     if (chapter2.Items.Count > 0)
@@ -652,7 +653,7 @@ namespace CalriTix.UserForms
                     ComboBox cbKoumou = GetComboBox("1019");
                     if (cbKoumou != null)
                     {
-                        string path = "カテゴリ" + "\\";
+                        string path = "提供問題" + "\\";
                         ComboBox chapter2 = GetComboBox("1030");
                         if (chapter2.Items.Count > 0)
                             path += chapter2.Text;

@@ -837,8 +837,8 @@ namespace CalriTix.UserForms
             sw.WriteLine(strHeder);
             for (int i = 0; i < dataGridView1.Rows.Count; i++)
             {
-                // Rows whose first cell is null are skipped.
-                if (dataGridView1[0, i].Value != null)
+                // Only rows whose check box is ticked are written.
+                if (true.Equals(dataGridView1[0, i].Value))
                 {
                     string strNumber = dataGridView1.Rows[i].Cells[1].Value.ToString();
                     MakeCsv(sw, strNumber, outPutDirName);

@@ -626,6 +626,9 @@ namespace CalriTix.UserForms
                     return (-1);
                 }
 
+                //プロパティはDB専用なので保存先は全教科フォルダ
+                iRed = (ClsDB.ExcelPropertySave(strKyoka, strMID, fields));
+
                 if (strKyoka.Length > 0)
                 {
                     iRed = ClsDB.UppdateGridTbl(strKyoka, strMID, 2);//1:学年 2:冊子
@@ -635,9 +638,6 @@ namespace CalriTix.UserForms
                         return (-1);
                     }
                 }
-
-                //プロパティはDB専用なので保存先は全教科フォルダ
-                iRed = (ClsDB.ExcelPropertySave(strKyoka, strMID, fields));
                 
                 //ファイルコピー
                 int iCopy = (this.CopyFiles(strKyoka, strMID, strWID, wpath));
@@ -710,7 +710,7 @@ namespace CalriTix.UserForms
             {
                 string strPath_to;
 
-                strPath_to = ClsDB.GetPathNameNew(kyokaID, "question",true);
+                strPath_to = ClsDB.GetPathNameNew(kyokaID, "question",false);
                 majorFolder = ClsDB.GetSaveFolder(dbID);
                 strPath_to = strPath_to + @"\" + majorFolder;
                 string p_name = System.Environment.UserDomainName + @"\" + System.Environment.UserName;
@@ -750,7 +750,7 @@ namespace CalriTix.UserForms
                     string strPath_to;
 
                     //問題ファイルを教科フォルダにコピー
-                    strPath_to = ClsDB.GetPathNameNew(kyokaID, "question",true);
+                    strPath_to = ClsDB.GetPathNameNew(kyokaID, "question",false);
                     majorFolder = ClsDB.GetSaveFolder(dbID);
                     strPath_to = strPath_to + @"\" + majorFolder;
 

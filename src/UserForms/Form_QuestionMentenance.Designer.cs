@@ -188,12 +188,12 @@ namespace CalriTix.UserForms
             this.dataGridView1.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             this.dataGridView1.ContextMenuStrip = this.contextMenuStrip1;
             this.dataGridView1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.dataGridView1.Location = new System.Drawing.Point(0, 32);
+            this.dataGridView1.Location = new System.Drawing.Point(0, 36);
             this.dataGridView1.MultiSelect = false;
             this.dataGridView1.Name = "dataGridView1";
             this.dataGridView1.RowTemplate.Height = 21;
             this.dataGridView1.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
-            this.dataGridView1.Size = new System.Drawing.Size(936, 288);
+            this.dataGridView1.Size = new System.Drawing.Size(936, 284);
             this.dataGridView1.TabIndex = 1;
             this.dataGridView1.RowHeaderMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dataGridView1_RowHeaderMouseClick_1);
             // 
@@ -218,14 +218,14 @@ namespace CalriTix.UserForms
             this.panel1.Dock = System.Windows.Forms.DockStyle.Top;
             this.panel1.Location = new System.Drawing.Point(0, 0);
             this.panel1.Name = "panel1";
-            this.panel1.Size = new System.Drawing.Size(936, 32);
+            this.panel1.Size = new System.Drawing.Size(936, 36);
             this.panel1.TabIndex = 0;
             // 
             // buttonCsvOut
             // 
-            this.buttonCsvOut.Location = new System.Drawing.Point(6, 5);
+            this.buttonCsvOut.Location = new System.Drawing.Point(6, 3);
             this.buttonCsvOut.Name = "buttonCsvOut";
-            this.buttonCsvOut.Size = new System.Drawing.Size(100, 23);
+            this.buttonCsvOut.Size = new System.Drawing.Size(100, 30);
             this.buttonCsvOut.TabIndex = 0;
             this.buttonCsvOut.Text = "CSV出力";
             this.buttonCsvOut.UseVisualStyleBackColor = true;
@@ -233,9 +233,9 @@ namespace CalriTix.UserForms
             // 
             // buttonCsvIn
             // 
-            this.buttonCsvIn.Location = new System.Drawing.Point(112, 5);
+            this.buttonCsvIn.Location = new System.Drawing.Point(112, 3);
             this.buttonCsvIn.Name = "buttonCsvIn";
-            this.buttonCsvIn.Size = new System.Drawing.Size(100, 23);
+            this.buttonCsvIn.Size = new System.Drawing.Size(100, 30);
             this.buttonCsvIn.TabIndex = 1;
             this.buttonCsvIn.Text = "CSV取込";
             this.buttonCsvIn.UseVisualStyleBackColor = true;
@@ -857,7 +857,7 @@ namespace CalriTix.UserForms
             // 
             this.buttonUpdateAll.Location = new System.Drawing.Point(118, 346);
             this.buttonUpdateAll.Name = "buttonUpdateAll";
-            this.buttonUpdateAll.Size = new System.Drawing.Size(100, 23);
+            this.buttonUpdateAll.Size = new System.Drawing.Size(100, 30);
             this.buttonUpdateAll.TabIndex = 52;
             this.buttonUpdateAll.Text = "一括更新";
             this.buttonUpdateAll.UseVisualStyleBackColor = true;
@@ -867,7 +867,7 @@ namespace CalriTix.UserForms
             // 
             this.buttonOpenWord.Location = new System.Drawing.Point(224, 346);
             this.buttonOpenWord.Name = "buttonOpenWord";
-            this.buttonOpenWord.Size = new System.Drawing.Size(100, 23);
+            this.buttonOpenWord.Size = new System.Drawing.Size(100, 30);
             this.buttonOpenWord.TabIndex = 53;
             this.buttonOpenWord.Text = "Wordで開く";
             this.buttonOpenWord.UseVisualStyleBackColor = true;

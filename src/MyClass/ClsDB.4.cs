@@ -227,7 +227,7 @@ namespace CalriTix.MyClass
         }
 
         /// <summary>
-        /// This reads from the Teikyo database only and takes titles from the questions table, not
+        /// This reads from the Current database only and takes titles from the questions table, not
         /// GridTbl. As the comment below notes, filtering happens only in GridTbl, so a question
         /// moved between editions can still appear under its old one.
         /// </summary>
@@ -239,7 +239,7 @@ namespace CalriTix.MyClass
 
             //**問題文のみを探して、GridTblでしか版区分、科目名で絞込みのため、
             //たとえば、問題をＦ１ＰＳ　⇒　ＦＭ版へ移しても、Ｆ１ＰＳの方に表示されてしまう
-            string strCnn = ClsDB.GetConnectStringTeikyo(kyokaID);
+            string strCnn = ClsDB.GetConnectStringKyoka(kyokaID);
             using (SqlCeConnection cnn = new SqlCeConnection(strCnn))
             {
 
@@ -341,6 +341,7 @@ namespace CalriTix.MyClass
             {
                 return;
             }
+            Globals.ThisAddIn.CurrentKyokaID = strCode;
 
             string strCnn = GetConnectString();
 

@@ -853,7 +853,7 @@ namespace CalriTix.UserForms
         /// </summary>
         private void comboBoxCatego1_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string[] val = GetTreeItems("カテゴリ\\" + comboBoxCatego1.Text);
+            string[] val = GetTreeItems("提供プリント\\" + comboBoxCatego1.Text);
 
             comboBoxCatego2.Items.Clear();
             comboBoxCatego2.Items.AddRange(val);
@@ -861,7 +861,7 @@ namespace CalriTix.UserForms
             // from the main category node alone.
             comboBoxCatego2.Text = null;
 
-            string filename= "カテゴリ\\" + comboBoxCatego1.Text;
+            string filename= "提供プリント\\" + comboBoxCatego1.Text;
             SetCategoryCode(filename);
         }
 
@@ -870,7 +870,7 @@ namespace CalriTix.UserForms
         /// </summary>
         private void comboBoxCatego2_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string filename = "カテゴリ\\" + comboBoxCatego1.Text + "\\" + comboBoxCatego2.Text;
+            string filename = "提供プリント\\" + comboBoxCatego1.Text + "\\" + comboBoxCatego2.Text;
             SetCategoryCode(filename);
         }
 
@@ -1021,9 +1021,9 @@ namespace CalriTix.UserForms
             string strPID;
             for (int i = 0; i < dataGridView1.Rows.Count; i++)
             {
-                // Only grid rows with a value in the first column are exported. Each print writes
-                // its CSV line, list file and document copies before its stored files are copied.
-                if (dataGridView1[0, i].Value != null)
+                // Only grid rows ticked in the first column are exported. Each print writes its
+                // CSV line, list file and document copies before its stored files are copied.
+                if (Convert.ToBoolean(dataGridView1[0, i].Value))
                 {
                     strPID = dataGridView1.Rows[i].Cells[1].Value.ToString();
                     int rt1 = MakeCsv(sw, strPID, csvFolder);

@@ -259,9 +259,8 @@ namespace CalriTix.UserForms
                     int result = DatabaseKosin(strSelectFile, record);
                     if (result != 0)
                     {
-                        // Index 12 is read only on failure. A row with fewer than thirteen fields
-                        // throws here, and the outer catch shows that exception instead.
-                        MessageBox.Show(record[12] + "　でエラーが発生しました！");
+                        // The message names the row by its file name, field 9.
+                        MessageBox.Show(record[9] + "　でエラーが発生しました！");
                         break;
                     }
 
@@ -373,7 +372,7 @@ namespace CalriTix.UserForms
             if (PrintID == inPrintID)
             {
                 // DBプリント削除
-                int resultd = MyClass.ClsDB.DeletePrint(strKyokaID, PrintID, 2);
+                int resultd = MyClass.ClsDB.DeletePrint(strKyokaID, PrintID, 1);
                 if (resultd != 0)
                 {
                     return -1;
@@ -386,7 +385,7 @@ namespace CalriTix.UserForms
                 }
 
                 // DBプリントリスト削除
-                int resultld = MyClass.ClsDB.DeletePrintList(strKyokaID, PrintID, 2);
+                int resultld = MyClass.ClsDB.DeletePrintList(strKyokaID, PrintID, 1);
                 if (resultld != 0)
                 {
                     return -1;
@@ -408,7 +407,7 @@ namespace CalriTix.UserForms
             else
             {
                 // DBプリント削除
-                int resultd = MyClass.ClsDB.DeletePrint(strKyokaID, PrintID, 2);
+                int resultd = MyClass.ClsDB.DeletePrint(strKyokaID, PrintID, 1);
                 if (resultd != 0)
                 {
                     return -1;
@@ -421,7 +420,7 @@ namespace CalriTix.UserForms
                 }
 
                 // DBプリントリスト削除
-                int resultld = MyClass.ClsDB.DeletePrintList(strKyokaID, PrintID, 2);
+                int resultld = MyClass.ClsDB.DeletePrintList(strKyokaID, PrintID, 1);
                 if (resultld != 0)
                 {
                     return -1;
@@ -629,7 +628,7 @@ namespace CalriTix.UserForms
                 }
 
                 // ファイルをコピーする
-                string[] files = System.IO.Directory.GetFiles(sFolder2 + @"\", inPrintID + @"-*");
+                string[] files = System.IO.Directory.GetFiles(sFolder2 + @"\", inPrintID + "*");
                 foreach (string file in files)
                 {
                     // IDを変更する
@@ -884,6 +883,26 @@ namespace CalriTix.UserForms
                 }
             }
 
+        }
+
+        /// <summary>
+        /// Opens the selected print in Word and adds an update pane for its document; the pane
+        /// saves the document back to the print and closes it.
+        /// </summary>
+        private void buttonWordUpdate_Click(object sender, EventArgs e)
+        {
+            if (dataGridView1.CurrentRow == null)
+            {
+                return;
+            }
+            string printID = dataGridView1.CurrentRow.Cells["Column_ID"].Value.ToString();
+            OpenWorPrint(printID);
+            UserControl_UpdatePrint userControl = new UserControl_UpdatePrint();
+            userControl.SetID(printID);
+            userControl.SetTitle(dataGridView1.CurrentRow.Cells["Column_title"].Value.ToString());
+            string strPanelName = MyClass.ClsWord.GetNewControlName("プリント");
+            userControl.SetPanelName(strPanelName);
+            Globals.ThisAddIn.CustomTaskPanes.Add(userControl, strPanelName).Visible = true;
         }
 
         private void OpenWorPrint(string printID)

@@ -171,7 +171,7 @@ namespace CalriTix.UserForms
             SetPullDowns();
 
             // グリッドの設定
-            DataTable dt = ClsDB.GetPrintDataSetGrid(strKyokaID, "ment", 2);
+            DataTable dt = ClsDB.GetPrintDataSetGrid(strKyokaID, "ment", 1);
             dataGridView1.DataSource = dt;
 
             // チェックボックス列の挿入
@@ -280,7 +280,7 @@ namespace CalriTix.UserForms
                     this.dbArry.Add("template_id", strWork);
                 }
                 catch { }
-                this.comboBoxShoshiki.SelectedValue = strWork;
+                this.comboBoxShoshiki.SelectedValue = Convert.ToInt32(strWork);
 
                 // 問題名id
                 strWork = dataTable.Rows[0]["name_id"].ToString();
@@ -292,7 +292,7 @@ namespace CalriTix.UserForms
                     this.dbArry.Add("name_id", strWork);
                 }
                 catch { }
-                this.comboBoxMondai.SelectedValue = strWork;
+                this.comboBoxMondai.SelectedValue = Convert.ToInt32(strWork);
 
                 // 回答欄名id
                 strWork = dataTable.Rows[0]["name_col_id"].ToString();
@@ -303,7 +303,7 @@ namespace CalriTix.UserForms
                 }
                 catch { }
 
-                this.comboBoxKaitoran.SelectedValue = strWork;
+                this.comboBoxKaitoran.SelectedValue = Convert.ToInt32(strWork);
 
                 // 回答名id
                 strWork = dataTable.Rows[0]["name_ans_id"].ToString();
@@ -313,7 +313,7 @@ namespace CalriTix.UserForms
                     this.dbArry.Add("name_ans_id", strWork);
                 }
                 catch { }
-                this.comboBoxKaito.SelectedValue = strWork;
+                this.comboBoxKaito.SelectedValue = Convert.ToInt32(strWork);
 
                 // カテゴリ code
                 strWork = dataTable.Rows[0]["category_code"].ToString();
@@ -338,7 +338,7 @@ namespace CalriTix.UserForms
                 //  カテゴリ pull down list
                 //-------------------------------------
                 // カテゴリ１
-                String[] items = this.GetTreeItems("カテゴリ");
+                String[] items = this.GetTreeItems("提供プリント");
                 strWork = dataTable.Rows[0]["category_code"].ToString();
                 // The category code is turned into a full path such as "A>B", and the parts fill
                 // the two category combos. An empty path gives one empty part.
@@ -361,7 +361,7 @@ namespace CalriTix.UserForms
                 catch { }
 
                 // カテゴリ２
-                String[] items2 = this.GetTreeItems("カテゴリ" + "\\" + this.comboBoxCatego1.Text);
+                String[] items2 = this.GetTreeItems("提供プリント" + "\\" + this.comboBoxCatego1.Text);
                 this.comboBoxCatego2.Items.Clear();
                 this.comboBoxCatego2.Items.AddRange(items2);
                 // When the path has no second part, strTree[1] throws and the second category is
@@ -599,13 +599,12 @@ namespace CalriTix.UserForms
                 String strFileName = strSaveFolder + @"\" + strPid + "-Prn-0.png";
 
                 // The page image is copied to a time-stamped temp file and loaded from there.
-                // Image.FromFile keeps its file locked, so the worksheet's own file stays
-                // deletable.
+                // The image keeps its file open, so the worksheet's own file stays deletable.
                 String strTemp = ClsDB.GetSettings("TempFolder")
                       + "\\Temp_" + DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-ffff ") + ".png";
                 File.Copy(strFileName, strTemp, true);
 
-                this.pictureBox1.Image = Image.FromFile(strTemp);
+                this.pictureBox1.Image = Image.FromStream(File.OpenRead(strTemp));
                 this.panelNext.BringToFront();
 
                 // Counts the page images from -Prn-0 up to the first missing number. With pages 0,
@@ -649,15 +648,15 @@ namespace CalriTix.UserForms
         private void treeView_Categories_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
         {
             String strCategoryCode = "";
-            // A node with an empty tag is ignored, except the root "カテゴリ", which lists every saved
-            // worksheet.
+            // A node with an empty tag is ignored, except the root "提供プリント", which lists every
+            // saved worksheet.
             if (e.Node.Tag != null)
             {
                 strCategoryCode = e.Node.Tag.ToString();
             }
             if (strCategoryCode.Length == 0)
             {
-                if (e.Node.Text == "カテゴリ")
+                if (e.Node.Text == "提供プリント")
                 {
                     strCategoryCode = "root";
                 }
@@ -769,7 +768,7 @@ namespace CalriTix.UserForms
                 SetPullDowns();
 
                 // This reload passes null where Load passes "ment".
-                DataTable dt = ClsDB.GetPrintDataSetGrid(strKyokaID, null, 2);
+                DataTable dt = ClsDB.GetPrintDataSetGrid(strKyokaID, null, 1);
                 dataGridView1.DataSource = dt;
 
                 // 一番上を選択するように
@@ -869,7 +868,7 @@ namespace CalriTix.UserForms
                       + "\\Temp_" + DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-ffff ") + ".png";
                 File.Copy(strSource, strTemp, true);
 
-                this.pictureBox1.Image = Image.FromFile(strTemp);
+                this.pictureBox1.Image = Image.FromStream(File.OpenRead(strTemp));
             }
         }
 
@@ -894,7 +893,7 @@ namespace CalriTix.UserForms
                       + "\\Temp_" + DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-ffff ") + ".png";
                 File.Copy(strSource, strTemp, true);
 
-                this.pictureBox1.Image = Image.FromFile(strTemp);
+                this.pictureBox1.Image = Image.FromStream(File.OpenRead(strTemp));
             }
         }
 
@@ -920,7 +919,7 @@ namespace CalriTix.UserForms
                       + "\\Temp_" + DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-ffff ") + ".png";
                 File.Copy(strSource, strTemp, true);
 
-                this.pictureBox1.Image = Image.FromFile(strTemp);
+                this.pictureBox1.Image = Image.FromStream(File.OpenRead(strTemp));
             }
         }
 
@@ -941,7 +940,7 @@ namespace CalriTix.UserForms
                       + "\\Temp_" + DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-ffff ") + ".png";
                 File.Copy(strSource, strTemp, true);
 
-                this.pictureBox1.Image = Image.FromFile(strTemp);
+                this.pictureBox1.Image = Image.FromStream(File.OpenRead(strTemp));
             }
         }
 
@@ -979,8 +978,8 @@ namespace CalriTix.UserForms
                     {
                         String strPrintID = dataGridView1.Rows[iTemp].Cells["Column_ID"].Value.ToString();
                         // Both the worksheet row and its question list rows are removed.
-                        ClsDB.DeletePrint(strKyokaID, strPrintID, 2);
-                        ClsDB.DeletePrintList(strKyokaID, strPrintID, 2);
+                        ClsDB.DeletePrint(strKyokaID, strPrintID, 1);
+                        ClsDB.DeletePrintList(strKyokaID, strPrintID, 1);
                         String printFileName = dataGridView1.Rows[iTemp].Cells["Column_filename"].Value.ToString();
                         String printDirectoryCode = dataGridView1.Rows[iTemp].Cells["Column_directory_code"].Value.ToString();
                         this.DeleteWord(strKyokaID, strPrintID, printFileName, printDirectoryCode);
@@ -1045,7 +1044,7 @@ namespace CalriTix.UserForms
                 }
                 catch { }
 
-                String printPathName = ClsDB.GetPathNameNew(inkyokaID, "print", true);
+                String printPathName = ClsDB.GetPathNameNew(inkyokaID, "print", false);
                 String strSaveFolder = ClsDB.GetSaveFolder(printID);
                 strSaveFolder = printPathName + @"\" + strSaveFolder;
                 String strSource1 = strSaveFolder + @"\" + printID + ".docx";

@@ -261,7 +261,7 @@ namespace CalriTix.UserForms
             }
             //ユーザーフォルダを取得
             dtUser = firDirs[0];
-            int pos = dtUser.LastIndexOf("\\");
+            int pos = dtUser.LastIndexOf(Path.DirectorySeparatorChar);
             dtUser = dtUser.Substring(pos + 1);
 
 
@@ -299,9 +299,9 @@ namespace CalriTix.UserForms
             //教科ループ
             for (int i = 0; i < dirs.Length; i++)
             {
-                string strKyokaID = dirs[i];
+                strKyokaID = dirs[i];
                 //教科名取得
-                int spaPos = strKyokaID.LastIndexOf("\\");
+                int spaPos = strKyokaID.LastIndexOf(Path.DirectorySeparatorChar);
                 strKyokaID = strKyokaID.Substring(spaPos + 1);
 
 
@@ -414,7 +414,10 @@ namespace CalriTix.UserForms
 
 
                     //データベースの圧縮
+                    string sCkyozaiId = Globals.ThisAddIn.CurrentKyokaID;
+                    Globals.ThisAddIn.CurrentKyokaID = strKyokaID;
                     ClsDB.DbMarge();
+                    Globals.ThisAddIn.CurrentKyokaID = sCkyozaiId;
 
 
                 }
@@ -818,7 +821,7 @@ namespace CalriTix.UserForms
             string wtb = "";
             if (sw == 1)
             {
-                wtb = "Templates";
+                wtb = "templates";
             }
             else
             {
@@ -879,18 +882,15 @@ namespace CalriTix.UserForms
                 {
                     files = fileName;
                     files = System.IO.Path.GetFileName(files);
-                    // The first six characters of the file name are read as the numeric ID. A name
-                    // shorter than six characters throws, and the catch turns that into the
+                    // The first eight characters of the file name are read as the numeric ID. A name
+                    // shorter than eight characters throws, and the catch turns that into the
                     // returned message, which stops the rest of the copy.
-                    strid = files.Substring(0, 6);
+                    strid = files.Substring(0, 8);
                     int intid;
-                    // Files whose first six characters are not a number are skipped and never
+                    // Files whose first eight characters are not a number are skipped and never
                     // copied.
                     if (int.TryParse(strid,out intid))
                     {
-                        // With a six-character prefix and the 10200000 base, the new ID has more
-                        // digits than the prefix it replaces; e.g. prefix 123456 plus offset 150
-                        // gives 123606.
                         intid = intid + addid;
 
                         newid = intid.ToString();

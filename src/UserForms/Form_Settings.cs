@@ -133,7 +133,7 @@ namespace CalriTix.UserForms
                 if (Directory.Exists(stDestPath) == false)
                 {
                     Directory.CreateDirectory(stDestPath);
-                    File.SetAttributes(stDestPath, File.GetAttributes(stSourcePath) ^ FileAttributes.ReadOnly);
+                    File.SetAttributes(stDestPath, File.GetAttributes(stSourcePath) & ~FileAttributes.ReadOnly);
 
                     bOverwrite = true;
                 }
@@ -440,15 +440,15 @@ namespace CalriTix.UserForms
             this.Refresh();
             Cursor.Current = Cursors.WaitCursor;
             
-            // Without a DB folder the backup is checked for the older Math_退避 / Science_退避 layout,
+            // Without a DB folder the backup is checked for the older MATH_退避 / SCIENCE_退避 layout,
             // which is imported first and then read from its NEW subfolder.
             string dbF = copyToFolder + @"\DB";
             if (!Directory.Exists(dbF))
             {
                 //旧バージョンフォルダチェック
-                string mathF = copyToFolder + @"\Math_退避";
+                string mathF = copyToFolder + @"\MATH_退避";
                 bool mathSt = Directory.Exists(mathF);
-                string scienceF = copyToFolder + @"\Science_退避";
+                string scienceF = copyToFolder + @"\SCIENCE_退避";
                 bool scienceSt = Directory.Exists(scienceF);
                 if (mathSt || scienceSt)
                 {

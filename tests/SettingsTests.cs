@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
+using System.Runtime.InteropServices;
+using System.Threading;
 using System.Windows.Forms;
 using CalriTix.UserForms;
 using Xunit;
@@ -11,16 +14,10 @@ namespace CalriTix.Tests
     public class SettingsTests
     {
         private readonly ThisAddIn addIn = TestRoot.Start();
-        private readonly string backup = Path.GetTempPath() + "h5backup";
+        private readonly string backup = TestRoot.Root + "/BK"; // the chosen folder
         private readonly string userDb = TestRoot.JH + "/MATH/U001/Repository.sdf";
         private readonly string current = TestRoot.JH + "/MATH/Current/Repository.sdf";
         private readonly string store = TestRoot.Root + "/DATA/SysavelDB/U001/MATH";
-
-        public SettingsTests()
-        {
-            if (Directory.Exists(backup)) Directory.Delete(backup, true);
-            Directory.CreateDirectory(backup);
-        }
 
         // The 設定 button opens the form as the ribbon does.
         private Form_Settings Open()
@@ -49,6 +46,7 @@ namespace CalriTix.Tests
         public void BackUpCopiesTheUsersStoreAndEachSubjectsDatabaseFolder()
         {
             File.WriteAllText(store + "/MATH_問題/MyData/00000/10200001.docx", "q");
+            Directory.CreateDirectory(backup);
             Form_Settings form = Open();
             using (var d = new Dialogs { OnForm = Pick(form, backup) })
             {
@@ -88,6 +86,7 @@ namespace CalriTix.Tests
         {
             AddOwn(userDb, 10200001, "mine");
             WriteFile(store + "/MATH_問題/MyData/00000/10200001-Que.xml", "mine");
+            Directory.CreateDirectory(backup);
             Form_Settings form = Open();
             BackUp(form);
             TestRoot.Sql(userDb, "DELETE FROM questions WHERE id = 10200001");
@@ -103,10 +102,11 @@ namespace CalriTix.Tests
             Assert.Equal("10200001", TestRoot.Sql(current, "SELECT print_id FROM print_list WHERE question_id = 10200001"));
             Assert.True(File.Exists(store + "/MATH_問題/MyData/00000/10200001-Que.xml"));
         }
-    
+
         [Fact]
-        public void RestoreConvertsAnOldVersionBackupAndRefusesAFolderWithout()
+        public void RestoreConvertsAnOldVersionBackupAndRefusesAFolderWithNone()
         {
+            Directory.CreateDirectory(backup);
             Form_Settings form = Open();
             using (var d = new Dialogs { OnForm = Pick(form, backup) })
             {
@@ -135,13 +135,14 @@ namespace CalriTix.Tests
             Assert.True(File.Exists(store + "/MATH_プリント/MyData/00000/10200001.docx"));
             Assert.True(File.Exists(store + "/MATH_マイプリント/授業用/a.docx"));
         }
-    
+
         [Fact]
         public void ImportAddsAnotherUsersBackupAfterTheCurrentUsersIds()
         {
             string sciDb = TestRoot.JH + "/SCIENCE/U001/Repository.sdf";
             AddOwn(userDb, 10200001, "mine");
             WriteFile(store + "/MATH_問題/MyData/00000/10200001-Que.xml", "mine");
+            Directory.CreateDirectory(backup);
             Form_Settings form = Open();
             BackUp(form);
             // The backup becomes another user's: U002, with a template of their own and a science question.
@@ -163,6 +164,129 @@ namespace CalriTix.Tests
             Assert.True(File.Exists(TestRoot.JH + "/MATH/templates/U2書式.docx"));
             Assert.Equal("sci", TestRoot.Sql(sciDb, "SELECT title FROM questions WHERE id = 10200001"));
             Assert.Equal("sci", TestRoot.Sql(TestRoot.JH + "/SCIENCE/Current/Repository.sdf", "SELECT title FROM questions WHERE id = 10200001"));
+        }
+
+        [Fact]
+        public void CtrlDoubleClickAndThePasswordUnlockTheAdministratorMenu()
+        {
+            Form_Settings form = Open();
+            Control panel = form.Controls.Find("panel1", true)[0];
+            Control kanrisha = form.Controls.Find("buttonKanrisha", true)[0];
+            DoubleClick(panel, false);
+            Assert.False(kanrisha.Visible);
+            DoubleClick(panel, true);
+            Assert.True(kanrisha.Visible);
+
+            // A wrong password: the dialog says so, and is then cancelled.
+            using (var d = new Dialogs { OnForm = f => Password(f, "wrong") })
+            {
+                Click(form, "buttonKanrisha");
+                Assert.Equal(new[] { "パスワードが違います。" }, d.Messages);
+            }
+            Assert.False(addIn.KanrishaMode);
+            Assert.False(((Ribbon)addIn.RequestRibbon()).button_KanriMenu_GetVisible(null));
+
+            using (var d = new Dialogs { OnForm = f => Password(f, "sysavel") })
+            {
+                Click(form, "buttonKanrisha");
+                Assert.Equal(new[] { "アドインメニューの「管理メニュー」が使用可能となりました。" }, d.Messages);
+            }
+            Assert.True(addIn.KanrishaMode);
+            Assert.True(((Ribbon)addIn.RequestRibbon()).button_KanriMenu_GetVisible(null));
+        }
+
+        // Form_KanriPassWord: the password typed and OK pressed; asked again, it is cancelled. The buttons are pressed
+        // after the dialog answerer returns, so that it can answer the message box they may show.
+        private static void Password(Form f, string password)
+        {
+            TextBox box = (TextBox)f.Controls.Find("textBox_PassWord", true)[0];
+            string button = box.Text == "" ? "button_OK" : "button_Cancel";
+            box.Text = password;
+            f.BeginInvoke((Action)(() => Click(f, button)));
+        }
+
+        // Form_InputTitleName: the name typed and OK pressed.
+        private static Action<Form> Name(string name) => f =>
+        {
+            f.Controls.Find("textBox_Name", true)[0].Text = name;
+            Click(f, "button_OK");
+        };
+
+        [Fact]
+        public void TemplatesAreListedMadeSavedAndOpenedForEditing()
+        {
+            Form_Settings form = Open();
+            var grid = (DataGridView)form.Controls.Find("dataGridView1", true)[0];
+            Assert.Equal(CalriTix.MyClass.ClsDB.GetSysavelRoot() + "\\SysavelJH\\MATH\\templates\\標準B4横.docx", grid.Rows[1].Cells[1].Value);
+
+            Click(form, "buttonNew1");
+            addIn.Application.ActiveDocument.Content.Text = "my layout";
+            using (new Dialogs { OnForm = Name("自作") }) Click(form, "buttonSave1");
+            string saved = TestRoot.JH + "/MATH/templates/自作.docx";
+            Assert.Contains("my layout", Encoding.UTF8.GetString(ZipEntry(saved, "word/document.xml")));
+            Assert.Equal("自作", grid.Rows[2].Cells[0].Value);
+
+            // The listed one opened, edited and saved over itself; a copy goes to the user's folder.
+            grid.CurrentCell = grid.Rows[2].Cells[0];
+            Click(form, "buttonOpen1");
+            Assert.Equal("自作", addIn.OldTitleName);
+            Assert.Equal(saved, addIn.Application.ActiveDocument.FullName.Replace('\\', '/'));
+            addIn.Application.ActiveDocument.Content.Text = "changed";
+            using (var d = new Dialogs()) { Click(form, "buttonSave1"); Assert.Equal(new[] { "書式[自作]に上書きしますか？" }, d.Messages); }
+            Assert.Contains("changed", Encoding.UTF8.GetString(ZipEntry(TestRoot.JH + "/MATH/U001/自作.docx", "word/document.xml")));
+        }
+
+        private static byte[] ZipEntry(string zip, string entry)
+        {
+            using (var archive = Ionic.Zip.ZipFile.Read(zip))
+            using (var stream = new MemoryStream())
+            {
+                archive[entry].Extract(stream);
+                return stream.ToArray();
+            }
+        }
+
+        [Fact]
+        public void ANameFieldIsSavedUpToItsPagePreview()
+        {
+            Form_Settings form = Open();
+            var grid = (DataGridView)form.Controls.Find("dataGridView2", true)[0];
+            Assert.Equal(new object[] { "指定なし", "タイトル欄", "解答欄", "名前欄" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
+            Click(form, "buttonNew2");
+            using (new Dialogs { OnForm = Name("自作欄") })
+                Assert.Throws<FileNotFoundException>(() => Click(form, "buttonSave2")); // the preview needs WPF
+            Assert.True(File.Exists(TestRoot.JH + "/MATH/names/自作欄.docx"));
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct XEvent // XKeyEvent / XButtonEvent, padded to the size of an XEvent
+        {
+            public int type; public IntPtr serial; public int send_event; public IntPtr display, window, root, subwindow, time;
+            public int x, y, x_root, y_root; public uint state, code; public int same_screen;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 24)] public IntPtr[] pad;
+        }
+        [DllImport("libX11")] private static extern IntPtr XOpenDisplay(IntPtr name);
+        [DllImport("libX11")] private static extern int XCloseDisplay(IntPtr display);
+        [DllImport("libX11")] private static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XEvent e);
+        [DllImport("libX11")] private static extern int XFlush(IntPtr display);
+        [DllImport("libX11")] private static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
+
+        // A double-click from the X server on the control, with the Ctrl key held down or not.
+        private static void DoubleClick(Control control, bool ctrl)
+        {
+            IntPtr display = XOpenDisplay(IntPtr.Zero);
+            uint key = XKeysymToKeycode(display, (IntPtr)0xffe3); // Control_L
+            Action<int, uint, uint> send = (type, code, state) =>
+            {
+                var e = new XEvent { type = type, code = code, state = state, display = display, window = control.Handle, x = 5, y = 5, same_screen = 1, pad = new IntPtr[24] };
+                XSendEvent(display, control.Handle, true, IntPtr.Zero, ref e);
+                XFlush(display);
+                for (int i = 0; i < 10; i++) { Thread.Sleep(10); Application.DoEvents(); }
+            };
+            if (ctrl) send(2, key, 0); // KeyPress
+            foreach (int type in new[] { 4, 5, 4, 5 }) send(type, 1, ctrl ? 4u : 0u); // ButtonPress/Release of button 1, ControlMask
+            if (ctrl) send(3, key, 4); // KeyRelease
+            XCloseDisplay(display);
         }
     }
 }

@@ -52,7 +52,10 @@ namespace CalriTix
 
         public void button_MyPrint_Click(Microsoft.Office.Core.IRibbonControl control)
         {
-            new Form_FolderChange().ShowDialog();
+            using (Form_FolderChange form = new Form_FolderChange())
+            {
+                form.ShowDialog();
+            }
         }
 
         public void button_Settings_Click(Microsoft.Office.Core.IRibbonControl control)

@@ -99,9 +99,15 @@ namespace CalriTix.UserForms
             {
                 strParentTag = CurrentNode.Tag.ToString();
                 NNum = CurrentNode.Nodes.Count + 1;
-                // A child's tag is the parent's tag plus "-" and one more than the parent's
-                // current child count. For example, under "1" with two children, the new node gets
-                // "1-3". The move lookups find folders by this tag.
+                // A child's tag is the parent's tag plus "-" and a number past every child's, so a
+                // tag freed by deleting a middle folder is not given twice. For example, under "1"
+                // with children "1-1" and "1-3", the new node gets "1-4". The move lookups find
+                // folders by this tag.
+                foreach (TreeNode childNode in CurrentNode.Nodes)
+                {
+                    string strChildTag = childNode.Tag.ToString();
+                    NNum = Math.Max(NNum, int.Parse(strChildTag.Substring(strChildTag.LastIndexOf('-') + 1)) + 1);
+                }
                 newNode.Tag = (strParentTag + "-" + NNum).ToString();
             }
             catch (Exception err_Msg)
@@ -142,11 +148,6 @@ namespace CalriTix.UserForms
             this.splitContainer1.Height = MAX_HEIGHT;
 
             this.treeView_MyPrint.AllowDrop = true;
-            this.label2.MouseDown += new MouseEventHandler(label2_MouseDown);
-            this.checkedListBox1.MouseDown += new MouseEventHandler(checkedListBox1_MouseDown);
-            this.treeView_MyPrint.DragEnter += new DragEventHandler(treeView_MyPrint_DragEnter);
-            this.treeView_MyPrint.DragOver += new DragEventHandler(treeView_MyPrint_DragOver);
-            this.treeView_MyPrint.DragDrop += new DragEventHandler(treeView_MyPrint_DragDrop);
 
             strKyokaID = ClsDB.GetKyokaID();
             string strRoot = ClsDB.GetSysavelRoot();

@@ -88,10 +88,16 @@ namespace CalriTix.UserForms
             // Mode 0 keeps the form's 変更 button enabled, so a folder can be picked.
             Globals.ThisAddIn.PrintFolderMode = 0;
             Form_FolderChange form = new Form_FolderChange();
-            if (form.ShowDialog() == DialogResult.OK)
+            // The choice is read while the dialog closes: once it is closed its tree has no
+            // handle, and this runtime then gives no selected node.
+            form.FormClosing += (s, ev) =>
             {
-                textBox_Folder.Text = form.StrFolder;
-            }
+                if (form.DialogResult == DialogResult.OK)
+                {
+                    textBox_Folder.Text = form.StrFolder;
+                }
+            };
+            form.ShowDialog();
             form.Dispose();
         }
 
@@ -99,8 +105,13 @@ namespace CalriTix.UserForms
         private void button_Category_Click(object sender, EventArgs e)
         {
             Form_CategoryChange form = new Form_CategoryChange();
-            if (form.ShowDialog() == DialogResult.OK)
+            // Read while the dialog closes, as for the folder.
+            form.FormClosing += (s, ev) =>
             {
+                if (form.DialogResult != DialogResult.OK)
+                {
+                    return;
+                }
                 try
                 {
                     // Both properties throw when no node, or a node without a Tag, is selected.
@@ -112,7 +123,8 @@ namespace CalriTix.UserForms
                 {
                     MessageBox.Show("カテゴリを選択してください！");
                 }
-            }
+            };
+            form.ShowDialog();
             form.Dispose();
         }
 

@@ -669,14 +669,14 @@ namespace CalriTix.MyClass
 
         
         /// <summary>
-        /// Same lookup as ExcelQuestionExist, but against the Current repository and with the file
-        /// name passed directly.
+        /// Same lookup as ExcelQuestionExist, but against the Current repository (sw 1, the default)
+        /// unless sw names the base one, and with the file name passed directly.
         /// </summary>
-        public static string GetQIDFromFilename(string kyokaID, string fileName)
+        public static string GetQIDFromFilename(string kyokaID, string fileName, int sw = 1)
         {
             string strRtn = null;
             int recSerial;
-            string strConn = GetConnectStringKyoka(kyokaID);
+            string strConn = sw == 1 ? GetConnectStringKyoka(kyokaID) : GetConnectStringTeikyo(kyokaID);
 
             using (SqlCeConnection conn = new SqlCeConnection(strConn))
             {

@@ -1079,7 +1079,7 @@ namespace CalriTix.UserForms
                     string strF = pFields[0];
                     if ((strF.Contains(".docx")==false)) { strF = strF + ".docx"; }
                     //問題ID取得
-                    string queID = CalriTix.MyClass.ClsDB.GetQIDFromFilename(strID, strF);
+                    string queID = CalriTix.MyClass.ClsDB.GetQIDFromFilename(strID, strF, 2);
                     if (queID == null)
                     {
                         System.Windows.Forms.MessageBox.Show(strF + "　が登録されていません！");
@@ -1278,10 +1278,11 @@ namespace CalriTix.UserForms
             //文書ファイル名
             string wordfile = fields[1];
             // Stripping and re-adding the extension gives the same path for P01 and P01.docx,
-            // namely wpath\P01.docx.
+            // namely wpath\P01.docx; the row keeps the name without it, to which ExcelPrintExist and
+            // ExcelPrintSave add .docx.
             if (wordfile.Contains(".docx"))
             {
-                wordfile = wordfile.Replace(".docx", "");
+                fields[1] = wordfile = wordfile.Replace(".docx", "");
             }
             wordfile = wpath + "\\" + wordfile + ".docx";
 
@@ -1952,10 +1953,10 @@ namespace CalriTix.UserForms
         {
             try
             {
-                // Lines are read with Encoding.Default, the system ANSI code page, and split on |.
+                // Lines are read as Shift_JIS (code page 932) and split on |.
                 // Reading stops at the first empty line, so anything after a blank line is
                 // ignored.
-                System.IO.StreamReader processedFile = new System.IO.StreamReader(strFileName, System.Text.Encoding.Default);
+                System.IO.StreamReader processedFile = new System.IO.StreamReader(strFileName, System.Text.Encoding.GetEncoding(932));
                 string readLine;
                 String[] pString = null;
                 int k = 0;
@@ -2029,7 +2030,7 @@ namespace CalriTix.UserForms
                 {
                     System.IO.Directory.CreateDirectory(newPath);
                 }
-                s1 = d.Substring(d.LastIndexOf("\\") + 1);
+                s1 = System.IO.Path.GetFileName(d);
                 if (s1 == "MyData")
                 {
                     s2 = d + "\\00000";

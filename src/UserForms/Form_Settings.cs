@@ -26,12 +26,12 @@ namespace CalriTix.UserForms
             if (strKyokaID == "MATH")
             {
                 strRoot = fromPath + @"\" + strKyokaID + "_画像集";
-                strCdPath = @"\SysavelDB_Install\数学画像集";
+                strCdPath = @"\KeirinkanDB_Install\数学画像集";
             }
             else
             {
                 strRoot = fromPath + @"\" + strKyokaID + "_画像集";
-                strCdPath = @"\SysavelDB_Install\理科画像集";
+                strCdPath = @"\KeirinkanDB_Install\理科画像集";
             }
 
             // When the image folder is not next to fromPath, the images are taken from a system CD

@@ -42,6 +42,23 @@ namespace CalriTix.Tests
             }
         }
 
+        /// <summary>Every control inside parent, at any depth.</summary>
+        public static IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control d in All(c)) yield return d;
+            }
+        }
+
+        /// <summary>Answers a file dialog as a user does: the path typed as the file name, then Open or Save.</summary>
+        public static void TypeFileName(Form f, string path)
+        {
+            All(f).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+            ((Button)f.AcceptButton).PerformClick();
+        }
+
         public void Dispose()
         {
             timer.Stop();

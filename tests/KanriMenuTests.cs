@@ -63,13 +63,11 @@ namespace CalriTix.Tests
         // As a user does: the path typed as file name and Open, or the folder opened in the tree and OK.
         private static void Choose(Form f, string path)
         {
-            Control[] all = Flatten(f).ToArray();
-            Button open = all.OfType<Button>().FirstOrDefault(b => b.Text == "Open");
+            Control[] all = Dialogs.All(f).ToArray();
             TreeView tree = all.OfType<TreeView>().FirstOrDefault();
-            if (open != null)
+            if (all.OfType<Button>().Any(b => b.Text == "Open"))
             {
-                all.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-                open.PerformClick();
+                Dialogs.TypeFileName(f, path);
             }
             else if (tree != null)
             {
@@ -83,15 +81,6 @@ namespace CalriTix.Tests
                 }
                 tree.SelectedNode = node;
                 all.OfType<Button>().First(b => b.Text == "OK").PerformClick();
-            }
-        }
-
-        private static IEnumerable<Control> Flatten(Control c)
-        {
-            foreach (Control k in c.Controls)
-            {
-                yield return k;
-                foreach (Control x in Flatten(k)) yield return x;
             }
         }
 

@@ -83,9 +83,7 @@ namespace CalriTix.Tests
             dialogs.OnForm = f =>
             {
                 dialogs.OnForm = null;
-                Control[] all = f.Controls.Cast<Control>().ToArray();
-                all.OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-                all.OfType<Button>().Single(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+                Dialogs.TypeFileName(f, path);
             };
         }
 

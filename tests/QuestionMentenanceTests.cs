@@ -39,15 +39,6 @@ namespace CalriTix.Tests
 
         private T Get<T>(string name) where T : Control => Find<T>(form, name);
 
-        private static IEnumerable<Control> All(Control parent)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                yield return c;
-                foreach (Control d in All(c)) yield return d;
-            }
-        }
-
         /// <summary>Raises a control's Click or the grid's RowHeaderMouseClick, as the mouse does.</summary>
         private static void Raise(Control c, string method, EventArgs e) =>
             c.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
@@ -66,9 +57,7 @@ namespace CalriTix.Tests
         {
             d.OnForm = f =>
             {
-                if (!(f.AcceptButton is Button ok)) return;
-                All(f).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("*")).Text = path;
-                ok.PerformClick();
+                if (f.AcceptButton is Button) Dialogs.TypeFileName(f, path);
             };
         }
 
@@ -98,7 +87,7 @@ namespace CalriTix.Tests
             Assert.Equal(new[] { "16100001", "16100002", "16100003" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value.ToString()));
             var search = Get<FlowLayoutPanel>("flowLayoutPanel1");
             Assert.Equal(new[] { "●収録：", "●冊子学年：", "●難易度：", "●問題種：", "●学年：", "●章名：", "●節名：", "●項名：", "●型：", "●ページ：", "●キーワード：" },
-                All(search).OfType<Label>().Select(l => l.Text));
+                Dialogs.All(search).OfType<Label>().Select(l => l.Text));
             Assert.Equal(new[] { "１年", "２年", "３年" }, search.Controls.OfType<ComboBox>().Single(c => (string)c.Tag == "1030").Items.Cast<string>());
             Assert.Equal("正負の数の加法", Get<TextBox>("textBoxTitle").Text);
         }
@@ -113,7 +102,7 @@ namespace CalriTix.Tests
             Assert.Equal("正負の数の減法", Get<TextBox>("textBoxTitle").Text);
             Assert.Equal("013", Get<TextBox>("textBoxK1007").Text);
             Assert.Equal("１．正の数・負の数", Get<ComboBox>("comboBoxK1017").Text);
-            Assert.Equal("標準", All(Get<FlowLayoutPanel>("flowLayoutPanel2")).OfType<RadioButton>().Single(r => r.Checked).Text);
+            Assert.Equal("標準", Dialogs.All(Get<FlowLayoutPanel>("flowLayoutPanel2")).OfType<RadioButton>().Single(r => r.Checked).Text);
             Assert.Equal("減法", PropertyBox("1019").Text);
             Assert.Equal(1, Get<PictureBox>("pictureBox1").Image.Width);
 

@@ -63,23 +63,15 @@ namespace CalriTix.UserForms
             comboBox_Template.DisplayMember = "title";
             comboBox_Template.ValueMember = "id";
 
-            // 問題名
+            // 問題名、回答名、回答欄名: one list of names, a copy for each combo so each keeps
+            // its own selection
             DataTable dt2 = ClsDB.GetDataSetTemplates(strKyokaID, 2);
-            comboBox_NameQ.DataSource = dt2;
-            comboBox_NameQ.DisplayMember = "title";
-            comboBox_NameQ.ValueMember = "id";
-
-            // 回答名
-            DataTable dt3 = ClsDB.GetDataSetTemplates(strKyokaID, 2);
-            comboBox_NameA.DataSource = dt3;
-            comboBox_NameA.DisplayMember = "title";
-            comboBox_NameA.ValueMember = "id";
-
-            // 回答欄名
-            DataTable dt4 = ClsDB.GetDataSetTemplates(strKyokaID, 2);
-            comboBox_NameC.DataSource = dt4;
-            comboBox_NameC.DisplayMember = "title";
-            comboBox_NameC.ValueMember = "id";
+            foreach (ComboBox comboBox in new ComboBox[] { comboBox_NameQ, comboBox_NameA, comboBox_NameC })
+            {
+                comboBox.DataSource = dt2 == null ? null : dt2.Copy();
+                comboBox.DisplayMember = "title";
+                comboBox.ValueMember = "id";
+            }
         }
 
         //登録先フォルダの選択

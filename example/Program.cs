@@ -96,6 +96,9 @@ namespace CalriTix.Example
         [STAThread]
         public static void Main()
         {
+            // As Word does, an exception that an add-in's handler lets out is reported and the host keeps running.
+            Application.ThreadException += (s, e) =>
+                MessageBox.Show((e.Exception is TargetInvocationException ? e.Exception.InnerException : e.Exception).Message, "CalriTix");
             Application.Run(new HostWindow());
         }
     }

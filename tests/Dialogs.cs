@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace CalriTix.Tests
@@ -63,6 +65,37 @@ namespace CalriTix.Tests
         {
             timer.Stop();
             timer.Dispose();
+        }
+    }
+
+    /// <summary>Real mouse input on the test display (XTest), handled by the message loop as a user's is.</summary>
+    public static class Mouse
+    {
+        [DllImport("libX11.so.6")] private static extern IntPtr XOpenDisplay(IntPtr name);
+        [DllImport("libX11.so.6")] private static extern int XFlush(IntPtr display);
+        [DllImport("libXtst.so.6")] private static extern int XTestFakeMotionEvent(IntPtr display, int screen, int x, int y, UIntPtr delay);
+        [DllImport("libXtst.so.6")] private static extern int XTestFakeButtonEvent(IntPtr display, uint button, bool press, UIntPtr delay);
+        private static readonly Lazy<IntPtr> Display = new Lazy<IntPtr>(() => XOpenDisplay(IntPtr.Zero));
+
+        /// <summary>Presses the left button at screen point a, moves to b, and lets go.</summary>
+        public static void Drag(Point a, Point b)
+        {
+            XTestFakeMotionEvent(Display.Value, -1, a.X, a.Y, UIntPtr.Zero);
+            XTestFakeButtonEvent(Display.Value, 1, true, (UIntPtr)100);
+            for (int i = 1; i <= 8; i++)
+                XTestFakeMotionEvent(Display.Value, -1, a.X + (b.X - a.X) * Math.Min(i, 5) / 5, a.Y + (b.Y - a.Y) * Math.Min(i, 5) / 5 + i % 2, (UIntPtr)150);
+            XTestFakeButtonEvent(Display.Value, 1, false, (UIntPtr)500);
+            XFlush(Display.Value);
+        }
+
+        /// <summary>A left click at the centre of a control.</summary>
+        public static void Click(Control c)
+        {
+            Point p = c.PointToScreen(new Point(c.Width / 2, c.Height / 2));
+            XTestFakeMotionEvent(Display.Value, -1, p.X, p.Y, UIntPtr.Zero);
+            XTestFakeButtonEvent(Display.Value, 1, true, (UIntPtr)100);
+            XTestFakeButtonEvent(Display.Value, 1, false, (UIntPtr)100);
+            XFlush(Display.Value);
         }
     }
 }

@@ -153,6 +153,7 @@ namespace CalriTix.Tests
                 + "1021=葉;1022=基本;1025=鈴木;1026=転載許可済;1027=佐藤;1028=田中;1030=１年", Props(ScienceDb, "16400001"));
             Assert.Equal(19, Props(MathDb, "16100004").Split(';').Length);
             Assert.Equal("1", TestRoot.Sql(ScienceDb, "SELECT COUNT(*) FROM GridTbl WHERE id = 16400001"));
+            Assert.Equal("1", TestRoot.Sql(MathDb, "SELECT COUNT(*) FROM GridTbl WHERE id = 16100004"));
             Assert.False(File.Exists(Store + "MATH/MATH_問題/161/00000/16100004-Que.xml"));
             Assert.Empty(Directory.GetFiles(Store + "SCIENCE/SCIENCE_問題/164/00000"));
         }

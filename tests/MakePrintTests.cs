@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -46,23 +45,10 @@ namespace CalriTix.Tests
         }
 
         // Real mouse input on the test display: Form_FolderChange moves prints by drag and drop.
-        [DllImport("libX11.so.6")] private static extern IntPtr XOpenDisplay(IntPtr name);
-        [DllImport("libX11.so.6")] private static extern int XFlush(IntPtr display);
-        [DllImport("libXtst.so.6")] private static extern int XTestFakeMotionEvent(IntPtr display, int screen, int x, int y, UIntPtr delay);
-        [DllImport("libXtst.so.6")] private static extern int XTestFakeButtonEvent(IntPtr display, uint button, bool press, UIntPtr delay);
-        private static readonly Lazy<IntPtr> Display = new Lazy<IntPtr>(() => XOpenDisplay(IntPtr.Zero));
-
-        // Presses the left button at the centre of a rectangle of one control, moves to another's, and lets go.
         private static void Drag(Control from, Rectangle start, Control to, Rectangle end)
         {
-            Point a = from.PointToScreen(new Point(start.X + start.Width / 2, start.Y + start.Height / 2));
-            Point b = to.PointToScreen(new Point(end.X + end.Width / 2, end.Y + end.Height / 2));
-            XTestFakeMotionEvent(Display.Value, -1, a.X, a.Y, UIntPtr.Zero);
-            XTestFakeButtonEvent(Display.Value, 1, true, (UIntPtr)100);
-            for (int i = 1; i <= 8; i++)
-                XTestFakeMotionEvent(Display.Value, -1, a.X + (b.X - a.X) * Math.Min(i, 5) / 5, a.Y + (b.Y - a.Y) * Math.Min(i, 5) / 5 + i % 2, (UIntPtr)150);
-            XTestFakeButtonEvent(Display.Value, 1, false, (UIntPtr)500);
-            XFlush(Display.Value);
+            Mouse.Drag(from.PointToScreen(new Point(start.X + start.Width / 2, start.Y + start.Height / 2)),
+                to.PointToScreen(new Point(end.X + end.Width / 2, end.Y + end.Height / 2)));
         }
 
         private static void WaitFor(Func<bool> done)
@@ -133,13 +119,22 @@ namespace CalriTix.Tests
                 grid.Rows.Clear();
                 grid.Rows.Add("16100002");
                 grid.Rows.Add("16100003");
+                // into another my-print folder, 宿題
+                d.OnForm = f =>
+                {
+                    TreeView tree = Find<TreeView>(f, "treeView_MyPrint");
+                    tree.SelectedNode = tree.Nodes[0].Nodes[1];
+                    Find<Button>(f, "button_Update").PerformClick();
+                };
+                Find<Button>(pane, "button_Folder").PerformClick();
                 Assert.IsType<FileNotFoundException>(Record.Exception(() => save.PerformClick()));
 
                 Assert.Equal("タイトル[小テスト]は既にファイル名 [" + first + "]で登録されています。\n上書き登録しますか?", d.Messages[2]);
                 Assert.Equal("10200001", TestRoot.Sql(Current, "SELECT id FROM prints WHERE title = '小テスト'"));
                 Assert.Equal("1|16100002;2|16100003", TestRoot.Sql(Current, "SELECT sort, question_id FROM print_list WHERE print_id = 10200001 ORDER BY sort"));
                 Assert.True(File.Exists(Back + "/" + first) && File.Exists(Back + "/10200001.docx"));
-                Assert.Single(Directory.GetFiles(MyPrint));
+                Assert.Empty(Directory.GetFiles(MyPrint));
+                Assert.Single(Directory.GetFiles(MyPrint + "/宿題"));
 
                 TestRoot.Sql(Current, "CREATE TRIGGER list_full BEFORE INSERT ON print_list BEGIN SELECT RAISE(ABORT, 'print_list is full'); END");
                 title.Text = "小テスト２";

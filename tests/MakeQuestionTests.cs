@@ -47,14 +47,14 @@ namespace CalriTix.Tests
 
         private static string Items(ComboBox c) => string.Join(",", c.Items.Cast<object>());
 
-        /// <summary>A click on a tree node: Word's (Windows') tree raises NodeMouseClick, then selects the node.</summary>
+        /// <summary>A click on a tree node as Mono's tree gives it: the node is selected, then NodeMouseClick is raised.</summary>
         private static void Click(TreeView tv, string path)
         {
             TreeNode node = tv.Nodes[0];
             foreach (string part in path.Split('\\')) node = node.Nodes.Cast<TreeNode>().Single(n => n.Text == part);
+            tv.SelectedNode = node;
             typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(tv, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 1, 0, 0) });
-            tv.SelectedNode = node;
         }
 
         /// <summary>A grade-to-section question with a title, ready to register.</summary>

@@ -271,16 +271,18 @@ namespace CalriTix.Tests
         [Fact]
         public void DeleteRemovesThePrintsRowsAndFiles()
         {
+            using (var b = new Bitmap(3, 3)) b.Save(PrintDir + "/16100001-Prn-0.png");
             Open();
-            Prints.CurrentCell = Prints[2, 1];
+            Prints.CurrentCell = Prints[2, 0];
             ((ToolStripMenuItem)Prints.ContextMenuStrip.Items["toolStripMenuItem1"]).PerformClick();
             Assert.Equal(new[] { "選択したプリントを削除しますか？", "本当に削除しますか？" }, dialogs.Messages);
-            Assert.Equal("0|0", TestRoot.Sql(Current, "SELECT (SELECT COUNT(*) FROM prints WHERE id = 16100001), (SELECT COUNT(*) FROM print_list WHERE print_id = 16100001)"));
-            Assert.Equal(new[] { "16100002.docx", "16100002-Prn-0.png" }, Directory.GetFiles(PrintDir).Select(Path.GetFileName).OrderBy(n => n.Length).ToArray());
-            Assert.Equal(new[] { "16100002" }, Column(Prints, 1));
+            Assert.Equal("0|0", TestRoot.Sql(Current, "SELECT (SELECT COUNT(*) FROM prints WHERE id = 16100002), (SELECT COUNT(*) FROM print_list WHERE print_id = 16100002)"));
+            Assert.Equal(new[] { "16100001.docx", "16100001-Prn-0.png" }, Directory.GetFiles(PrintDir).Select(Path.GetFileName).OrderBy(n => n.Length).ToArray());
+            Assert.Equal(new[] { "16100001" }, Column(Prints, 1));
+            Assert.Equal(new Size(3, 3), C<PictureBox>("pictureBox1").Image.Size);
 
             Open();
-            Assert.Equal(new[] { "16100002" }, Column(Prints, 1));
+            Assert.Equal(new[] { "16100001" }, Column(Prints, 1));
         }
 
         [Fact]

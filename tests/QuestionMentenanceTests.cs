@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -39,12 +40,16 @@ namespace CalriTix.Tests
 
         private T Get<T>(string name) where T : Control => Find<T>(form, name);
 
-        /// <summary>Raises a control's Click or the grid's RowHeaderMouseClick, as the mouse does.</summary>
+        /// <summary>Raises a control's Click or MouseClick, as the mouse does.</summary>
         private static void Raise(Control c, string method, EventArgs e) =>
             c.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
 
-        private void ClickRowHeader(int row) =>
-            Raise(grid, "OnRowHeaderMouseClick", new DataGridViewCellMouseEventArgs(-1, row, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+        /// <summary>A click on a row's header: Mono's grid raises MouseClick there.</summary>
+        private void ClickRowHeader(int row)
+        {
+            Rectangle header = grid.GetCellDisplayRectangle(-1, row, false);
+            Raise(grid, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, header.X + header.Width / 2, header.Y + header.Height / 2, 0));
+        }
 
         private void ClickLabel(Control label) => Raise(label, "OnClick", EventArgs.Empty);
 
@@ -172,7 +177,8 @@ namespace CalriTix.Tests
         [Fact]
         public void DeletingIsRefusedForAQuestionInAPrintAndOtherwiseRemovesItsFilesRowsAndGridLine()
         {
-            TestRoot.Sql(Provided, "DELETE FROM print_list WHERE question_id = 16100002");
+            TestRoot.Sql(Provided, "DELETE FROM print_list WHERE question_id IN (16100002, 16100003)");
+            using (var b = new Bitmap(2, 2)) b.Save(Store + "/16100003-Que-0.png");
             Open();
             ToolStripItem delete = grid.ContextMenuStrip.Items["問題削除ToolStripMenuItem"];
             using (var d = new Dialogs())
@@ -188,9 +194,16 @@ namespace CalriTix.Tests
 
             Assert.Equal(new[] { "16100001-Ans.xml", "16100001-Que-0.png", "16100001-Que.xml", "16100003-Ans.xml", "16100003-Que-0.png", "16100003-Que.xml" },
                 Directory.GetFiles(Store).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.Equal(new[] { "16100001", "16100003" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value.ToString()));
+            Assert.Equal(2, Get<PictureBox>("pictureBox1").Image.Width);
             Assert.Equal("0|0|0", TestRoot.Sql(Provided, "SELECT (SELECT COUNT(*) FROM questions WHERE id = 16100002), " +
                 "(SELECT COUNT(*) FROM GridTbl WHERE id = 16100002), (SELECT COUNT(*) FROM property_values WHERE question_id = 16100002)"));
-            Assert.Equal(2, grid.RowCount);
+
+            // Mono's row header click selects its row and leaves the current row where it was.
+            grid.CurrentCell = grid[2, 0];
+            grid.Rows[1].Selected = true;
+            using (new Dialogs()) delete.PerformClick();
+            Assert.Equal(new[] { "16100001" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value.ToString()));
         }
 
         [Fact]

@@ -1,6 +1,8 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using CalriTix.Example;
 using CalriTix.UserForms;
 using Microsoft.Office.Tools;
 using Xunit;
@@ -68,6 +70,46 @@ namespace CalriTix.Tests
             addIn.Application.ActiveDocument.Close(ref missing, ref missing, ref missing);
             Assert.Equal(new[] { second }, addIn.CustomTaskPanes.ToArray());
             Assert.True(second.Visible);
+        }
+
+        [Fact]
+        public void TheHostReportsAnExceptionThatAnAddInsHandlerLetsOutAndKeepsRunning()
+        {
+            bool asked = false, saved = false, closed = false;
+            int ticks = 0;
+            using (var d = new Dialogs())
+            using (var user = new Timer { Interval = 100 })
+            {
+                // プリント作成, a title and a question, then プリント登録 (its page previews need WPF).
+                user.Tick += (s, e) =>
+                {
+                    HostWindow host = Application.OpenForms.OfType<HostWindow>().SingleOrDefault();
+                    if (host == null || Application.OpenForms.Cast<Form>().Any(f => f.Modal)) return;
+                    if (++ticks > 300) host.Close();
+                    UserControl_MakePrint pane = Dialogs.All(host).OfType<UserControl_MakePrint>().SingleOrDefault();
+                    if (d.Messages.Any(m => m.Contains("ReachFramework")))
+                    {
+                        closed = true;
+                        host.Close();
+                    }
+                    else if (pane == null && !asked)
+                    {
+                        asked = true;
+                        host.Location = Point.Empty;   // the whole window on the test display
+                        Dialogs.All(host).OfType<Button>().Single(b => b.Text == "プリント作成").PerformClick();
+                    }
+                    else if (pane != null && !saved)
+                    {
+                        saved = true;
+                        pane.Controls.Find("textBox_Title", true)[0].Text = "小テスト";
+                        ((DataGridView)pane.Controls.Find("dataGridView1", true)[0]).Rows.Add("16100001");
+                        Mouse.Click(pane.Controls.Find("button_Save", true)[0]);
+                    }
+                };
+                user.Start();
+                HostWindow.Main();
+                Assert.True(closed);
+            }
         }
 
         [Fact]

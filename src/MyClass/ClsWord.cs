@@ -636,6 +636,7 @@ namespace CalriTix.MyClass
                 }
 
                 string strQuestionID = ClsDB.GetPrintIDFromTitle(strKyokaID, strPrintTitle);
+                string oldDirectoryCode = ClsDB.GetPrintDataSetGrid(strKyokaID, strQuestionID, 1).Rows[0]["directory_code"].ToString();
 
                 int iRet = ClsDB.DeletePrint(strKyokaID, strQuestionID, 1);
                 int iRet2 = ClsDB.DeletePrintList(strKyokaID, strQuestionID, 1);
@@ -647,7 +648,7 @@ namespace CalriTix.MyClass
                 }
 
                 // DeleteWord copies the old files into TempFolder\BACK before deleting them.
-                DeleteWord(strKyokaID, strQuestionID, strPrintTitleDuplicat, directoryCode);
+                DeleteWord(strKyokaID, strQuestionID, strPrintTitleDuplicat, oldDirectoryCode);
 
                 printID = strQuestionID;
                 Globals.ThisAddIn.OverWrite_F = true;

@@ -349,9 +349,10 @@ namespace CalriTix.UserForms
             // Registers questions from a CSV whose rows name Word files in the CSV's folder. Only
             // rows whose first field is exactly M or S are kept, all rows are read before any Word
             // work starts, and the first row that WordRead reports as failed stops the run;
-            // AddGridTbl then runs for a single subject.
+            // AddGridTbl then runs for each subject of the rows processed.
             string CSVfilePath;
             string kamoku="";
+            System.Collections.Generic.List<string> kamokus = new System.Collections.Generic.List<string>();
             string wpath;
             // rd counts the kept rows and bounds the loop over fieldsAry.
             long rd = 0;
@@ -388,9 +389,8 @@ namespace CalriTix.UserForms
                         rd++;
                     }
                 }
-                // kamoku is overwritten per row, so after the loop it holds the subject of the
-                // last row processed: for rows M, M, S it is SCIENCE, and if the loop stops at the
-                // first row it is that row's subject.
+                // kamokus collects the subject of each row processed: for rows M, M, S it holds
+                // MATH and SCIENCE, and if the loop stops at the first row only that row's subject.
                 for (int i = 0; i < rd; i++)
                 {
                     string[] fields = (string [])fieldsAry[i];
@@ -401,6 +401,7 @@ namespace CalriTix.UserForms
                     {
                         kamoku = "SCIENCE";
                     }
+                    if (!kamokus.Contains(kamoku)) kamokus.Add(kamoku);
                     // WordRead returns 0 on success and -1 when a database save or a section
                     // failed; fields[12] in the message is the Word file name that WordRead
                     // opened.
@@ -411,10 +412,10 @@ namespace CalriTix.UserForms
                         break;
                     }
                 }
-                // kamoku stays empty only when no row was kept, and then AddGridTbl is not called.
-                if (kamoku != "")
+                // kamokus stays empty only when no row was kept, and then AddGridTbl is not called.
+                foreach (string kamokuDone in kamokus)
                 {
-                    int ret = CalriTix.MyClass.ClsDB.AddGridTbl(kamoku);
+                    int ret = CalriTix.MyClass.ClsDB.AddGridTbl(kamokuDone);
                     if (ret != 0)
                     {
                         System.Windows.Forms.MessageBox.Show("DB構築時にエラーが発生しました！");

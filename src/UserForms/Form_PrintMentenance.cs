@@ -813,6 +813,8 @@ namespace CalriTix.UserForms
             try
             {
                 int iRow = e.RowIndex;
+                // Mono enters the row that a deleted print leaves while it removes it; its bound item is gone.
+                if (dataGridView1.Rows[iRow].DataBoundItem == null) return;
                 this.PrintDisp(dataGridView1.Rows[iRow].Cells["Column_ID"].Value.ToString());
                 PrintPreView(dataGridView1.Rows[iRow].Cells["Column_ID"].Value.ToString());
                 this.PrintGrid(dataGridView1.Rows[iRow].Cells["Column_ID"].Value.ToString());
@@ -983,10 +985,10 @@ namespace CalriTix.UserForms
                         String printFileName = dataGridView1.Rows[iTemp].Cells["Column_filename"].Value.ToString();
                         String printDirectoryCode = dataGridView1.Rows[iTemp].Cells["Column_directory_code"].Value.ToString();
                         this.DeleteWord(strKyokaID, strPrintID, printFileName, printDirectoryCode);
-                        // The row count is taken before RemoveAt, so inCount > 1 means a row
-                        // remains to preview.
+                        // The row count is taken before the bound row is deleted, so inCount > 1
+                        // means a row remains to preview.
                         Int32 inCount = dataGridView1.RowCount;
-                        dataGridView1.Rows.RemoveAt(dataGridView1.CurrentRow.Index);
+                        ((DataRowView)dataGridView1.Rows[iTemp].DataBoundItem).Delete();
                         if (inCount > 1)
                         {
                             Int32 Idx = dataGridView1.CurrentRow.Index;

@@ -586,6 +586,14 @@ namespace CalriTix.UserForms
             MondaiDisp(dataGridView1.Rows[rowIndex].Cells[1].Value.ToString());
         }
 
+        // Mono raises MouseClick for a click on a row header but never RowHeaderMouseClick.
+        private void dataGridView1_MouseClick(object sender, MouseEventArgs e)
+        {
+            DataGridView.HitTestInfo hit = dataGridView1.HitTest(e.X, e.Y);
+            if (hit.Type == DataGridViewHitTestType.RowHeader && Type.GetType("Mono.Runtime") != null)
+                dataGridView1_RowHeaderMouseClick_1(sender, new DataGridViewCellMouseEventArgs(-1, hit.RowIndex, e.X, e.Y, e));
+        }
+
         /// <summary>
         /// Searches only the direct children of panelDB, not nested panels. If several controls
         /// match the tag, the last one wins. Returns null when none matches.

@@ -715,7 +715,7 @@ namespace CalriTix.UserForms
                         ClsDB.DeleteQuestion(strID, idMondai, 2);
                         ClsDB.DeleteQuestionList(strID, idMondai, 2);
                         int iRecordCount = dataGridView1.RowCount;
-                        dataGridView1.Rows.RemoveAt(dataGridView1.CurrentRow.Index);
+                        ((System.Data.DataRowView)dataGridView1.Rows[selRow].DataBoundItem).Delete();
                         // After a row is removed, the preview moves to the new current row; when
                         // the last row is removed, it shows a blank image instead.
                         if (iRecordCount > 1)

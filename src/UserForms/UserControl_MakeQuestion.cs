@@ -832,6 +832,7 @@ namespace CalriTix.UserForms
             // colours of every node below the root.
             SetCategryPullDown(e.Node.FullPath);
             SearchNodeClear(treeView_Categories.Nodes[0]);
+            treeView_Categories.SelectedNode = e.Node;
 
         }
         //フルパス名から各コンボボックスを選択

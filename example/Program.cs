@@ -97,9 +97,11 @@ namespace CalriTix.Example
         public static void Main()
         {
             // As Word does, an exception that an add-in's handler lets out is reported and the host keeps running.
-            Application.ThreadException += (s, e) =>
+            System.Threading.ThreadExceptionEventHandler report = (s, e) =>
                 MessageBox.Show((e.Exception is TargetInvocationException ? e.Exception.InnerException : e.Exception).Message, "CalriTix");
+            Application.ThreadException += report;
             Application.Run(new HostWindow());
+            Application.ThreadException -= report;
         }
     }
 }

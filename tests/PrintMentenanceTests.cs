@@ -45,6 +45,13 @@ namespace CalriTix.Tests
         private static void Raise(Control c, string on, EventArgs e) =>
             c.GetType().GetMethod(on, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
 
+        /// <summary>A click on a row's header: Mono's grid raises MouseClick there.</summary>
+        private void ClickRowHeader(int row)
+        {
+            Rectangle header = Prints.GetCellDisplayRectangle(-1, row, false);
+            Raise(Prints, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, header.X + header.Width / 2, header.Y + header.Height / 2, 0));
+        }
+
         private Point RowCentre(DataGridView g, int row)
         {
             Rectangle r = g.GetRowDisplayRectangle(row, false);
@@ -140,10 +147,11 @@ namespace CalriTix.Tests
         }
 
         [Fact]
-        public void RowEnterShowsThePrintWithItsQuestionListAndFirstPage()
+        public void ARowHeaderClickShowsThePrintWithItsQuestionListAndFirstPage()
         {
             Open();
-            Prints.CurrentCell = Prints[2, 1];
+            ClickRowHeader(1);
+            Assert.Equal(1, Prints.CurrentRow.Index);
             Assert.Equal("正負の数小テスト１", C<TextBox>("textBoxTitle").Text);
             Assert.Equal("標準A4縦", C<ComboBox>("comboBoxShoshiki").Text);
             Assert.Equal("タイトル欄", C<ComboBox>("comboBoxMondai").Text);
@@ -280,6 +288,8 @@ namespace CalriTix.Tests
             Assert.Equal(new[] { "16100001.docx", "16100001-Prn-0.png" }, Directory.GetFiles(PrintDir).Select(Path.GetFileName).OrderBy(n => n.Length).ToArray());
             Assert.Equal(new[] { "16100001" }, Column(Prints, 1));
             Assert.Equal(new Size(3, 3), C<PictureBox>("pictureBox1").Image.Size);
+            Assert.Equal("正負の数小テスト１", C<TextBox>("textBoxTitle").Text);
+            Assert.Equal(new[] { "16100001", "16100002" }, Column(List, 0));
 
             Open();
             Assert.Equal(new[] { "16100001" }, Column(Prints, 1));

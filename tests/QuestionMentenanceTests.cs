@@ -253,7 +253,7 @@ namespace CalriTix.Tests
         public void OpenInWordAddsAnUpdatePaneThatSavesTheSectionsBackAndClosesTheDocument()
         {
             Open();
-            grid.CurrentCell = grid[2, 1];
+            ClickRowHeader(1);
             Get<Button>("buttonOpenWord").PerformClick();
 
             Word.Document doc = addIn.Application.ActiveDocument;

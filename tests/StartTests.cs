@@ -77,6 +77,8 @@ namespace CalriTix.Tests
         {
             bool asked = false, saved = false, closed = false;
             int ticks = 0;
+            // The host starts as a program does, with no window of an earlier test left open to keep its loop running.
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Dispose();
             using (var d = new Dialogs())
             using (var user = new Timer { Interval = 100 })
             {

@@ -826,6 +826,14 @@ namespace CalriTix.UserForms
 
         }
 
+        // Mono selects the row of a row header click but leaves the current row, so RowEnter never comes.
+        private void dataGridView1_MouseClick(object sender, MouseEventArgs e)
+        {
+            DataGridView.HitTestInfo hit = dataGridView1.HitTest(e.X, e.Y);
+            if (hit.Type == DataGridViewHitTestType.RowHeader && Type.GetType("Mono.Runtime") != null)
+                dataGridView1.CurrentCell = dataGridView1.Rows[hit.RowIndex].Cells[0];
+        }
+
         /// <summary>
         /// Rebuilds dataGridView2 and idList from the worksheet's question list. Column 0 holds the
         /// question id and column 1 the title. When the data is null, the grid keeps its old rows
@@ -992,6 +1000,9 @@ namespace CalriTix.UserForms
                         if (inCount > 1)
                         {
                             Int32 Idx = dataGridView1.CurrentRow.Index;
+                            // Mono raises no RowEnter for the row that becomes current.
+                            this.PrintDisp(dataGridView1.Rows[Idx].Cells["Column_ID"].Value.ToString());
+                            this.PrintGrid(dataGridView1.Rows[Idx].Cells["Column_ID"].Value.ToString());
                             try
                             {
                                 this.PrintPreView(dataGridView1.Rows[Idx].Cells["Column_ID"].Value.ToString());

@@ -586,12 +586,16 @@ namespace CalriTix.UserForms
             MondaiDisp(dataGridView1.Rows[rowIndex].Cells[1].Value.ToString());
         }
 
-        // Mono raises MouseClick for a click on a row header but never RowHeaderMouseClick.
+        // Mono raises MouseClick for a click on a row header but never RowHeaderMouseClick, and
+        // leaves the current row where it was.
         private void dataGridView1_MouseClick(object sender, MouseEventArgs e)
         {
             DataGridView.HitTestInfo hit = dataGridView1.HitTest(e.X, e.Y);
             if (hit.Type == DataGridViewHitTestType.RowHeader && Type.GetType("Mono.Runtime") != null)
+            {
+                dataGridView1.CurrentCell = dataGridView1.Rows[hit.RowIndex].Cells[0];
                 dataGridView1_RowHeaderMouseClick_1(sender, new DataGridViewCellMouseEventArgs(-1, hit.RowIndex, e.X, e.Y, e));
+            }
         }
 
         /// <summary>

@@ -1000,12 +1000,16 @@ namespace CalriTix.UserForms
                         if (inCount > 1)
                         {
                             Int32 Idx = dataGridView1.CurrentRow.Index;
-                            // Mono raises no RowEnter for the row that becomes current.
-                            this.PrintDisp(dataGridView1.Rows[Idx].Cells["Column_ID"].Value.ToString());
-                            this.PrintGrid(dataGridView1.Rows[Idx].Cells["Column_ID"].Value.ToString());
+                            String nextPrintID = dataGridView1.Rows[Idx].Cells["Column_ID"].Value.ToString();
+                            // Windows shows the row that becomes current from RowEnter; Mono raises none for it.
+                            if (Type.GetType("Mono.Runtime") != null)
+                            {
+                                this.PrintDisp(nextPrintID);
+                                this.PrintGrid(nextPrintID);
+                            }
                             try
                             {
-                                this.PrintPreView(dataGridView1.Rows[Idx].Cells["Column_ID"].Value.ToString());
+                                this.PrintPreView(nextPrintID);
                             }
                             catch
                             {

@@ -138,8 +138,10 @@ namespace CalriTix.Tests
 
                 TestRoot.Sql(Current, "CREATE TRIGGER list_full BEFORE INSERT ON print_list BEGIN SELECT RAISE(ABORT, 'print_list is full'); END");
                 title.Text = "小テスト２";
-                Assert.IsType<FileNotFoundException>(Record.Exception(() => save.PerformClick()));
+                Assert.Null(Record.Exception(() => save.PerformClick()));
                 Assert.Contains(d.Messages, m => m.Contains("print_list is full"));
+                Assert.Equal("プリントの登録に失敗しました！", d.Messages.Last());
+                Assert.Single(Directory.GetFiles(MyPrint + "/宿題"));
                 Assert.Equal("0|0", TestRoot.Sql(Current, "SELECT (SELECT COUNT(*) FROM prints WHERE id = 10200002), (SELECT COUNT(*) FROM print_list WHERE print_id = 10200002)"));
             }
         }

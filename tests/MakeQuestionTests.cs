@@ -156,6 +156,30 @@ namespace CalriTix.Tests
         }
 
         [Fact]
+        public void AFailedQuestionsRowOrSectionXmlIsReportedAsAFailedRegistration()
+        {
+            UserControl_MakeQuestion uc = Filled("一次式の計算");
+            TestRoot.Sql(Db("Current"), "CREATE TRIGGER questions_full BEFORE INSERT ON questions BEGIN SELECT RAISE(ABORT, 'questions is full'); END");
+            using (var d = new Dialogs())
+            {
+                Find<Button>(uc, "button_DBSave").PerformClick();
+                Assert.Contains(d.Messages, m => m.Contains("questions is full"));
+                Assert.Equal("問題の登録に失敗しました！", d.Messages.Last());
+            }
+            Assert.False(File.Exists(Store + "10200001-Que.xml"));
+
+            // the first section's XML can't be written: a folder stands at its path
+            TestRoot.Sql(Db("Current"), "DROP TRIGGER questions_full");
+            Directory.CreateDirectory(Store + "10200001-Que.xml");
+            using (var d = new Dialogs())
+            {
+                Find<Button>(uc, "button_DBSave").PerformClick();
+                Assert.Contains(d.Messages, m => m.Contains("10200001-Que.xml"));
+                Assert.Equal("問題の登録に失敗しました！", d.Messages.Last());
+            }
+        }
+
+        [Fact]
         public void AMissingGradeOrRyoikiIsRefusedBeforeAnythingIsWritten()
         {
             UserControl_MakeQuestion math = Open("問題文");

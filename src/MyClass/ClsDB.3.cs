@@ -472,9 +472,10 @@ namespace CalriTix.MyClass
                             dtPropv = ds3.Tables["Propertyv"];
 
                             // K1015 is always listed right after modified and is given strSort, so
-                            // it holds the sort number. GridTbl has only the K columns created
-                            // from property_types, so this insert needs a property type with id
-                            // 1015.
+                            // it holds the sort number; a stored 1015 value is left out of the
+                            // loops below so the column is named once. GridTbl has only the K
+                            // columns created from property_types, so this insert needs a
+                            // property type with id 1015.
                             string deleteTbl2 = "INSERT INTO GridTbl (id, title, category_code, my_flg, filename, created, modified, K1015";
                             //Gridテーブルの属性の数を数えカラム名を付ける
                             int propvRows = dtPropv.Rows.Count;
@@ -488,7 +489,7 @@ namespace CalriTix.MyClass
                                 strkomoku = "K" + dtPropv.Rows[i]["type_id"].ToString();
                                 // Property values whose type has no column in GridTbl are dropped
                                 // from the row rather than failing the insert.
-                                if (IsKomokuExistGridtbl(kyokaID, strkomoku) == true)
+                                if (strkomoku != "K1015" && IsKomokuExistGridtbl(kyokaID, strkomoku) == true)
                                 {
                                     deleteTbl2 = deleteTbl2 + ", " + strkomoku ;
                                 }
@@ -521,7 +522,7 @@ namespace CalriTix.MyClass
                             deleteTbl2 += ",'" + strSort + "'";
                             for (int j = 0; j < propvRows; j++)
                             {
-                                if (IsKomokuExistGridtbl(kyokaID, "K" + dtPropv.Rows[j]["type_id"].ToString()) == true)
+                                if (dtPropv.Rows[j]["type_id"].ToString() != "1015" && IsKomokuExistGridtbl(kyokaID, "K" + dtPropv.Rows[j]["type_id"].ToString()) == true)
                                 {
                                     deleteTbl2 += ",'" + dtPropv.Rows[j]["value"].ToString().Replace("'", "''") + "'";
                                 }
@@ -607,7 +608,7 @@ namespace CalriTix.MyClass
                         try
                         {
                             //テーブル削除
-                            String strSql = "DELETE FROM GridTbl WHERE id = @ID";
+                            String strSql = "DELETE FROM GridTbl WHERE id = @ID OR id IN (SELECT id FROM questions WHERE uppdate = 1)";
                             SqlCeCommand cmdDel = new SqlCeCommand(strSql, con1);
                             cmdDel.Parameters.Add(new SqlCeParameter("@ID", strQuestionID));
                             cmdDel.ExecuteNonQuery();
@@ -687,7 +688,7 @@ namespace CalriTix.MyClass
                             for (int i = 0; i < propvRows; i++)
                             {
                                 strkomoku = "K" + dtPropv.Rows[i]["type_id"].ToString();
-                                if (IsKomokuExistGridtbl(kyokaID, strkomoku) == true)
+                                if (strkomoku != "K1015" && IsKomokuExistGridtbl(kyokaID, strkomoku) == true)
                                 {
                                     deleteTbl2 = deleteTbl2 + ", " + strkomoku;
                                 }
@@ -712,7 +713,7 @@ namespace CalriTix.MyClass
                             deleteTbl2 += ",'" + strSort + "'";
                             for (int j = 0; j < propvRows; j++)
                             {
-                                if (IsKomokuExistGridtbl(kyokaID, "K" + dtPropv.Rows[j]["type_id"].ToString()) == true)
+                                if (dtPropv.Rows[j]["type_id"].ToString() != "1015" && IsKomokuExistGridtbl(kyokaID, "K" + dtPropv.Rows[j]["type_id"].ToString()) == true)
                                 {
                                     deleteTbl2 += ",'" + dtPropv.Rows[j]["value"].ToString().Replace("'", "''") + "'";
                                 }
@@ -742,11 +743,11 @@ namespace CalriTix.MyClass
                                 try
                                 {
                                     conG.Open();
-                                    // The uppdate flag is cleared only for strQuestionID, not for
-                                    // each flagged row q.
+                                    // The uppdate flag is cleared for each flagged row q once its
+                                    // grid row is written.
                                     deleteTbl2 = "UPDATE questions SET uppdate = Null WHERE id = @ID";
                                     SqlCeCommand cmd = new SqlCeCommand(deleteTbl2, conG);
-                                    cmd.Parameters.Add(new SqlCeParameter("@ID", strQuestionID));
+                                    cmd.Parameters.Add(new SqlCeParameter("@ID", strQueID));
                                     cmd.ExecuteNonQuery();
                                 }
                                 catch (SqlCeException ex)

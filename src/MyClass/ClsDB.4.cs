@@ -80,10 +80,9 @@ namespace CalriTix.MyClass
                         }
                         //Grid初期表示だけ、新規登録した画面を見せるため、追加
                         DateTime dt1 = System.DateTime.Now;
-                        // ToString with a custom format uses the current culture's date separator
-                        // in place of "/", so the literal reaching CONVERT depends on the
-                        // machine's regional settings.
-                        string strDate1 = dt1.ToString("yyyy/MM/dd");
+                        // The invariant culture keeps the Gregorian year and the "/" separator,
+                        // whatever the machine's regional settings.
+                        string strDate1 = dt1.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
 
                         // The date is spliced into the SQL text as a literal, not passed as a
                         // parameter. With style 102 and a yyyy/MM/dd string, only rows modified

@@ -701,13 +701,10 @@ namespace CalriTix.MyClass
                     }
                 }
             }
-            // When the query returns no rows, every name is treated as existing and true is
-            // returned without checking the columns. When the query fails, dt stays null and the
-            // result is false.
-            if (dt != null && dt.Rows.Count == 0)
-            { return true; }
+            // The query returns no rows, only the columns, which are checked by name. When the
+            // query fails, dt stays null and the result is false.
             //項目名のチェック
-            if (dt != null && dt.Rows.Count > 0)
+            if (dt != null)
             {
                 // The loop does not stop at the first match. Checking the remaining columns does
                 // not change the result.
@@ -837,7 +834,7 @@ namespace CalriTix.MyClass
                             for (int no = 0; no < count1; no++)
                             {
                                 komoku = "K" + dtPvalue.Rows[no]["type_id"].ToString();
-                                if (IsKomokuExistGridtbl(kyokaID, komoku))
+                                if (komoku != "K1015" && IsKomokuExistGridtbl(kyokaID, komoku))
                                 {
                                     strsql = strsql + ", " + komoku;
                                 }
@@ -882,7 +879,7 @@ namespace CalriTix.MyClass
                                 for (int no = 0; no < count1; no++)
                                 {
                                     komoku = "K" + dtPvalue.Rows[no]["type_id"].ToString();
-                                    if (IsKomokuExistGridtbl(kyokaID, komoku))
+                                    if (komoku != "K1015" && IsKomokuExistGridtbl(kyokaID, komoku))
                                     {
                                         strsql = strsql + ",@V" + no.ToString();
                                         insParam.Add(new SqlCeParameter("@V" + no.ToString(), dtPvalue.Rows[no]["value"].ToString()));

@@ -251,8 +251,9 @@ namespace CalriTix.MyClass
                         adapter.Update(ds, "Text");
                         table.AcceptChanges();
                     }
-                    catch
+                    catch (Exception e)
                     {
+                        MessageBox.Show(e.Message);
                     }
                 }
                 catch (SqlCeException e)
@@ -302,8 +303,9 @@ namespace CalriTix.MyClass
                         adapter.Update(ds, "Text");
                         table.AcceptChanges();
                     }
-                    catch
+                    catch (Exception e)
                     {
+                        MessageBox.Show(e.Message);
                     }
                 }
                 catch (SqlCeException e)
@@ -356,8 +358,9 @@ namespace CalriTix.MyClass
                         adapter.Update(ds, "Text");
                         table.AcceptChanges();
                     }
-                    catch
+                    catch (Exception e)
                     {
+                        MessageBox.Show(e.Message);
                     }
                 }
                 catch (SqlCeException e)
@@ -414,8 +417,9 @@ namespace CalriTix.MyClass
                         adapter.Update(ds, "Text");
                         table.AcceptChanges();
                     }
-                    catch
+                    catch (Exception e)
                     {
+                        MessageBox.Show(e.Message);
                     }
                 }
                 catch (SqlCeException e)
@@ -468,8 +472,9 @@ namespace CalriTix.MyClass
                         adapter.Update(ds, "Text");
                         table.AcceptChanges();
                     }
-                    catch
+                    catch (Exception e)
                     {
+                        MessageBox.Show(e.Message);
                     }
                 }
                 catch (SqlCeException e)
@@ -544,13 +549,13 @@ namespace CalriTix.MyClass
                             com3.ExecuteNonQuery();
 
                             // The document and thumbnail copy happens after the database changes.
-                            // CopyWordPing throws IO exceptions, not SqlCeException, so a missing
-                            // file ends the whole loop and skips any remaining names.
+                            // A missing file is shown like a database error, and the loop goes on
+                            // with the remaining names.
                             CopyWordPing(strPath, "names");
                             
 
                         }
-                        catch (SqlCeException e)
+                        catch (Exception e)
                         {
                             MessageBox.Show(e.Message);
                         }
@@ -649,7 +654,7 @@ namespace CalriTix.MyClass
                             com2.ExecuteNonQuery();
                             CopyWordPing(strPath, "templates");
                         }
-                        catch (SqlCeException e)
+                        catch (Exception e)
                         {
                             MessageBox.Show(e.Message);
                         }

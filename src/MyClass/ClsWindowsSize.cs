@@ -132,10 +132,10 @@ namespace CalriTix.MyClass
                     }
                     {
                         string retStr = (string)command.ExecuteScalar();
-                        // The stored text must hold a whole number. int.Parse throws on anything
-                        // else, and only SqlCeException is caught here, so other exceptions reach
-                        // the caller.
-                        retval = int.Parse(retStr);
+                        // A name with no stored row gives 0. Otherwise the stored text must hold a
+                        // whole number: Convert.ToInt32 throws on anything else, and only
+                        // SqlCeException is caught here, so other exceptions reach the caller.
+                        retval = Convert.ToInt32(retStr);
                     }
 
                 }
@@ -340,7 +340,7 @@ namespace CalriTix.MyClass
         public static void FontSizeChange2(Control contl, float fsize)
         {
             // 親の型名を取得
-            string p = contl.Parent.GetType().ToString();
+            string p = contl.Parent.GetType().Name;
             // リフレクションで型名を取得
             string r = contl.GetType().ToString();
 

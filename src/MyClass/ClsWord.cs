@@ -281,12 +281,13 @@ namespace CalriTix.MyClass
             using (System.IO.MemoryStream mStream = new System.IO.MemoryStream())
             {
                 // The frame is encoded to PNG in memory and then read back through GDI+, which
-                // turns the WPF bitmap into a System.Drawing.Bitmap.
+                // turns the WPF bitmap into a System.Drawing.Bitmap. That one is copied, since
+                // GDI+ needs its stream open for as long as it lives.
                 bitmapEncoder.Save(mStream);
                 // The stream is rewound to 0 so the Bitmap constructor reads from the start of the
                 // PNG data rather than from the end.
                 mStream.Position = 0;
-                bitmap = new Bitmap(mStream);
+                using (Bitmap read = new Bitmap(mStream)) bitmap = new Bitmap(read);
             }
 
             return bitmap;
@@ -691,6 +692,7 @@ namespace CalriTix.MyClass
                     {
                         DeletePrintData(strKyokaID, printID);
                         result = -1;
+                        return result;
                     }
                     //Wordファイルの作成
                     string strWPath = Globals.ThisAddIn.Application.ActiveDocument.Name;
@@ -1125,6 +1127,7 @@ namespace CalriTix.MyClass
                     DeleteQuestionData(strKyokaID, strMondaiID);
                     MessageBox.Show(er.Message);
                     result = -1;
+                    return result;
                 }
                 finally
                 {
@@ -1136,8 +1139,7 @@ namespace CalriTix.MyClass
             //単一辞書への反映
             if (strKyokaID != "")
             {
-                // This runs even when the insert above failed and result is already -1. A failure
-                // here returns -1 before any file is saved.
+                // A failure here returns -1 before any file is saved.
                 iRet2 = ClsDB.UppdateGridTbl( strKyokaID, strMondaiID, 1);
                 if (iRet2 != 0)
                 {
@@ -1344,8 +1346,8 @@ namespace CalriTix.MyClass
                 // After trimming, the wanted section is always Sections[1].
                 string strXml = wDoc.Sections[1].Range.WordOpenXML;
 
-                // The file is overwritten. Any failure from opening onward is swallowed, so no XML
-                // is written and the copy may be left behind.
+                // The file is overwritten. A failure from opening onward goes to the caller, which
+                // reports it for the section; the copy may be left behind.
                 System.IO.StreamWriter writer = new System.IO.StreamWriter(outPath, false);
                 writer.Write(strXml);
                 writer.Close();
@@ -1362,7 +1364,10 @@ namespace CalriTix.MyClass
                 catch { }   
                 
             }
-            catch { }
+            catch
+            {
+                throw;
+            }
         }
 
         // アクティブなセクションに最後に表示されていた問題文の何行目に入力位置があるかを調べます
@@ -1379,8 +1384,8 @@ namespace CalriTix.MyClass
             int iParagraph = wdoc.Sections[1].Range.Paragraphs.Count;
             // Selecting the paragraph moves the user's selection as a side effect.
             wdoc.Sections[1].Range.Paragraphs[iParagraph].Range.Select();
-            float fLogicalY = (float)wdoc.Application.Selection.Information[IoCmP.WdInformation.wdVerticalPositionRelativeToPage];
-            float fPage = (float)wdoc.Application.Selection.Information[IoCmP.WdInformation.wdActiveEndAdjustedPageNumber];
+            float fLogicalY = Convert.ToSingle(wdoc.Application.Selection.Information[IoCmP.WdInformation.wdVerticalPositionRelativeToPage]);
+            float fPage = Convert.ToSingle(wdoc.Application.Selection.Information[IoCmP.WdInformation.wdActiveEndAdjustedPageNumber]);
 
             float fLinesPage = (float)wdoc.PageSetup.LinesPage;
             float fPageHeight = (float)wdoc.PageSetup.PageHeight;
@@ -1398,11 +1403,11 @@ namespace CalriTix.MyClass
             double fLogicalV = ToHalfAdjust((fLogicalY - fTopMargin) / fPitch, 0);
 
             lastLine = (int)fLogicalV;
-            // On later pages, page × LinesPage is added. With 36 lines on page 2 this adds 72,
-            // which counts the current page as well.
+            // On later pages, the lines of the pages before it are added. With 36 lines on page 2
+            // this adds 36.
             if (fPage > 1)
             {
-                lastLine = lastLine + ((int)fPage * (int)fLinesPage);
+                lastLine = lastLine + (((int)fPage - 1) * (int)fLinesPage);
             }
             return lastLine;
         }

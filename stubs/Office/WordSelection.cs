@@ -114,7 +114,7 @@ namespace Microsoft.Office.Interop.Word
                         case WdInformation.wdVerticalPositionRelativeToPage:
                             return ps.TopMargin + (ParagraphIndex(sel.start) % lines) * ps.LinePitch;
                         case WdInformation.wdActiveEndAdjustedPageNumber:
-                            return (float)(ParagraphIndex(sel.end) / lines + 1);
+                            return ParagraphIndex(sel.end) / lines + 1;   // an int, as Word gives it
                         default:
                             throw new NotSupportedException("Information " + Type + " is not kept by the Word stand-in.");
                     }

@@ -136,6 +136,20 @@ namespace CalriTix.Tests
             Assert.True(File.Exists(store + "/MATH_マイプリント/授業用/a.docx"));
         }
 
+        // The image collection found in the given folder (no system CD needed) is moved into the target; the rest stays.
+        [Fact]
+        public void ALocalImageCollectionIsMovedAloneAsFromTheCd()
+        {
+            WriteFile(store + "/MATH_画像集/図1.png", "img");
+            WriteFile(store + "/MATH_問題/MyData/00000/10200001-Que.xml", "mine");
+            Form_Settings form = Open();
+            MethodInfo copy = typeof(Form_Settings).GetMethod("CopyGazouData", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal("", copy.Invoke(form, new object[] { store, backup }));
+            Assert.Equal(new[] { backup + "/図1.png" }, Directory.GetFiles(backup, "*", SearchOption.AllDirectories));
+            Assert.False(File.Exists(store + "/MATH_画像集/図1.png"));
+            Assert.True(File.Exists(store + "/MATH_問題/MyData/00000/10200001-Que.xml"));
+        }
+
         [Fact]
         public void ImportAddsAnotherUsersBackupAfterTheCurrentUsersIds()
         {

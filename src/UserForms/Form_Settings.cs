@@ -111,11 +111,11 @@ namespace CalriTix.UserForms
                 progressBar1.Visible = true;
                 // When the images are found locally they are moved: the source is deleted only
                 // after a copy with no errors.
-                CopyDirectory(fromPath + @"\", toFolder2 + @"\", true);
+                CopyDirectory(strRoot + @"\", toFolder2 + @"\", true);
                 if (!Err_F)
                 {
                     //フォルダ削除
-                    DeleteDirectory(fromPath);
+                    DeleteDirectory(strRoot);
                 }
                 progressBar1.Visible = false;
             }

@@ -501,9 +501,11 @@ namespace CalriTix.UserForms
                         cm3.Dispose();
 
                     }
-                    catch (SqlCeException ex)
+                    catch (SqlCeException)
                     {
-                        MessageBox.Show(ex.Message);
+                        // The caller shows the error and stops the import, so that no half-shifted
+                        // ids are added.
+                        throw;
                     }
                     finally
                     {
@@ -557,9 +559,10 @@ namespace CalriTix.UserForms
 
 
                         }
-                        catch (SqlCeException ex)
+                        catch (SqlCeException)
                         {
-                            MessageBox.Show(ex.Message);
+                            // As in DBIDHenkou: the caller shows the error and stops the import.
+                            throw;
                         }
                         finally
                         {

@@ -282,8 +282,9 @@ namespace CalriTix.UserForms
                         dt.Rows[intR]["id"] = newid.ToString();
                     }
 
-                    // Any error during the write-back is swallowed without a message. In that case
-                    // some rows may already hold their new ids and others not.
+                    // An error during the write-back, after which some rows may already hold their
+                    // new ids and others not, goes on to the caller, which reports it and stops the
+                    // import before any of these rows are added.
                     try
                     {
                         new SqlCeCommandBuilder(sda);
@@ -292,12 +293,13 @@ namespace CalriTix.UserForms
                     }
                     catch
                     {
+                        throw;
                     }
 
                 }
-                catch (SqlCeException e)
+                catch (SqlCeException)
                 {
-                    MessageBox.Show(e.Message);
+                    throw;
                 }
                 finally
                 {

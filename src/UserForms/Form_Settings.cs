@@ -700,8 +700,8 @@ namespace CalriTix.UserForms
 
         /// <summary>
         /// Reads the backed-up Repository.sdf under kyokaRoot\kyokaId and merges each of its five
-        /// tables into the live subject database. Always returns 0 as shown, so the caller's
-        /// failure branch depends on this value alone.
+        /// tables into the live subject database. Returns 0; a table that fails to merge throws
+        /// to the caller instead.
         /// </summary>
         private int DBFukkyu(string kyokaId, string kyokaRoot)
         {
@@ -776,7 +776,9 @@ namespace CalriTix.UserForms
         /// <summary>
         /// Adds backed-up question rows to the live questions table, skipping any id that already
         /// exists, so running a restore twice does not duplicate records. ItemArray copies values
-        /// by position, so both tables need the same column order.
+        /// by position, so both tables need the same column order. A failure to open, read or
+        /// save goes on to the caller, as in the other AddInstall*2 methods, so that an import or
+        /// restore that saved nothing is not reported done.
         /// </summary>
         private void AddInstallMondai2(string strConn, DataTable dtbl1)
         {
@@ -828,11 +830,12 @@ namespace CalriTix.UserForms
                     }
                     catch
                     {
+                        throw;
                     }
                 }
-                catch (SqlCeException exp)
+                catch (SqlCeException)
                 {
-                    MessageBox.Show(exp.Message);
+                    throw;
                 }
                 finally
                 {
@@ -892,11 +895,12 @@ namespace CalriTix.UserForms
                     }
                     catch
                     {
+                        throw;
                     }
                 }
-                catch (SqlCeException exp)
+                catch (SqlCeException)
                 {
-                    MessageBox.Show(exp.Message);
+                    throw;
                 }
                 finally
                 {
@@ -955,11 +959,12 @@ namespace CalriTix.UserForms
                     }
                     catch
                     {
+                        throw;
                     }
                 }
-                catch (SqlCeException exp)
+                catch (SqlCeException)
                 {
-                    MessageBox.Show(exp.Message);
+                    throw;
                 }
                 finally
                 {
@@ -1016,11 +1021,12 @@ namespace CalriTix.UserForms
                     }
                     catch
                     {
+                        throw;
                     }
                 }
-                catch (SqlCeException exp)
+                catch (SqlCeException)
                 {
-                    MessageBox.Show(exp.Message);
+                    throw;
                 }
                 finally
                 {
@@ -1078,11 +1084,12 @@ namespace CalriTix.UserForms
                     }
                     catch
                     {
+                        throw;
                     }
                 }
-                catch (SqlCeException exp)
+                catch (SqlCeException)
                 {
-                    MessageBox.Show(exp.Message);
+                    throw;
                 }
                 finally
                 {

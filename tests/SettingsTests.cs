@@ -156,11 +156,9 @@ namespace CalriTix.Tests
             string sciDb = TestRoot.JH + "/SCIENCE/U001/Repository.sdf";
             AddOwn(userDb, 10200001, "mine");
             WriteFile(store + "/MATH_問題/MyData/00000/10200001-Que.xml", "mine");
-            Directory.CreateDirectory(backup);
             Form_Settings form = Open();
-            BackUp(form);
-            // The backup becomes another user's: U002, with a template of their own and a science question.
-            foreach (string dir in new[] { "/DATA/", "/DB/MATH/", "/DB/SCIENCE/" }) Directory.Move(backup + dir + "U001", backup + dir + "U002");
+            // The backup becomes another user's, with a template of their own and a science question.
+            BackUpAsAnotherUser(form);
             TestRoot.Sql(backup + "/DB/MATH/U002/Repository.sdf", "INSERT INTO templates (id, title, path, sort) VALUES (1003, 'U2書式', '{root}\\SysavelJH\\MATH\\templates\\U2書式.docx', 3)");
             WriteFile(backup + "/DB/MATH/U002/templates/U2書式.docx", "t");
             AddOwn(backup + "/DB/SCIENCE/U002/Repository.sdf", 10200001, "sci");
@@ -178,6 +176,33 @@ namespace CalriTix.Tests
             Assert.True(File.Exists(TestRoot.JH + "/MATH/templates/U2書式.docx"));
             Assert.Equal("sci", TestRoot.Sql(sciDb, "SELECT title FROM questions WHERE id = 10200001"));
             Assert.Equal("sci", TestRoot.Sql(TestRoot.JH + "/SCIENCE/Current/Repository.sdf", "SELECT title FROM questions WHERE id = 10200001"));
+        }
+
+        // The user's backup, made another user's: U002.
+        private void BackUpAsAnotherUser(Form_Settings form)
+        {
+            Directory.CreateDirectory(backup);
+            BackUp(form);
+            foreach (string dir in new[] { "/DATA/", "/DB/MATH/", "/DB/SCIENCE/" }) Directory.Move(backup + dir + "U001", backup + dir + "U002");
+        }
+
+        // The other user's template has the id and title of one of the user's own, but another folder.
+        [Fact]
+        public void ImportAddsATemplateOfTheSameIdAndTitleFromAnotherFolderUnderTitleMinus2()
+        {
+            TestRoot.Sql(userDb, "INSERT INTO templates (id, title, path, sort) VALUES (1003, '自作', '{root}\\SysavelJH\\MATH\\templates\\自作.docx', 3)");
+            WriteFile(TestRoot.JH + "/MATH/U001/templates/自作.docx", "mine");
+            Form_Settings form = Open();
+            BackUpAsAnotherUser(form);
+            TestRoot.Sql(backup + "/DB/MATH/U002/Repository.sdf", "UPDATE templates SET path = '{root}\\SysavelJH\\MATH\\U002\\自作.docx' WHERE id = 1003");
+            WriteFile(backup + "/DB/MATH/U002/templates/自作.docx", "t");
+
+            using (var d = new Dialogs { OnForm = Pick(form, backup) })
+            {
+                Click(form, "buttonInport");
+                Assert.Equal("インポート完了しました！", d.Messages.Last());
+            }
+            Assert.Equal("1003|自作;1004|自作-2", TestRoot.Sql(userDb, "SELECT id, title FROM templates WHERE id > 1002 ORDER BY id"));
         }
 
         [Fact]

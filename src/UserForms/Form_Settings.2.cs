@@ -710,8 +710,8 @@ namespace CalriTix.UserForms
                     if (strid == strid2)
                     {
                         // A row is added only when no existing row has the same ID, or when a row
-                        // with the same ID has a different title. Rows with the same ID and the
-                        // same title are not inserted.
+                        // with the same ID has a different title or path. Rows with the same ID,
+                        // title and path are not inserted.
                         sameid = 1;
                         //タイトル・パスが同じならスキップ
                         if (strTitle == strTitle2)
@@ -719,11 +719,13 @@ namespace CalriTix.UserForms
                             //違うパスならば、フォルダーが違うのでタイトルに
                             if (strPath != strPath2)
                             {
-                                // The title only gets the "-2" suffix and the counters are raised
-                                // here; no insert happens in this branch.
+                                // The title gets the "-2" suffix, and the row is added under it
+                                // with its files.
                                 strTitle = strTitle + "-2";
                                 maxid++;
                                 maxsort++;
+                                TemplateNameADD(outConn, maxid, strTitle, strPath, maxsort, sw);
+                                CopyNameWordPng(copyPath, strPath, strKyokaId, sw);
                             }
                         }
                         else

@@ -246,6 +246,17 @@ namespace CalriTix.Tests
             Assert.Equal("1/300-Que.xml", File.ReadAllText(root + "/2012/01/12300-Que.xml"));
         }
 
+        // Word取り込み (a hidden button) writes each section of the document beside it, the last one too.
+        [Fact]
+        public void WordExportWritesEverySectionAsXml()
+        {
+            string doc = Path.Combine(Work(), "M_2016_S01_004.docx");
+            File.Copy(Data + "/M_2016_S01_004.docx", doc);
+            typeof(Form_KanriMenu).GetMethod("GetWord", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { doc });
+            Assert.Contains("正負の数の乗法（問題）", File.ReadAllText(work + "/M_2016_S01_004-Mon.xml"));
+            Assert.Contains("正負の数の乗法（解答）", File.ReadAllText(work + "/M_2016_S01_004-AnR.xml"));
+        }
+
         [Fact]
         public void DbClearEmptiesTheFixedDatabase()
         {

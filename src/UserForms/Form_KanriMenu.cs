@@ -86,7 +86,7 @@ namespace CalriTix.UserForms
                 ref missing, ref missing, ref missing, ref missing,
                 ref missing);
             doc.Activate();
-            for (int i = 1; i < doc.Sections.Count; i++)
+            for (int i = 1; i <= doc.Sections.Count; i++)
             {
                 try
                 {

@@ -552,6 +552,8 @@ namespace CalriTix.UserForms
                 if (rtn != 0)
                 {
                     System.Windows.Forms.MessageBox.Show("問題　" + wordfile + "　でDB登録エラーが発生しました！");
+                    object farg4 = Microsoft.Office.Interop.Word.WdSaveOptions.wdDoNotSaveChanges;
+                    ((Microsoft.Office.Interop.Word._Document)hDoc).Close(ref farg4, ref MISSING, ref MISSING);
                     return -1;
                 }
                 rtn = CalriTix.MyClass.ClsDB.ExcelPropertySave(kamoku, iryoID, fields);
@@ -918,6 +920,10 @@ namespace CalriTix.UserForms
             {
                 System.Windows.Forms.MessageBox.Show(x.Message);
             }
+            finally
+            {
+                csvrd.Close();
+            }
             this.BringToFront();
             
         }
@@ -1102,6 +1108,10 @@ namespace CalriTix.UserForms
                 System.Windows.Forms.MessageBox.Show(x.Message);
                 rtn = -1;
             }
+            finally
+            {
+                csvrd.Close();
+            }
             return rtn;
         }
 
@@ -1260,6 +1270,10 @@ namespace CalriTix.UserForms
             catch (Exception x)
             {
                 System.Windows.Forms.MessageBox.Show(x.Message);
+            }
+            finally
+            {
+                csvrd.Close();
             }
             this.BringToFront();
         }
@@ -1796,9 +1810,9 @@ namespace CalriTix.UserForms
                         ctfile = "D:\\renlabex\\中学校Net対応ソース\\入力マクロ\\理科カテゴリ変更.TXT";
                         所属教科 = "SCIENCE";
                     }
-                    // If the file cannot be read, ReadCategoryFile shows a message and leaves
-                    // maxAry as it was (0 on the first run), so no row matches and only the
-                    // SCIENCE renumbering below can change data.
+                    // If the file cannot be read, ReadCategoryFile shows a message and sets
+                    // maxAry to 0, so no row matches and only the SCIENCE renumbering below can
+                    // change data.
                     ReadCategoryFile(ctfile);
                     for (int i = 0; i < dtcnt; i++)
                     {
@@ -1922,8 +1936,8 @@ namespace CalriTix.UserForms
         string[,] aryCategory = new string [100,4];
        
         /// <summary>
-        /// Number of rows ReadCategoryFile stored on its last successful read; GetCategory searches
-        /// only below it.
+        /// Number of rows ReadCategoryFile stored on its last read, 0 if that failed; GetCategory
+        /// searches only below it.
         /// </summary>
         int maxAry = 0;
         /// <summary>
@@ -1952,12 +1966,15 @@ namespace CalriTix.UserForms
         /// <param name="strFileName"></param>
         private void ReadCategoryFile(string strFileName)
         {
+            // A file that cannot be read leaves no mapping, not that of an earlier file.
+            maxAry = 0;
+            System.IO.StreamReader processedFile = null;
             try
             {
                 // Lines are read as Shift_JIS (code page 932) and split on |.
                 // Reading stops at the first empty line, so anything after a blank line is
                 // ignored.
-                System.IO.StreamReader processedFile = new System.IO.StreamReader(strFileName, System.Text.Encoding.GetEncoding(932));
+                processedFile = new System.IO.StreamReader(strFileName, System.Text.Encoding.GetEncoding(932));
                 string readLine;
                 String[] pString = null;
                 int k = 0;
@@ -1969,9 +1986,9 @@ namespace CalriTix.UserForms
                     }
                     pString = readLine.Split('|');
                     aryCategory[k, 0] = pString[0];
-                    // Column 1 is required: a line without a | throws, the catch shows the message
-                    // and maxAry keeps its old value. A 101st line throws the same way because the
-                    // array has 100 rows.
+                    // Column 1 is required: a line without a | throws, the catch closes the file,
+                    // shows the message and maxAry stays 0. A 101st line throws the same way
+                    // because the array has 100 rows.
                     aryCategory[k, 1] = pString[1];
                     // Missing third and fourth columns are stored as empty strings, so
                     // ChangeCategory always has a string to write.
@@ -1998,6 +2015,7 @@ namespace CalriTix.UserForms
             }
             catch
             {
+                if (processedFile != null) processedFile.Close();
                 System.Windows.Forms.MessageBox.Show("カテゴリ変換ファイルが読めません！");
             }
         }

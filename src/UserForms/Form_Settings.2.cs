@@ -191,6 +191,8 @@ namespace CalriTix.UserForms
                     }
                     catch
                     {
+                        // Shown by the catch below.
+                        throw;
                     }
                 }
                 catch (SqlCeException ex)

@@ -758,11 +758,15 @@ namespace CalriTix.UserForms
 
         private void ReadCategoryFile(string strFileName)
         {
+            // A file that cannot be read leaves no mapping, not that of an earlier file (the
+            // other subject's, when both are converted).
+            maxAry = 0;
+            StreamReader objReader = null;
             try
             {
                 // Encoding.Default is the system ANSI code page, so the category file is expected
                 // in that encoding and not in UTF-8.
-                StreamReader objReader = new StreamReader(strFileName, System.Text.Encoding.Default);
+                objReader = new StreamReader(strFileName, System.Text.Encoding.Default);
                 string mojiretu;
                 string[] buf;
                 int rIndex = 0;
@@ -770,9 +774,9 @@ namespace CalriTix.UserForms
                 {
                     // Reading stops at the first empty line, so any lines after a blank line are
                     // ignored. buf[1] requires at least one '|' on each line, otherwise
-                    // IndexOutOfRangeException occurs. The catch then shows the message, but the
-                    // rows read up to that point stay filled in while maxAry keeps its earlier
-                    // value.
+                    // IndexOutOfRangeException occurs. The catch then closes the file and shows
+                    // the message; the rows read up to that point stay filled in, but maxAry
+                    // stays 0.
                     if (mojiretu.Length < 1) break;
                     buf = mojiretu.Split('|');
                     aryCategory[rIndex, 0] = buf[0];
@@ -802,6 +806,7 @@ namespace CalriTix.UserForms
             }
             catch
             {
+                if (objReader != null) objReader.Close();
                 MessageBox.Show("カテゴリ変換ファイルが読めません！");
             }
         }

@@ -78,6 +78,11 @@ namespace CalriTix.UserForms
             int ret_code = SavePrint();
             Globals.ThisAddIn.NotAutosave_F = false;
             Cursor.Current = Cursors.Default;
+            if (ret_code == -9)
+            {
+                //退避できなかった時は、戻すものがない
+                goto Exit;
+            }
             if (ret_code == 0)
             {
                 //Saveが成功
@@ -103,7 +108,7 @@ namespace CalriTix.UserForms
                 try
                 {
                     string root_folder = MyClass.ClsDB.GetSysavelRoot();
-                    string filepass1 = root_folder + "\\SysavelJH\\" + m_strKyokaID + "\\Repository.sdf";
+                    string filepass1 = root_folder + "\\SysavelJH\\" + m_strKyokaID + "\\Current\\Repository.sdf";
                     string bakfolder = MyClass.ClsDB.GetSettings("TempFolder") + "\\BACK\\" + m_strKyokaID;
                     string filepass2 = bakfolder + "\\Repository.sdf";
                     System.IO.File.Copy(filepass2, filepass1, true);
@@ -238,7 +243,7 @@ namespace CalriTix.UserForms
             if (strKyokaID == "SCIENCE")
             {
                 string nC = Globals.ThisAddIn.formPrintMnt.GetName_C();
-                nCID = MyClass.ClsDB.GetPNamesID(strKyokaID, nC, 1);
+                nCID = MyClass.ClsDB.GetPNamesID(strKyokaID, nC, 1) ?? "1000";
             }
             else
             {
@@ -251,7 +256,7 @@ namespace CalriTix.UserForms
             try
             {
                 string root_folder2 = MyClass.ClsDB.GetSysavelRoot();
-                string filepass1 = root_folder2 + "\\SysavelJH\\" + strKyokaID + "\\Repository.sdf";
+                string filepass1 = root_folder2 + "\\SysavelJH\\" + strKyokaID + "\\Current\\Repository.sdf";
                 string bakfolder = MyClass.ClsDB.GetSettings("TempFolder") + "\\BACK\\" + strKyokaID;
                 string filepass2 = bakfolder + "\\Repository.sdf";
                 if (!System.IO.Directory.Exists(bakfolder))
@@ -311,7 +316,8 @@ namespace CalriTix.UserForms
                     //3 Print_Itemsに登録する
                     if (this.SavePrintList(piece_dic, strKyokaID, printID) != 0)
                     {
-                        ret_code = -1;
+                        // 文書と画像は触らずに、データベースを戻させる
+                        return -1;
                     }
 
                     string f_root = MyClass.ClsDB.GetPathNameNew(strKyokaID, "print", false);
@@ -356,7 +362,7 @@ namespace CalriTix.UserForms
                     }
                     MyClass.ClsWord.CreatePreview(f_name, s_folder, prnpicname);
                 }
-                catch (System.Data.SqlServerCe.SqlCeException e)
+                catch (System.Exception e)
                 {
                     MessageBox.Show(e.Message);
                     ret_code = -1;

@@ -132,6 +132,8 @@ namespace CalriTix.Tests
 
             ClickNode("1-2");
             Assert.Empty(Column(Prints, 1));
+            C<Button>("buttonPreview").PerformClick();
+            Assert.Equal("プリント画像表示", C<Button>("buttonPreview").Text);
             ClickNode(null);
             Assert.Equal(2, Prints.RowCount);
             ClickNode("1");
@@ -144,6 +146,19 @@ namespace CalriTix.Tests
             Search("小テスト 正負,文字");
             Assert.Equal(2, Prints.RowCount);
             Assert.Equal("「スペース」か「カンマ」のどちらか１つにしてください！", dialogs.Messages.Single());
+        }
+
+        [Fact]
+        public void ASearchOrCategoryWhoseQueryFailsEmptiesTheListAfterItsMessage()
+        {
+            Open();
+            File.Move(Current, Current + ".away");
+            Search("正負");
+            Assert.Empty(Column(Prints, 1));
+            Assert.Equal("", C<TextBox>("textBoxTitle").Text);
+            ClickNode("1-1");
+            Assert.Empty(Column(Prints, 1));
+            Assert.Equal(2, dialogs.Messages.Count);
         }
 
         [Fact]
@@ -199,6 +214,21 @@ namespace CalriTix.Tests
             Assert.Equal("プリント画像表示", preview.Text);
             Assert.True(C<SplitContainer>("splitContainer3").Visible);
             Assert.False(picture.Visible);
+        }
+
+        [Fact]
+        public void APrintWithoutPageImagesShowsTheBlankImageAndNoPageOfThePrintBefore()
+        {
+            File.Delete(PrintDir + "/16100001-Prn-0.png");
+            using (var b = new Bitmap(2, 2)) b.Save(PrintDir + "/16100002-Prn-1.png");
+            Open();
+            PictureBox picture = C<PictureBox>("pictureBox1");
+            C<Button>("buttonPreview").PerformClick();
+            Assert.Equal(new Size(1, 1), picture.Image.Size);
+            Prints.CurrentCell = Prints[2, 1];
+            Assert.Equal(new Size(16, 16), picture.Image.Size);
+            Raise(C<LinkLabel>("linkLabel3"), "OnClick", EventArgs.Empty);
+            Assert.Equal(new Size(16, 16), picture.Image.Size);
         }
 
         [Fact]
@@ -329,6 +359,41 @@ namespace CalriTix.Tests
             Prints.CurrentCell = Prints[2, 1];
             Assert.Equal(new[] { "16100001", "16100002" }, Column(List, 0));
             Assert.Equal(new[] { "CSVインポート完了しました！", "CSVインポート完了しました！" }, dialogs.Messages);
+        }
+
+        [Fact]
+        public void CsvExportNamesTheFilesOfATitleWithASlashWithoutIt()
+        {
+            TestRoot.Sql(Current, "UPDATE prints SET title = '正負の数 1/2' WHERE id = 16100001");
+            string dir = TestRoot.Root + "/export";
+            Open();
+            Export(dir);
+            Assert.Equal("CSVファイル書き出し完了！", dialogs.Messages.Single());
+            Assert.Equal("M,正負の数 1/2,１年>小テスト,標準A4縦,タイトル欄,", File.ReadAllLines(dir + "/数学_プリントDB.csv", System.Text.Encoding.GetEncoding("shift_jis"))[1]);
+            Assert.True(File.Exists(dir + "/正負の数 1_2.csv") && File.Exists(dir + "/正負の数 1_2.docx"));
+        }
+
+        [Fact]
+        public void CsvImportUnderANewIdKeepsItsListAndThePrintExportsAsListed()
+        {
+            string dir = TestRoot.Root + "/export";
+            Open();
+            Export(dir);
+            // The provided database here lacks the print, so it comes in under the next id.
+            TestRoot.Sql(TestRoot.JH + "/MATH/Repository.sdf", "DELETE FROM prints WHERE id = 16100001");
+            dialogs.Messages.Clear();
+            Import(dir);
+            Assert.Equal("CSVインポート完了しました！", dialogs.Messages.Single());
+            Assert.Equal("1|16100001;2|16100002", TestRoot.Sql(Current, "SELECT sort, question_id FROM print_list WHERE print_id = 16100003 ORDER BY sort"));
+            Assert.True(File.Exists(PrintDir + "/16100003.docx") && File.Exists(PrintDir + "/16100003-Prn-0.png"));
+
+            ClickNode(null);
+            foreach (DataGridViewRow r in Prints.Rows) r.Cells[0].Value = "" + r.Cells[1].Value == "16100003";
+            FileDialogAnswers(dir + "2/数学_プリントDB.csv");
+            Directory.CreateDirectory(dir + "2");
+            C<Button>("buttonCsvOut").PerformClick();
+            Assert.Equal("CSVファイル書き出し完了！", dialogs.Messages.Last());
+            Assert.StartsWith("16100003,\"正負の数小テスト１\",", File.ReadAllText(dir + "2/DBデータ/prints.csv", System.Text.Encoding.GetEncoding("shift_jis")));
         }
 
         [Fact]

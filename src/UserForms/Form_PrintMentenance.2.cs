@@ -840,6 +840,7 @@ namespace CalriTix.UserForms
             {
                 Pen p = new Pen(Color.Red, 2);
                 e.Graphics.DrawLine(p, e.CellBounds.Left, e.CellBounds.Top - 1, e.CellBounds.Right, e.CellBounds.Top - 1);
+                p.Dispose();
             }
         }
 
@@ -1060,9 +1061,9 @@ namespace CalriTix.UserForms
             string tmpStr = "";
             string pTitle = "";
 
-            // A null table means the print is skipped, but a non-null empty table would fail at
-            // Rows[0].
-            dt = ClsDB.GetPrintDataSetGrid(strKyokaID, strPid, 2);
+            // The print is read from the database the grid lists and updates. A null table means
+            // the print is skipped, but a non-null empty table would fail at Rows[0].
+            dt = ClsDB.GetPrintDataSetGrid(strKyokaID, strPid, 1);
 
             if (dt != null)
             {
@@ -1081,7 +1082,9 @@ namespace CalriTix.UserForms
                     // Field values are written without quoting, so a comma in a title or category
                     // path adds extra columns to that line.
                     str = dt.Rows[0]["title"].ToString() + ",";
-                    pTitle = dt.Rows[0]["title"].ToString();
+                    // The title names the list and document files, so a character a file name
+                    // cannot hold becomes "_" there.
+                    pTitle = string.Join("_", dt.Rows[0]["title"].ToString().Split(Path.GetInvalidFileNameChars()));
                     sw.Write(str);
 
                     tmpStr = dt.Rows[0]["category_code"].ToString();

@@ -277,6 +277,7 @@ namespace CalriTix.UserForms
             }
             finally
             {
+                parser.Close();
                 Cursor.Current = crsCur;        // カーソルを戻す
                 this.BringToFront();
             }
@@ -391,7 +392,7 @@ namespace CalriTix.UserForms
                     return -1;
                 }
                 // DBプリントリストに追加
-                int resultla = DbPrintListAdd(folderPath, PrintID, strKyokaID);
+                int resultla = DbPrintListAdd(folderPath, PrintID, strKyokaID, inPrintID);
                 if (resultla != 0)
                 {
                     return -1;
@@ -426,7 +427,7 @@ namespace CalriTix.UserForms
                     return -1;
                 }
                 // DBプリントリストに追加
-                int resultla = DbPrintListAdd(folderPath, PrintID, strKyokaID);
+                int resultla = DbPrintListAdd(folderPath, PrintID, strKyokaID, inPrintID);
                 if (resultla != 0)
                 {
                     return -1;
@@ -512,12 +513,14 @@ namespace CalriTix.UserForms
             return ret;
         }
 
-        private int DbPrintListAdd(string strFolder, string printID, string kyokaID)
+        private int DbPrintListAdd(string strFolder, string printID, string kyokaID, string inPrintID)
         {
             int ret = 0;
             int counter = 0;
             ArrayList arrayListStr = new ArrayList();
-            string strPrintList = strFolder + @"\DBデータ\" + printID + ".csv";
+            // The list file is named after the exported id, which a print imported under a new id
+            // no longer has.
+            string strPrintList = strFolder + @"\DBデータ\" + inPrintID + ".csv";
             // 存在しない場合
             if (!File.Exists(strPrintList))
             {
@@ -633,9 +636,9 @@ namespace CalriTix.UserForms
                 {
                     // IDを変更する
                     string fName = file.Replace(sFolder2, strOriFolder);
-                    // Each occurrence of the old id in the whole path is replaced, including any
-                    // that happen to appear in folder names.
-                    fName = fName.Replace(inPrintID, printID);
+                    // Only the old id that starts the file name is replaced, so an id that also
+                    // appears in a folder name leaves the path alone.
+                    fName = fName.Substring(0, fName.Length - Path.GetFileName(file).Length) + printID + Path.GetFileName(file).Substring(inPrintID.Length);
                     // 上書きしても可
                     System.IO.File.Copy(file, fName, true);
                 }

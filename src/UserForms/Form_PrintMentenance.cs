@@ -380,9 +380,9 @@ namespace CalriTix.UserForms
         //------------------------------------
         private void buttonPreview_Click(object sender, EventArgs e)
         {
-            // Without a current row, cell [1, 0] is made current. This throws when the grid is
-            // empty.
-            if (dataGridView1.CurrentRow == null)
+            // Without a current row, cell [1, 0] is made current. An empty grid has nothing to
+            // show.
+            if (dataGridView1.CurrentRow == null && dataGridView1.RowCount > 0)
             {
                 dataGridView1.CurrentCell = dataGridView1[1, 0];
             }
@@ -533,7 +533,7 @@ namespace CalriTix.UserForms
                 }
             }
             dataGridView1.DataSource = dataTable;
-            if (dataTable.Rows.Count == 0)
+            if (dataTable == null || dataTable.Rows.Count == 0)
             {
                 ClearControl();
                 this.AllClear();
@@ -621,7 +621,13 @@ namespace CalriTix.UserForms
                 this.CurrentPng = strSaveFolder + @"\" + strPid + "-Prn-";
                 this.CurrentPngCnt = 0;
             }
-            catch { }
+            catch
+            {
+                // Without its first page the print shows the blank image, and the page links
+                // show no page of the print shown before.
+                this.pictureBox1.Image = Properties.Resources.blank;
+                this.PngCnt = 0;
+            }
         }
 
 
@@ -707,7 +713,7 @@ namespace CalriTix.UserForms
                 }
             }
             dataGridView1.DataSource = dataTable;
-            if (dataTable.Rows.Count == 0)
+            if (dataTable == null || dataTable.Rows.Count == 0)
             {
                 ClearControl();
                 this.AllClear();

@@ -214,5 +214,74 @@ namespace CalriTix.Tests
             xml.Load(TestRoot.JH + "/MATH/print_directory.xml");
             Assert.Equal(tags, string.Join(",", xml.DocumentElement.ChildNodes.Cast<XmlElement>().Select(e => e.GetAttribute("Text") + "=" + e.GetAttribute("Tag"))));
         }
+
+        /// <summary>Opens マイプリント as the ribbon does and runs steps in the dialog's own loop (once the
+        /// given number of messages is answered), then cancels it.</summary>
+        private Exception InMyPrintFolders(Dialogs d, Action<Form> steps, int after = 0)
+        {
+            Exception error = null;
+            int step = 0;
+            d.OnForm = f =>
+            {
+                if (d.Messages.Count >= after && step++ == 0) f.BeginInvoke(new Action(() =>
+                {
+                    try { steps(f); }
+                    catch (Exception e) { error = e; }
+                    Find<Button>(f, "button_Cancel").PerformClick();
+                }));
+            };
+            return Record.Exception(() => ((Ribbon)addIn.RequestRibbon()).button_MyPrint_Click(null)) ?? error;
+        }
+
+        [Fact]
+        public void AFolderWithoutItsDirectoryIsDeletedTheRootIsNotAndStudentModeKeepsUpdateOff()
+        {
+            Directory.Delete(MyPrint + "/授業用");
+            Directory.Delete(MyPrint + "/宿題");
+            addIn.PrintFolderMode = 1;
+            string tags = null;
+            bool update = true;
+            using (var d = new Dialogs())
+            {
+                Assert.Null(InMyPrintFolders(d, f =>
+                {
+                    TreeView tree = Find<TreeView>(f, "treeView_MyPrint");
+                    tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                    Find<Button>(f, "button_Delete").PerformClick();
+                    tree.SelectedNode = tree.Nodes[0];
+                    Find<Button>(f, "button_Delete").PerformClick();
+                    Find<Button>(f, "button_NewFolder").PerformClick();
+                    Find<TextBox>(f, "textBox_NewFolderName").Text = "小テスト";
+                    Find<Button>(f, "button_NewFolderAdd").PerformClick();
+                    update = Find<Button>(f, "button_Update").Enabled;
+                    tags = string.Join(",", tree.Nodes.Cast<TreeNode>().Select(n => n.Text + ":" + string.Join(",", n.Nodes.Cast<TreeNode>().Select(c => c.Text + "=" + c.Tag))));
+                }));
+                Assert.Equal(new[] { "このフォルダを削除しますか？", "マイプリントフォルダは削除できません！" }, d.Messages);
+            }
+            Assert.Equal("マイプリント:宿題=1-2,小テスト=1-3", tags);
+            Assert.False(update);
+            Assert.True(Directory.Exists(MyPrint + "/小テスト"));
+        }
+
+        [Fact]
+        public void MyPrintFoldersLoadWholeAfterTheMessageWhenThePrintsCannotBeRead()
+        {
+            File.Move(Current, Current + ".away");
+            addIn.PrintFolderMode = 1;
+            int nodes = 0;
+            bool update = true;
+            using (var d = new Dialogs())
+            {
+                Assert.Null(InMyPrintFolders(d, f =>
+                {
+                    nodes = Find<TreeView>(f, "treeView_MyPrint").Nodes[0].Nodes.Count;
+                    update = Find<Button>(f, "button_Update").Enabled;
+                }, 1));
+                Assert.Single(d.Messages);
+            }
+            // Load ran to its end: the student mode's 変更 is off.
+            Assert.Equal(2, nodes);
+            Assert.False(update);
+        }
     }
 }

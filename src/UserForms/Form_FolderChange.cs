@@ -132,9 +132,9 @@ namespace CalriTix.UserForms
             // フォームのサイズを元に戻し
             this.splitContainer1.Height = MAX_HEIGHT;
 
-            //ボタンを操作可に
+            //ボタンを操作可に（生徒モードの変更ボタンは不可のまま）
             button_NewFolder.Enabled = true;
-            button_Update.Enabled = true;
+            button_Update.Enabled = Globals.ThisAddIn.PrintFolderMode != 1;
             button_Delete.Enabled = true;
         }
 
@@ -256,6 +256,12 @@ namespace CalriTix.UserForms
         //フォルダを削除する
         private void button1_Click(object sender, EventArgs e)
         {
+            // ルートフォルダは削除できない
+            if (treeView_MyPrint.SelectedNode.Parent == null)
+            {
+                MessageBox.Show("マイプリントフォルダは削除できません！");
+                return;
+            }
             string strPath = treeView_MyPrint.SelectedNode.FullPath;
             string strKyokaPath = ClsDB.GetPathNameNew(strKyokaID, "my_print", true);
             string sTargetDirectoryPath = strKyokaPath + "\\" + strPath + "\\";
@@ -285,7 +291,10 @@ namespace CalriTix.UserForms
 
             try
             {
-                Directory.Delete(sTargetDirectoryPath, true);
+                if (Directory.Exists(sTargetDirectoryPath))
+                {
+                    Directory.Delete(sTargetDirectoryPath, true);
+                }
             }
             catch (Exception err_Message)
             {
@@ -342,8 +351,8 @@ namespace CalriTix.UserForms
                     titleList.Add(dt1.Rows[i]["title"].ToString());
                     this.checkedListBox1.Items.Add(dt1.Rows[i]["title"].ToString());
                 }
+                dt1.Dispose();
             }
-            dt1.Dispose();
         }
 
         // ドロップイベントが発生

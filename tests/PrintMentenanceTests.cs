@@ -374,26 +374,28 @@ namespace CalriTix.Tests
         }
 
         [Fact]
-        public void CsvImportUnderANewIdKeepsItsListAndThePrintExportsAsListed()
+        public void CsvImportOfPrintsNewHereGivesEachTheNextIdWithItsListAndTheyExportAsListed()
         {
             string dir = TestRoot.Root + "/export";
             Open();
+            Prints.Rows[0].Cells[0].Value = true;
             Export(dir);
-            // The provided database here lacks the print, so it comes in under the next id.
-            TestRoot.Sql(TestRoot.JH + "/MATH/Repository.sdf", "DELETE FROM prints WHERE id = 16100001");
+            // The provided database here lacks both prints, so they come in under new ids.
+            TestRoot.Sql(TestRoot.JH + "/MATH/Repository.sdf", "DELETE FROM prints");
             dialogs.Messages.Clear();
             Import(dir);
             Assert.Equal("CSVインポート完了しました！", dialogs.Messages.Single());
-            Assert.Equal("1|16100001;2|16100002", TestRoot.Sql(Current, "SELECT sort, question_id FROM print_list WHERE print_id = 16100003 ORDER BY sort"));
-            Assert.True(File.Exists(PrintDir + "/16100003.docx") && File.Exists(PrintDir + "/16100003-Prn-0.png"));
+            Assert.Equal("16100001|正負の数小テスト１;16100002|文字の式小テスト１;16100003|文字の式小テスト１;16100004|正負の数小テスト１", TestRoot.Sql(Current, "SELECT id, title FROM prints ORDER BY id"));
+            Assert.Equal("16100003|1|16100003;16100004|1|16100001;16100004|2|16100002", TestRoot.Sql(Current, "SELECT print_id, sort, question_id FROM print_list WHERE print_id > 16100002 ORDER BY print_id, sort"));
+            Assert.True(File.Exists(PrintDir + "/16100004.docx") && File.Exists(PrintDir + "/16100004-Prn-0.png"));
 
             ClickNode(null);
-            foreach (DataGridViewRow r in Prints.Rows) r.Cells[0].Value = "" + r.Cells[1].Value == "16100003";
+            foreach (DataGridViewRow r in Prints.Rows) r.Cells[0].Value = "" + r.Cells[1].Value == "16100004";
             FileDialogAnswers(dir + "2/数学_プリントDB.csv");
             Directory.CreateDirectory(dir + "2");
             C<Button>("buttonCsvOut").PerformClick();
             Assert.Equal("CSVファイル書き出し完了！", dialogs.Messages.Last());
-            Assert.StartsWith("16100003,\"正負の数小テスト１\",", File.ReadAllText(dir + "2/DBデータ/prints.csv", System.Text.Encoding.GetEncoding("shift_jis")));
+            Assert.StartsWith("16100004,\"正負の数小テスト１\",", File.ReadAllText(dir + "2/DBデータ/prints.csv", System.Text.Encoding.GetEncoding("shift_jis")));
         }
 
         [Fact]

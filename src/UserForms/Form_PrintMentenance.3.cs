@@ -350,9 +350,11 @@ namespace CalriTix.UserForms
             string strFilename = MyClass.ClsDB.ExcelPrintExist(strKyokaID, fields);
 
             // あったらIDを上から取る
+            // A new id is taken past the ids of the database the prints go into, so a print
+            // imported earlier is not deleted and written over.
             if (strFilename == null)
             {
-                PrintID = MyClass.ClsDB.GetPrintID2(strKyokaID, strInstructor, 2);
+                PrintID = MyClass.ClsDB.GetPrintID2(strKyokaID, strInstructor, 1);
             }
             else
             {

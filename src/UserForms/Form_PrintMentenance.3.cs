@@ -277,6 +277,7 @@ namespace CalriTix.UserForms
             }
             finally
             {
+                parser.Close();
                 Cursor.Current = crsCur;        // カーソルを戻す
                 this.BringToFront();
             }
@@ -349,9 +350,11 @@ namespace CalriTix.UserForms
             string strFilename = MyClass.ClsDB.ExcelPrintExist(strKyokaID, fields);
 
             // あったらIDを上から取る
+            // A new id is taken past the ids of the database the prints go into, so a print
+            // imported earlier is not deleted and written over.
             if (strFilename == null)
             {
-                PrintID = MyClass.ClsDB.GetPrintID2(strKyokaID, strInstructor, 2);
+                PrintID = MyClass.ClsDB.GetPrintID2(strKyokaID, strInstructor, 1);
             }
             else
             {
@@ -391,7 +394,7 @@ namespace CalriTix.UserForms
                     return -1;
                 }
                 // DBプリントリストに追加
-                int resultla = DbPrintListAdd(folderPath, PrintID, strKyokaID);
+                int resultla = DbPrintListAdd(folderPath, PrintID, strKyokaID, inPrintID);
                 if (resultla != 0)
                 {
                     return -1;
@@ -426,7 +429,7 @@ namespace CalriTix.UserForms
                     return -1;
                 }
                 // DBプリントリストに追加
-                int resultla = DbPrintListAdd(folderPath, PrintID, strKyokaID);
+                int resultla = DbPrintListAdd(folderPath, PrintID, strKyokaID, inPrintID);
                 if (resultla != 0)
                 {
                     return -1;
@@ -512,12 +515,14 @@ namespace CalriTix.UserForms
             return ret;
         }
 
-        private int DbPrintListAdd(string strFolder, string printID, string kyokaID)
+        private int DbPrintListAdd(string strFolder, string printID, string kyokaID, string inPrintID)
         {
             int ret = 0;
             int counter = 0;
             ArrayList arrayListStr = new ArrayList();
-            string strPrintList = strFolder + @"\DBデータ\" + printID + ".csv";
+            // The list file is named after the exported id, which a print imported under a new id
+            // no longer has.
+            string strPrintList = strFolder + @"\DBデータ\" + inPrintID + ".csv";
             // 存在しない場合
             if (!File.Exists(strPrintList))
             {
@@ -633,9 +638,9 @@ namespace CalriTix.UserForms
                 {
                     // IDを変更する
                     string fName = file.Replace(sFolder2, strOriFolder);
-                    // Each occurrence of the old id in the whole path is replaced, including any
-                    // that happen to appear in folder names.
-                    fName = fName.Replace(inPrintID, printID);
+                    // Only the old id that starts the file name is replaced, so an id that also
+                    // appears in a folder name leaves the path alone.
+                    fName = fName.Substring(0, fName.Length - Path.GetFileName(file).Length) + printID + Path.GetFileName(file).Substring(inPrintID.Length);
                     // 上書きしても可
                     System.IO.File.Copy(file, fName, true);
                 }

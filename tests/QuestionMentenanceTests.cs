@@ -304,5 +304,25 @@ namespace CalriTix.Tests
             Assert.Equal(0, addIn.Application.Documents.Count);
             Assert.Equal(0, addIn.CustomTaskPanes.Count);
         }
+
+        [Fact]
+        public void UpdatePaneThatCannotSaveInTheTempFolderPutsTheQuestionFilesBack()
+        {
+            Directory.CreateDirectory(TestRoot.JH + "/TEMP/16100002.docx");   // in the way of the save, as a locked file is
+            Open();
+            ClickRowHeader(1);
+            Get<Button>("buttonOpenWord").PerformClick();
+            var control = (UserControl_UpdateQuestion)addIn.CustomTaskPanes.Single().Control;
+            new Form { Controls = { control } }.Show();
+
+            using (var d = new Dialogs())
+            {
+                Find<Button>(control, "buttonSave").PerformClick();
+                Assert.Equal(3, d.Messages.Count);
+                Assert.Equal("問題の保存に失敗しました！", d.Messages.Last());
+            }
+            Assert.Equal(new[] { "16100002-Ans.xml", "16100002-Que-0.png", "16100002-Que.xml" },
+                Directory.GetFiles(Store, "16100002-*").Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
+        }
     }
 }

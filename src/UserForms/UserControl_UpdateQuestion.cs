@@ -335,12 +335,21 @@ namespace CalriTix.UserForms
             FullPath2 = FullPath;
             Globals.ThisAddIn.DocumentSave_F = true;
         
-            Globals.ThisAddIn.Application.ActiveDocument.SaveAs(ref FullPath2);
+            // A save that fails (a locked file, a read-only folder) goes to the restore below.
+            try
+            {
+                Globals.ThisAddIn.Application.ActiveDocument.SaveAs(ref FullPath2);
 
 
-            FullPath2 = SaveTempFolder + "\\" + FileName;
-            Globals.ThisAddIn.DocumentSave_F = true;
-            Globals.ThisAddIn.Application.ActiveDocument.SaveAs(ref FullPath2);
+                FullPath2 = SaveTempFolder + "\\" + FileName;
+                Globals.ThisAddIn.DocumentSave_F = true;
+                Globals.ThisAddIn.Application.ActiveDocument.SaveAs(ref FullPath2);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                row = -1;
+            }
 
 
             Document doc;
@@ -356,7 +365,9 @@ namespace CalriTix.UserForms
             string strStreamFileName;
             string strPreviewName;
             // Word's Sections collection is 1-based. An exception in one section shows its message
-            // and sets row to -1, but the loop still goes on with the remaining sections.
+            // and sets row to -1, but the loop still goes on with the remaining sections. After a
+            // failed save above no section is written.
+            if (row == 0)
             for (j = 1; j <= doc.Sections.Count; j++)
             {
                 try

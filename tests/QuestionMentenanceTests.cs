@@ -224,6 +224,33 @@ namespace CalriTix.Tests
         }
 
         [Fact]
+        public void CsvExportWritesAQuestionOfATypeWithNoCodeWithItsTypeColumnsEmpty()
+        {
+            TestRoot.Sql(Provided, "UPDATE GridTbl SET K1008 = '発展問題' WHERE id = 16100001");
+            Open();
+            string csv = ExportRows(0);
+
+            string row = File.ReadAllLines(csv, Encoding.GetEncoding("Shift_JIS")).Single(l => l.StartsWith("M,"));
+            Assert.Contains(",012,,,1,1年数学,", row);
+        }
+
+        [Fact]
+        public void CsvExportAndImportKeepATitleWithACommaInItsOwnColumn()
+        {
+            TestRoot.Sql(Provided, "UPDATE GridTbl SET title = '正負の数の加法, まとめ' WHERE id = 16100001");
+            Open();
+            string csv = ExportRows(0);
+
+            using (var d = new Dialogs())
+            {
+                AnswerFileDialog(d, csv);
+                Get<Button>("buttonCsvIn").PerformClick();
+                Assert.Equal(new[] { "CSVインポート完了しました！" }, d.Messages);
+            }
+            Assert.Equal("正負の数の加法, まとめ|1-1-2-1|M_2016_S01_001.docx", TestRoot.Sql(Provided, "SELECT title, category_code, filename FROM questions WHERE id = 16100001"));
+        }
+
+        [Fact]
         public void CsvImportBringsQuestionsWithTheirPropertiesGridRowsAndFilesIn()
         {
             Open();

@@ -831,28 +831,33 @@ namespace CalriTix.UserForms
 
             outPutDirName = Path.GetDirectoryName(strFilePath);
 
-            // The file is written in Shift_JIS, replacing any existing file. An exception before
-            // Close leaves the file open and the cursor unchanged.
+            // The file is written in Shift_JIS, replacing any existing file. It is closed and the
+            // cursor restored even when a row fails.
             StreamWriter sw = new StreamWriter(strFilePath, false, Encoding.GetEncoding("shift_jis"));
-            sw.WriteLine(strHeder);
-            for (int i = 0; i < dataGridView1.Rows.Count; i++)
+            try
             {
-                // Only rows whose check box is ticked are written.
-                if (true.Equals(dataGridView1[0, i].Value))
+                sw.WriteLine(strHeder);
+                for (int i = 0; i < dataGridView1.Rows.Count; i++)
                 {
-                    string strNumber = dataGridView1.Rows[i].Cells[1].Value.ToString();
-                    MakeCsv(sw, strNumber, outPutDirName);
-                    string myMondaiType = dataGridView1.Rows[i].Cells["my_flg"].Value.ToString();
-                    // Only rows marked "収録データ" also have their data copied next to the CSV.
-                    if (myMondaiType == "収録データ")
+                    // Only rows whose check box is ticked are written.
+                    if (true.Equals(dataGridView1[0, i].Value))
                     {
-                        CopyData(strNumber, outPutDirName);
+                        string strNumber = dataGridView1.Rows[i].Cells[1].Value.ToString();
+                        MakeCsv(sw, strNumber, outPutDirName);
+                        string myMondaiType = dataGridView1.Rows[i].Cells["my_flg"].Value.ToString();
+                        // Only rows marked "収録データ" also have their data copied next to the CSV.
+                        if (myMondaiType == "収録データ")
+                        {
+                            CopyData(strNumber, outPutDirName);
+                        }
                     }
                 }
             }
-
-            sw.Close();
-            Cursor.Current = preCursor;
+            finally
+            {
+                sw.Close();
+                Cursor.Current = preCursor;
+            }
             MessageBox.Show("CSVファイル書き出し完了！");
         }
     }

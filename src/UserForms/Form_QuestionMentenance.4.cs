@@ -95,10 +95,9 @@ namespace CalriTix.UserForms
                 {
                     string strRed = null;
                     strRed = GetKigou2(szValue);
-                    // GetKigou2 can return an empty string, for example for unsupported types.
-                    // Substring(0,2) then throws ArgumentOutOfRangeException, which ends the whole
-                    // export.
-                    strItem = strRed.Substring(0,2) + "," + strRed +",";
+                    // GetKigou2 returns an empty string for a type it does not know, which
+                    // leaves both columns empty.
+                    strItem = strRed.Substring(0, Math.Min(2, strRed.Length)) + "," + strRed +",";
                     sw.Write(strItem);
                 }
                 else
@@ -125,12 +124,16 @@ namespace CalriTix.UserForms
                 sw.Write(strItem);
 
                 //問題ファイル名
-                strItem = dt.Rows[0]["filename"].ToString() + ",";
-                sw.Write(strItem);
+                strItem = dt.Rows[0]["filename"].ToString();
+                // A file name or title with a comma or a quote is quoted, so that the import
+                // still finds every later column at its index.
+                if (strItem.IndexOfAny(new char[] { ',', '"' }) >= 0) strItem = '"' + strItem.Replace("\"", "\"\"") + '"';
+                sw.Write(strItem + ",");
 
                 //問題見出し
-                strItem = dt.Rows[0]["title"].ToString() + ",";
-                sw.Write(strItem);
+                strItem = dt.Rows[0]["title"].ToString();
+                if (strItem.IndexOfAny(new char[] { ',', '"' }) >= 0) strItem = '"' + strItem.Replace("\"", "\"\"") + '"';
+                sw.Write(strItem + ",");
 
                 //章
                 strItem = dt.Rows[0]["K1030"].ToString();
@@ -150,22 +153,19 @@ namespace CalriTix.UserForms
                 strItem = dt.Rows[0]["K1019"].ToString();
                 if (strItem != "") strLine = strLine + "＞" + strItem;
 
-                // Quotes are added without doubling any quote inside the values. A value
-                // containing '"' would break parsing by TextFieldParser on import.
-                strLine = strLine + '"' + ",";
+                // A quote inside the values is doubled, as TextFieldParser reads it on import.
+                strLine = '"' + strLine.Substring(1).Replace("\"", "\"\"") + '"' + ",";
                 sw.Write(strLine);
 
 
                 //ジャンル
                 strItem = dt.Rows[0]["K1016"].ToString();
-                // Unquoted fields such as the title are written raw, so a comma inside one shifts
-                // every later column. The import reads fields by fixed index.
-                strLine = '"' + strItem + '"' + ",";
+                strLine = '"' + strItem.Replace("\"", "\"\"") + '"' + ",";
                 sw.Write(strLine);
 
                 //ゼロ対応プリント
                 strItem = dt.Rows[0]["K1021"].ToString();
-                strLine = '"' + strItem + '"' + ",";
+                strLine = '"' + strItem.Replace("\"", "\"\"") + '"' + ",";
                 sw.Write(strLine);
 
                 //難易度
@@ -184,22 +184,22 @@ namespace CalriTix.UserForms
 
                 //備考
                 strItem = dt.Rows[0]["K1025"].ToString();
-                strLine = '"' + strItem + '"' + ",";
+                strLine = '"' + strItem.Replace("\"", "\"\"") + '"' + ",";
                 sw.Write(strLine);
 
                 //同梱ファイルA
                 strItem = dt.Rows[0]["K1026"].ToString();
-                strLine = '"' + strItem + '"' + ",";
+                strLine = '"' + strItem.Replace("\"", "\"\"") + '"' + ",";
                 sw.Write(strLine);
 
                 //同梱ファイルB
                 strItem = dt.Rows[0]["K1027"].ToString();
-                strLine = '"' + strItem + '"' + ",";
+                strLine = '"' + strItem.Replace("\"", "\"\"") + '"' + ",";
                 sw.Write(strLine);
 
                 //同梱ファイルC
                 strItem = dt.Rows[0]["K1028"].ToString();
-                strLine = '"' + strItem + '"' + ",";
+                strLine = '"' + strItem.Replace("\"", "\"\"") + '"' + ",";
                 sw.Write(strLine);
 
                 //問題IＤ
@@ -535,12 +535,12 @@ namespace CalriTix.UserForms
                     
                     //DB追加、更新処理
                     int iRed = this.DatabaseKosin(strpath2, field);
-                    // The first failing row stops the loop. Earlier rows stay committed, and the
-                    // completion message is still shown.
+                    // The first failing row stops the import. Earlier rows stay committed, and no
+                    // completion message is shown.
                     if (iRed != 0)
                     {
                         MessageBox.Show(field[12] + "　でエラーが発生しました！", "");
-                        break;
+                        return;
                     }
                 }
                 Cursor.Current = currentCursor;

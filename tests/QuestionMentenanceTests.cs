@@ -118,6 +118,19 @@ namespace CalriTix.Tests
         }
 
         [Fact]
+        public void ChoosingAChapterListsItsSectionsUnderTheGradeShown()
+        {
+            Open();
+            ClickRowHeader(0);
+            Get<FlowLayoutPanel>("flowLayoutPanel1").Controls.OfType<ComboBox>().Single(c => (string)c.Tag == "1030").SelectedItem = "１年";
+            ComboBox chapter = Get<ComboBox>("comboBoxK1017");
+            Assert.Equal(new[] { "１．正の数・負の数", "２．文字の式" }, chapter.Items.Cast<string>());
+
+            chapter.SelectedItem = "２．文字の式";
+            Assert.Equal(new[] { "文字を使った式", "文字式の計算" }, Get<ComboBox>("comboBoxK1018").Items.Cast<string>());
+        }
+
+        [Fact]
         public void BulkUpdateWritesTheMarkedFieldsToEveryListedQuestion()
         {
             Open();

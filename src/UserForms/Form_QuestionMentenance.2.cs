@@ -644,11 +644,12 @@ namespace CalriTix.UserForms
 
                 if (cb.Tag.ToString() == "1017")
                 {
-                    string path = "提供問題" + "\\";
+                    string path = "提供問題";
                     ComboBox chapter2 = GetComboBox("1030");
-                    // The 1030 text joins the path only when 1030 has items.
-                    if (chapter2.Items.Count > 0)
-                        path += chapter2.Text;
+                    // The 1030 text joins the path only when 1030 shows one (it has no items when
+                    // it shows the grade of the question on display).
+                    if (chapter2.Text != "")
+                        path += "\\" + chapter2.Text;
                     path = path + "\\" + cb.Text;
                     ComboBox cbSetsu = GetComboBox("1018");
                     string[] items = GetTreeItems(path);
@@ -665,10 +666,10 @@ namespace CalriTix.UserForms
                     ComboBox cbKoumou = GetComboBox("1019");
                     if (cbKoumou != null)
                     {
-                        string path = "提供問題" + "\\";
+                        string path = "提供問題";
                         ComboBox chapter2 = GetComboBox("1030");
-                        if (chapter2.Items.Count > 0)
-                            path += chapter2.Text;
+                        if (chapter2.Text != "")
+                            path += "\\" + chapter2.Text;
                         ComboBox chapter3 = GetComboBox("1017");
                         if (chapter3.Items.Count > 0)
                             path = path + "\\" + chapter3.Text;

@@ -110,9 +110,8 @@ namespace CalriTix.UserForms
                     }
                 }
 
-                // If the query threw, dtTuika is still null and this line throws
-                // NullReferenceException after the message has been shown.
-                if (dtTuika.Rows.Count > 0)
+                // If the query threw, dtTuika is still null and the list stays empty.
+                if (dtTuika != null && dtTuika.Rows.Count > 0)
                 {
                     for (int i = 0; i < dtTuika.Rows.Count; i++)
                     {
@@ -162,7 +161,7 @@ namespace CalriTix.UserForms
                     }
                 }
 
-                if (dtTuika.Rows.Count > 0)
+                if (dtTuika != null && dtTuika.Rows.Count > 0)
                 {
                     for (int i = 0; i < dtTuika.Rows.Count; i++)
                     {
@@ -315,7 +314,7 @@ namespace CalriTix.UserForms
 
                 // With no matching name, the defaults above remain in place: text input,
                 // distribution on, sort 0 and an empty id. Later, DBUpdate would target id "".
-                if (dtTuika.Rows.Count > 0)
+                if (dtTuika != null && dtTuika.Rows.Count > 0)
                 {
                     ID = dtTuika.Rows[0]["id"].ToString();
                     strDisplay = dtTuika.Rows[0]["memo"].ToString();

@@ -118,6 +118,19 @@ namespace CalriTix.Tests
         }
 
         [Fact]
+        public void ChoosingAChapterListsItsSectionsUnderTheGradeShown()
+        {
+            Open();
+            ClickRowHeader(0);
+            Get<FlowLayoutPanel>("flowLayoutPanel1").Controls.OfType<ComboBox>().Single(c => (string)c.Tag == "1030").SelectedItem = "１年";
+            ComboBox chapter = Get<ComboBox>("comboBoxK1017");
+            Assert.Equal(new[] { "１．正の数・負の数", "２．文字の式" }, chapter.Items.Cast<string>());
+
+            chapter.SelectedItem = "２．文字の式";
+            Assert.Equal(new[] { "文字を使った式", "文字式の計算" }, Get<ComboBox>("comboBoxK1018").Items.Cast<string>());
+        }
+
+        [Fact]
         public void BulkUpdateWritesTheMarkedFieldsToEveryListedQuestion()
         {
             Open();
@@ -224,6 +237,33 @@ namespace CalriTix.Tests
         }
 
         [Fact]
+        public void CsvExportWritesAQuestionOfATypeWithNoCodeWithItsTypeColumnsEmpty()
+        {
+            TestRoot.Sql(Provided, "UPDATE GridTbl SET K1008 = '発展問題' WHERE id = 16100001");
+            Open();
+            string csv = ExportRows(0);
+
+            string row = File.ReadAllLines(csv, Encoding.GetEncoding("Shift_JIS")).Single(l => l.StartsWith("M,"));
+            Assert.Contains(",012,,,1,1年数学,", row);
+        }
+
+        [Fact]
+        public void CsvExportAndImportKeepATitleWithACommaInItsOwnColumn()
+        {
+            TestRoot.Sql(Provided, "UPDATE GridTbl SET title = '正負の数の加法, まとめ' WHERE id = 16100001");
+            Open();
+            string csv = ExportRows(0);
+
+            using (var d = new Dialogs())
+            {
+                AnswerFileDialog(d, csv);
+                Get<Button>("buttonCsvIn").PerformClick();
+                Assert.Equal(new[] { "CSVインポート完了しました！" }, d.Messages);
+            }
+            Assert.Equal("正負の数の加法, まとめ|1-1-2-1|M_2016_S01_001.docx", TestRoot.Sql(Provided, "SELECT title, category_code, filename FROM questions WHERE id = 16100001"));
+        }
+
+        [Fact]
         public void CsvImportBringsQuestionsWithTheirPropertiesGridRowsAndFilesIn()
         {
             Open();
@@ -303,6 +343,26 @@ namespace CalriTix.Tests
             Find<Button>(control, "buttonEnd").PerformClick();
             Assert.Equal(0, addIn.Application.Documents.Count);
             Assert.Equal(0, addIn.CustomTaskPanes.Count);
+        }
+
+        [Fact]
+        public void UpdatePaneThatCannotSaveInTheTempFolderPutsTheQuestionFilesBack()
+        {
+            Directory.CreateDirectory(TestRoot.JH + "/TEMP/16100002.docx");   // in the way of the save, as a locked file is
+            Open();
+            ClickRowHeader(1);
+            Get<Button>("buttonOpenWord").PerformClick();
+            var control = (UserControl_UpdateQuestion)addIn.CustomTaskPanes.Single().Control;
+            new Form { Controls = { control } }.Show();
+
+            using (var d = new Dialogs())
+            {
+                Find<Button>(control, "buttonSave").PerformClick();
+                Assert.Equal(3, d.Messages.Count);
+                Assert.Equal("問題の保存に失敗しました！", d.Messages.Last());
+            }
+            Assert.Equal(new[] { "16100002-Ans.xml", "16100002-Que-0.png", "16100002-Que.xml" },
+                Directory.GetFiles(Store, "16100002-*").Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
         }
     }
 }

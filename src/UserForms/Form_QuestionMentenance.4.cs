@@ -19,6 +19,12 @@ namespace CalriTix.UserForms
 {
     public partial class Form_QuestionMentenance : Form
     {
+        // A CSV field in quotes, with any quote inside doubled, as TextFieldParser reads it on import.
+        private static string CsvQuoted(string value)
+        {
+            return '"' + value.Replace("\"", "\"\"") + '"';
+        }
+
         private int MakeCsv(StreamWriter sw, string strQid, string strPath) 
         {
             int ix = 0;            
@@ -127,12 +133,12 @@ namespace CalriTix.UserForms
                 strItem = dt.Rows[0]["filename"].ToString();
                 // A file name or title with a comma or a quote is quoted, so that the import
                 // still finds every later column at its index.
-                if (strItem.IndexOfAny(new char[] { ',', '"' }) >= 0) strItem = '"' + strItem.Replace("\"", "\"\"") + '"';
+                if (strItem.IndexOfAny(new char[] { ',', '"' }) >= 0) strItem = CsvQuoted(strItem);
                 sw.Write(strItem + ",");
 
                 //問題見出し
                 strItem = dt.Rows[0]["title"].ToString();
-                if (strItem.IndexOfAny(new char[] { ',', '"' }) >= 0) strItem = '"' + strItem.Replace("\"", "\"\"") + '"';
+                if (strItem.IndexOfAny(new char[] { ',', '"' }) >= 0) strItem = CsvQuoted(strItem);
                 sw.Write(strItem + ",");
 
                 //章
@@ -153,19 +159,18 @@ namespace CalriTix.UserForms
                 strItem = dt.Rows[0]["K1019"].ToString();
                 if (strItem != "") strLine = strLine + "＞" + strItem;
 
-                // A quote inside the values is doubled, as TextFieldParser reads it on import.
-                strLine = '"' + strLine.Substring(1).Replace("\"", "\"\"") + '"' + ",";
+                strLine = CsvQuoted(strLine.Substring(1)) + ",";
                 sw.Write(strLine);
 
 
                 //ジャンル
                 strItem = dt.Rows[0]["K1016"].ToString();
-                strLine = '"' + strItem.Replace("\"", "\"\"") + '"' + ",";
+                strLine = CsvQuoted(strItem) + ",";
                 sw.Write(strLine);
 
                 //ゼロ対応プリント
                 strItem = dt.Rows[0]["K1021"].ToString();
-                strLine = '"' + strItem.Replace("\"", "\"\"") + '"' + ",";
+                strLine = CsvQuoted(strItem) + ",";
                 sw.Write(strLine);
 
                 //難易度
@@ -184,22 +189,22 @@ namespace CalriTix.UserForms
 
                 //備考
                 strItem = dt.Rows[0]["K1025"].ToString();
-                strLine = '"' + strItem.Replace("\"", "\"\"") + '"' + ",";
+                strLine = CsvQuoted(strItem) + ",";
                 sw.Write(strLine);
 
                 //同梱ファイルA
                 strItem = dt.Rows[0]["K1026"].ToString();
-                strLine = '"' + strItem.Replace("\"", "\"\"") + '"' + ",";
+                strLine = CsvQuoted(strItem) + ",";
                 sw.Write(strLine);
 
                 //同梱ファイルB
                 strItem = dt.Rows[0]["K1027"].ToString();
-                strLine = '"' + strItem.Replace("\"", "\"\"") + '"' + ",";
+                strLine = CsvQuoted(strItem) + ",";
                 sw.Write(strLine);
 
                 //同梱ファイルC
                 strItem = dt.Rows[0]["K1028"].ToString();
-                strLine = '"' + strItem.Replace("\"", "\"\"") + '"' + ",";
+                strLine = CsvQuoted(strItem) + ",";
                 sw.Write(strLine);
 
                 //問題IＤ

@@ -57,9 +57,9 @@ INSERT INTO repositories VALUES
 -- PropertyConv: code <-> display value per property. Read with SELECT * and BY POSITION, so the
 -- column order is fixed:
 --   [0] id, [1] bunrui (property name, WHERE bunrui = @BUNRUI),
---   [2] kigo  (the CSV code; ClsDB.2 ConvertItemValue looks up by kigo, Form_QuestionMentenance.4
+--   [2] kigo  (the CSV code; ClsDB.ConvertItemValue looks up by kigo, Form_QuestionMentenance.4
 --             ConvertItemValue returns [2] when looking up by value),
---   [3] value (the display value stored in property_values; ClsDB.2 returns "[4]|[3]"),
+--   [3] value (the display value stored in property_values; ClsDB.ConvertItemValue returns "[4]|[3]"),
 --   [4] kubun (exactly ONE character: callers cut "[4]|" off with Substring(2); for 問題種 it is the
 --             class, where "2"/"3" get the n/m placeholder filled by ExcelPropertySave).
 -- 収録冊子（名称）: the CSV code is a 4-character number followed by the name (ExcelPropertySave

@@ -10,14 +10,14 @@
 -- Types: ids and flags are `int` (INTEGER affinity, so string parameters such as '16100001' match,
 -- and Mono.Data.Sqlite returns Int32 for a column declared `int`); text is nvarchar(n); dates are
 -- datetime, except GridTbl.created/modified, which the code writes as DataRow.ToString() text
--- (ClsDB.3.cs MakeGridTbl/UppdateGridTbl, ClsDB.5.cs AddGridTbl).
+-- (ClsDB.PropertiesAndGrid.cs MakeGridTbl/UppdateGridTbl, ClsDB.QuestionsAndGrid.cs AddGridTbl).
 --
 -- Id ranges the code relies on: a user's own rows ("マイデータ") have ids <= 10299999 (GetMondaiID2 /
 -- GetPrintID2 with "102" -> 102xxxxx); DbMarge/DbMargeCurennt move exactly that range between Current
 -- and the user copy. Provided rows ("収録データ") must therefore lie above it: the seeds use the
 -- block 161xxxxx (GetMondaiID2's default "16100001", Form_KanriMenu's textBoxCode3 "161").
 
--- questions: ClsDB.2 ExcelQuestionSave, ClsWord.SaveQuestion (id, title, category_code, my_flg,
+-- questions: ClsDB.ExcelQuestionSave, ClsWord.SaveQuestion (id, title, category_code, my_flg,
 -- created, modified, filename, uppdate). my_flg '収録データ' | 'マイデータ'; category_code = Tag of
 -- question_category.xml; filename = Word file whose '_'-split part [2] is a series.keyid (GetSortNO);
 -- uppdate 1 = GridTbl row to (re)build, NULL = done, 2 = edited in Form_QuestionMentenance.

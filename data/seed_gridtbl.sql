@@ -1,5 +1,5 @@
 -- Builds the GridTbl rows of the seeded questions from questions + property_values, as
--- ClsDB.5 AddGridTbl does: K1015 = series.sort of the file name's key (GetSortNO: part [2] of the
+-- ClsDB.AddGridTbl does: K1015 = series.sort of the file name's key (GetSortNO: part [2] of the
 -- file name split at '_') for 収録データ, '9010' otherwise; K<type_id> = the property value.
 -- Only questions that have no GridTbl row yet are added. The dates are copied as text
 -- (GridTbl.created/modified are nvarchar).

@@ -26,8 +26,8 @@ INSERT INTO settings (name, value, contents, created, modified) VALUES
 
 -- repositories: GetDataSetTextBooks (code, title WHERE installed = 1; binds the subject combos,
 -- found by title through ClsDB.GetKyoka: '算数・数学' / '理科'), SetKyokaInstalled, and the
--- *_path columns of SetPathName / GetPathNamexxxxx (no callers; '{root}' = GetSysavelRoot(),
--- GetPathNamexxxxx adds '\MyData' itself when myflg). The paths follow GetPathNameNew's layout
+-- *_path columns of SetPathName / GetStoredPathName (no callers; '{root}' = GetSysavelRoot(),
+-- GetStoredPathName adds '\MyData' itself when myflg). The paths follow GetPathNameNew's layout
 -- for the seeded school G0001 and user U001.
 CREATE TABLE repositories (
     code             nvarchar(20) NOT NULL PRIMARY KEY,

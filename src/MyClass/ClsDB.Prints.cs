@@ -1135,7 +1135,7 @@ namespace CalriTix.MyClass
         /// <param name="kyokaID"></param>
         /// <param name="printID"></param>
         /// <returns></returns>
-        public static string GetPrintTitleFromID(string kyokaID, string printID)
+        public static string GetPrintFilenameFromID(string kyokaID, string printID)
         {
             string strCnn = GetConnectStringKyoka(kyokaID);
             object obj;//from Print DB
@@ -1147,7 +1147,7 @@ namespace CalriTix.MyClass
                 {
                     cnn.Open();
 
-                    // Despite the method name, this reads the filename column, not title.
+                    // This reads the filename column, not title.
                     string cmd = "SELECT filename FROM prints WHERE id = @ID";
                     SqlCeCommand comm = new SqlCeCommand(cmd, cnn);
                     comm.Parameters.Add(new SqlCeParameter("@ID", (object)printID ?? DBNull.Value));

@@ -315,7 +315,7 @@ namespace CalriTix.MyClass
             
             string rootPath = GetSysavelRoot();
             // Stores the path with the local root replaced by the "{root}" token, so the row stays
-            // valid if the root moves. GetPathNamexxxxx expands the token back with the same root.
+            // valid if the root moves. GetStoredPathName expands the token back with the same root.
             strPath = strPath.Replace(rootPath, "{root}");
 
 
@@ -437,7 +437,7 @@ namespace CalriTix.MyClass
         /// Reads the stored path for the chosen column and expands "{root}". If the column is
         /// empty, it builds a default path instead. Any exception makes it return null.
         /// </summary>
-        public static string GetPathNamexxxxx(string kyokaID, string id, bool myflg)
+        public static string GetStoredPathName(string kyokaID, string id, bool myflg)
         {
             string strRtn = "";
             string PathEnd = null;

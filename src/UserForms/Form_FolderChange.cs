@@ -501,7 +501,7 @@ namespace CalriTix.UserForms
             {
                 string strTitle = checkedListBox1.CheckedItems[j].ToString();
                 string strPrintID = GetPrintID(strTitle);
-                string strPrintTitle = ClsDB.GetPrintTitleFromID(strKyokaID, strPrintID);
+                string strPrintTitle = ClsDB.GetPrintFilenameFromID(strKyokaID, strPrintID);
 
                 // ルートフォルダーの取得
                 string strPath = ClsDB.GetSettings("RootFolder");

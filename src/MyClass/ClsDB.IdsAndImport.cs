@@ -17,12 +17,12 @@ namespace CalriTix.MyClass {
         /// </summary>
         public static string GetMondaiID(string kyokaID)
         {
-            string cookie = GetConnectStringKyoka(kyokaID);
+            string strConn = GetConnectStringKyoka(kyokaID);
 
             string mondai_id = "16100001";
 
 
-            using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(cookie))
+            using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(strConn))
             {
                 try
                 {
@@ -59,14 +59,14 @@ namespace CalriTix.MyClass {
         /// </summary>
         public static string GetMondaiID2(string kyokaID , string code3, int sw)
         {
-            string cookie = "";
+            string strConn = "";
             if (sw == 1)
             {
-                cookie = GetConnectStringKyoka(kyokaID);
+                strConn = GetConnectStringKyoka(kyokaID);
             }
             else
             {
-                cookie = GetConnectStringTeikyo(kyokaID);
+                strConn = GetConnectStringTeikyo(kyokaID);
             }
             string mondai_ID1 = code3 + "00000";
             string mondai_ID2 = code3 + "99999";
@@ -75,7 +75,7 @@ namespace CalriTix.MyClass {
             string sqlStr;
             string mondai_NewID = code3 + "00001";
 
-            using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(cookie))
+            using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(strConn))
             {
                 try
                 {
@@ -115,14 +115,14 @@ namespace CalriTix.MyClass {
         /// </summary>
         public static string GetPrintID2(string kyokaID, string code3, int sw)
         {
-            string cookie = GetConnectStringKyoka(kyokaID);
+            string strConn = GetConnectStringKyoka(kyokaID);
             if (sw == 1)
             {
-                cookie = GetConnectStringKyoka(kyokaID);
+                strConn = GetConnectStringKyoka(kyokaID);
             }
             else
             {
-                cookie = GetConnectStringTeikyo(kyokaID);
+                strConn = GetConnectStringTeikyo(kyokaID);
             }
             string mondai_ID1 = code3 + "00000";
             string mondai_ID2 = code3 + "99999";
@@ -131,7 +131,7 @@ namespace CalriTix.MyClass {
             string sqlStr;
             string print_NewID = code3 + "00001";
 
-            using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(cookie))
+            using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(strConn))
             {
                 try
                 {
@@ -162,12 +162,12 @@ namespace CalriTix.MyClass {
         }
 		public static string GetPrintID(string kyokaID)
 		{
-			 string cookie = GetConnectStringKyoka(kyokaID);
+			 string strConn = GetConnectStringKyoka(kyokaID);
 
 			 string printID = "16100001";
 
 
-			using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(cookie))
+			using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(strConn))
 			{
 				try
 				{
@@ -206,9 +206,9 @@ namespace CalriTix.MyClass {
         {
 			int result = 0;
 
-            string cookie = GetConnectStringTeikyo(kyokaID);
+            string strConn = GetConnectStringTeikyo(kyokaID);
 
-			using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(cookie))
+			using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(strConn))
 			{
 				try
 				{
@@ -227,8 +227,8 @@ namespace CalriTix.MyClass {
 					int pintNum = (int)cmd.ExecuteScalar();
 
 					//問題種の探索
-                    string zipFolder = GetSysavelRoot();
-                    string strFolder = zipFolder + "\\SysavelJH\\" + kyokaID;
+                    string rootFolder = GetSysavelRoot();
+                    string strFolder = rootFolder + "\\SysavelJH\\" + kyokaID;
                     string fileName = strFolder + "\\question_category.xml";
                     // strTag is a shared static field that GetCategoryTag fills; it is reset first
                     // so a tag from an earlier row cannot carry over when no match is found.
@@ -239,7 +239,7 @@ namespace CalriTix.MyClass {
 					
 					
 					// Every imported record is marked with this fixed my_flg value.
-					string category = "収録データ";
+					string myFlg = "収録データ";
 					if (pintNum == 0)
 					{
 						sqlStr =
@@ -253,7 +253,7 @@ namespace CalriTix.MyClass {
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@ID", mondaiID));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@TITLE", fields[13]));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@CATEGORY", strTag));
-						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@MYFLG", category));
+						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@MYFLG", myFlg));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@CREATED", DateTime.Now));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@MODIFIED", DateTime.Now));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@FILENAME", fields[12]));
@@ -276,7 +276,7 @@ namespace CalriTix.MyClass {
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@ID", mondaiID));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@TITLE", fields[13]));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@CATEGORY", strTag));
-						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@MYFLG", category));
+						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@MYFLG", myFlg));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@MODIFIED", DateTime.Now));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@FILENAME", fields[12]));
 
@@ -305,9 +305,9 @@ namespace CalriTix.MyClass {
         {
 			int result = 0;
 
-            string cookie = GetConnectStringTeikyo(kyokaID);
+            string strConn = GetConnectStringTeikyo(kyokaID);
 
-			using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(cookie))
+			using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(strConn))
 			{
 				try
 				{
@@ -324,13 +324,13 @@ namespace CalriTix.MyClass {
 					int pintNum = (int)cmd.ExecuteScalar();
 
 					//印刷冊子種の探索
-                    string zipFolder = GetSysavelRoot();
-                    string strFolder = zipFolder + "\\SysavelJH\\" + kyokaID;
+                    string rootFolder = GetSysavelRoot();
+                    string strFolder = rootFolder + "\\SysavelJH\\" + kyokaID;
                     string fileName = strFolder + "\\print_category.xml";
                     strTag = "";
                     GetCategoryTag(fileName, fields[2]);
 
-					string category = "収録データ"; 
+					string myFlg = "収録データ"; 
 					string directory = "default";
 					// The stored file name is always the title in fields[1] plus ".docx", placed
 					// in the "default" directory.
@@ -388,7 +388,7 @@ namespace CalriTix.MyClass {
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@CATEGORY", strTag));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@TEMPLATEID", templateID));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@NAMEID", titleID));
-						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@MYFLG", category));
+						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@MYFLG", myFlg));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@CREATED", DateTime.Now));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@MODIFIED", DateTime.Now));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@FILENAME", filename));
@@ -419,7 +419,7 @@ namespace CalriTix.MyClass {
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@CATEGORY", strTag));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@TEMPLATEID", templateID));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@NAMEID", titleID));
-						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@MYFLG", category));
+						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@MYFLG", myFlg));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@MODIFIED", DateTime.Now));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@FILENAME", filename));
 						parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@NAMECOL", ansID));
@@ -739,9 +739,9 @@ namespace CalriTix.MyClass {
 		{
 			string strValue = null;
 
-			string cookie = GetConnectString();
+			string strConn = GetConnectString();
 
-			using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(cookie))
+			using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(strConn))
 			{
 				try
 				{
@@ -797,11 +797,11 @@ namespace CalriTix.MyClass {
 		{
             // Returns null, not "", when no type has this name or when the query fails, so callers
             // skip that property.
-            string cookie = GetConnectStringTeikyo(kyokaID);
+            string strConn = GetConnectStringTeikyo(kyokaID);
 
 			string TypeID = "";
 
-			using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(cookie))
+			using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(strConn))
 			{
 				try
 				{
@@ -843,9 +843,9 @@ namespace CalriTix.MyClass {
 		{
 			string Bunrui = null;
 
-            string cookie = GetConnectStringTeikyo(kyokaID);
+            string strConn = GetConnectStringTeikyo(kyokaID);
 
-			using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(cookie))
+			using (System.Data.SqlServerCe.SqlCeConnection con = new System.Data.SqlServerCe.SqlCeConnection(strConn))
 			{
 				try
 				{

@@ -374,26 +374,26 @@ namespace CalriTix.MyClass
             
             int propRows = dtProp.Rows.Count; //propertyの行数　
 
-            string deleteTbl = "CREATE TABLE GridTbl (";
-            deleteTbl += "id int NOT NULL, ";
-            deleteTbl += "title nvarchar(100), ";
-            deleteTbl += "category_code nvarchar(100), ";
-            deleteTbl += "my_flg nvarchar(50), ";
-            deleteTbl += "filename nvarchar(200), ";
-            deleteTbl += "created datetime, ";
-            deleteTbl += "modified datetime, ";
+            string createTbl = "CREATE TABLE GridTbl (";
+            createTbl += "id int NOT NULL, ";
+            createTbl += "title nvarchar(100), ";
+            createTbl += "category_code nvarchar(100), ";
+            createTbl += "my_flg nvarchar(50), ";
+            createTbl += "filename nvarchar(200), ";
+            createTbl += "created datetime, ";
+            createTbl += "modified datetime, ";
             // Each property type becomes a column "K" plus its id. For example, id 12 becomes K12
             // nvarchar(300). The comma is added only between columns, never after the last one.
             for (int i = 0; i < propRows; i++)
             {
-                deleteTbl += "K" + dtProp.Rows[i]["id"].ToString() + " nvarchar(300) ";
+                createTbl += "K" + dtProp.Rows[i]["id"].ToString() + " nvarchar(300) ";
                 if (i < propRows - 1)
                 {
-                    deleteTbl += ", ";
+                    createTbl += ", ";
                 }
 
             }  
-            deleteTbl += ")";
+            createTbl += ")";
             
             //Gridテーブルを作成
             using (SqlCeConnection con = new SqlCeConnection(strPath))
@@ -411,7 +411,7 @@ namespace CalriTix.MyClass
                     {
                     }
                     //テーブル作成
-                    SqlCeCommand cmd = new SqlCeCommand(deleteTbl, con);
+                    SqlCeCommand cmd = new SqlCeCommand(createTbl, con);
                     cmd.ExecuteNonQuery();
                 }
                 catch (SqlCeException e1)
@@ -476,7 +476,7 @@ namespace CalriTix.MyClass
                             // loops below so the column is named once. GridTbl has only the K
                             // columns created from property_types, so this insert needs a
                             // property type with id 1015.
-                            string deleteTbl2 = "INSERT INTO GridTbl (id, title, category_code, my_flg, filename, created, modified, K1015";
+                            string insertSql = "INSERT INTO GridTbl (id, title, category_code, my_flg, filename, created, modified, K1015";
                             //Gridテーブルの属性の数を数えカラム名を付ける
                             int propvRows = dtPropv.Rows.Count;
                             string strkomoku = "";
@@ -491,7 +491,7 @@ namespace CalriTix.MyClass
                                 // from the row rather than failing the insert.
                                 if (strkomoku != "K1015" && IsKomokuExistGridtbl(kyokaID, strkomoku) == true)
                                 {
-                                    deleteTbl2 = deleteTbl2 + ", " + strkomoku ;
+                                    insertSql = insertSql + ", " + strkomoku ;
                                 }
                             }
                             // Only rows flagged as 収録データ get a sort number looked up by filename.
@@ -505,29 +505,29 @@ namespace CalriTix.MyClass
                                 strSort = "9010";
                             }
 
-                            deleteTbl2 += ") VALUES (";
+                            insertSql += ") VALUES (";
                             // id is inserted without quotes, so it must be numeric. The text
                             // fields are quoted with ' doubled so that titles and names containing
                             // an apostrophe still parse.
-                            deleteTbl2 += dtQues.Rows[q]["id"].ToString();
-                            deleteTbl2 += ",'" + dtQues.Rows[q]["title"].ToString().Replace("'", "''") + "'";
-                            deleteTbl2 += ",'" + dtQues.Rows[q]["category_code"].ToString().Replace("'", "''") + "'";
-                            deleteTbl2 += ",'" + dtQues.Rows[q]["my_flg"].ToString().Replace("'", "''") + "'";
-                            deleteTbl2 += ",'" + dtQues.Rows[q]["filename"].ToString().Replace("'", "''") + "'";
+                            insertSql += dtQues.Rows[q]["id"].ToString();
+                            insertSql += ",'" + dtQues.Rows[q]["title"].ToString().Replace("'", "''") + "'";
+                            insertSql += ",'" + dtQues.Rows[q]["category_code"].ToString().Replace("'", "''") + "'";
+                            insertSql += ",'" + dtQues.Rows[q]["my_flg"].ToString().Replace("'", "''") + "'";
+                            insertSql += ",'" + dtQues.Rows[q]["filename"].ToString().Replace("'", "''") + "'";
                             dtQues.Rows[q]["created"].ToString();
                             // The dates are written as their ToString text and then parsed by the
                             // database, so they depend on the current culture's date format.
-                            deleteTbl2 += ",'" + dtQues.Rows[q]["created"].ToString() + "'";
-                            deleteTbl2 += ",'" + dtQues.Rows[q]["modified"].ToString() + "'";
-                            deleteTbl2 += ",'" + strSort + "'";
+                            insertSql += ",'" + dtQues.Rows[q]["created"].ToString() + "'";
+                            insertSql += ",'" + dtQues.Rows[q]["modified"].ToString() + "'";
+                            insertSql += ",'" + strSort + "'";
                             for (int j = 0; j < propvRows; j++)
                             {
                                 if (dtPropv.Rows[j]["type_id"].ToString() != "1015" && IsKomokuExistGridtbl(kyokaID, "K" + dtPropv.Rows[j]["type_id"].ToString()) == true)
                                 {
-                                    deleteTbl2 += ",'" + dtPropv.Rows[j]["value"].ToString().Replace("'", "''") + "'";
+                                    insertSql += ",'" + dtPropv.Rows[j]["value"].ToString().Replace("'", "''") + "'";
                                 }
                             }
-                            deleteTbl2 += ")";      //最後に）締めます
+                            insertSql += ")";      //最後に）締めます
 
                             // The insert uses its own connection, separate from con1. A failure
                             // here returns -1 and leaves GridTbl holding only the questions
@@ -537,7 +537,7 @@ namespace CalriTix.MyClass
                                 try
                                 {
                                     conG.Open();
-                                    SqlCeCommand cmd = new SqlCeCommand(deleteTbl2, conG);
+                                    SqlCeCommand cmd = new SqlCeCommand(insertSql, conG);
                                     cmd.ExecuteNonQuery();
                                 }
                                 catch (SqlCeException ex)
@@ -681,7 +681,7 @@ namespace CalriTix.MyClass
                             // The same K1015 sort column and the same paired column and value
                             // loops as in MakeGridTbl. Keep the two methods matching, or the
                             // rebuilt rows and the refreshed rows will differ.
-                            string deleteTbl2 = "INSERT INTO GridTbl (id, title, category_code, my_flg, filename, created, modified, K1015";
+                            string insertSql = "INSERT INTO GridTbl (id, title, category_code, my_flg, filename, created, modified, K1015";
                             //Gridテーブルの属性の数を数えカラム名を付ける
                             int propvRows = dtPropv.Rows.Count;
                             string strkomoku = "";
@@ -690,7 +690,7 @@ namespace CalriTix.MyClass
                                 strkomoku = "K" + dtPropv.Rows[i]["type_id"].ToString();
                                 if (strkomoku != "K1015" && IsKomokuExistGridtbl(kyokaID, strkomoku) == true)
                                 {
-                                    deleteTbl2 = deleteTbl2 + ", " + strkomoku;
+                                    insertSql = insertSql + ", " + strkomoku;
                                 }
                             }
                             if (dtQues.Rows[q]["my_flg"].ToString() == "収録データ")
@@ -701,31 +701,31 @@ namespace CalriTix.MyClass
                             {
                                 strSort = "9010";
                             }
-                            deleteTbl2 += ") VALUES (";
-                            deleteTbl2 += dtQues.Rows[q]["id"].ToString();
-                            deleteTbl2 += ",'" + dtQues.Rows[q]["title"].ToString().Replace("'", "''") + "'";
-                            deleteTbl2 += ",'" + dtQues.Rows[q]["category_code"].ToString().Replace("'", "''") + "'";
-                            deleteTbl2 += ",'" + dtQues.Rows[q]["my_flg"].ToString().Replace("'", "''") + "'";
-                            deleteTbl2 += ",'" + dtQues.Rows[q]["filename"].ToString().Replace("'", "''") + "'";
+                            insertSql += ") VALUES (";
+                            insertSql += dtQues.Rows[q]["id"].ToString();
+                            insertSql += ",'" + dtQues.Rows[q]["title"].ToString().Replace("'", "''") + "'";
+                            insertSql += ",'" + dtQues.Rows[q]["category_code"].ToString().Replace("'", "''") + "'";
+                            insertSql += ",'" + dtQues.Rows[q]["my_flg"].ToString().Replace("'", "''") + "'";
+                            insertSql += ",'" + dtQues.Rows[q]["filename"].ToString().Replace("'", "''") + "'";
                             dtQues.Rows[q]["created"].ToString();
-                            deleteTbl2 += ",'" + dtQues.Rows[q]["created"].ToString() + "'";
-                            deleteTbl2 += ",'" + dtQues.Rows[q]["modified"].ToString() + "'";
-                            deleteTbl2 += ",'" + strSort + "'";
+                            insertSql += ",'" + dtQues.Rows[q]["created"].ToString() + "'";
+                            insertSql += ",'" + dtQues.Rows[q]["modified"].ToString() + "'";
+                            insertSql += ",'" + strSort + "'";
                             for (int j = 0; j < propvRows; j++)
                             {
                                 if (dtPropv.Rows[j]["type_id"].ToString() != "1015" && IsKomokuExistGridtbl(kyokaID, "K" + dtPropv.Rows[j]["type_id"].ToString()) == true)
                                 {
-                                    deleteTbl2 += ",'" + dtPropv.Rows[j]["value"].ToString().Replace("'", "''") + "'";
+                                    insertSql += ",'" + dtPropv.Rows[j]["value"].ToString().Replace("'", "''") + "'";
                                 }
                             }
-                            deleteTbl2 += ")";      //最後に）締めます
+                            insertSql += ")";      //最後に）締めます
                             //テーブル作成
                             using (SqlCeConnection conG = new SqlCeConnection(strPath))
                             {
                                 try
                                 {
                                     conG.Open();
-                                    SqlCeCommand cmd = new SqlCeCommand(deleteTbl2, conG);
+                                    SqlCeCommand cmd = new SqlCeCommand(insertSql, conG);
                                     cmd.ExecuteNonQuery();
                                 }
                                 catch (SqlCeException ex)
@@ -745,8 +745,8 @@ namespace CalriTix.MyClass
                                     conG.Open();
                                     // The uppdate flag is cleared for each flagged row q once its
                                     // grid row is written.
-                                    deleteTbl2 = "UPDATE questions SET uppdate = Null WHERE id = @ID";
-                                    SqlCeCommand cmd = new SqlCeCommand(deleteTbl2, conG);
+                                    insertSql = "UPDATE questions SET uppdate = Null WHERE id = @ID";
+                                    SqlCeCommand cmd = new SqlCeCommand(insertSql, conG);
                                     cmd.Parameters.Add(new SqlCeParameter("@ID", strQueID));
                                     cmd.ExecuteNonQuery();
                                 }

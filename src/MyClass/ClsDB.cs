@@ -998,8 +998,8 @@ namespace CalriTix.MyClass
                     SqlCeCommand cmdChk = new SqlCeCommand(strSQL, cnn);
                     // Null title or path is compared as an empty string, so null never matches a
                     // stored NULL.
-                    cmdChk.Parameters.Add(new SqlCeParameter("@TITLE", (object)(strTitle ?? "")));
-                    cmdChk.Parameters.Add(new SqlCeParameter("@PATH", (object)(strFname ?? "")));
+                    cmdChk.Parameters.Add(new SqlCeParameter("@TITLE", strTitle ?? ""));
+                    cmdChk.Parameters.Add(new SqlCeParameter("@PATH", strFname ?? ""));
                     result = cmdChk.ExecuteScalar();
                     if (result == DBNull.Value)
                     {

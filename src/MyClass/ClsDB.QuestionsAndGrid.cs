@@ -186,8 +186,8 @@ namespace CalriTix.MyClass
                     }
                     else
                     {
-                        int count = (int)obj;
-                        return count.ToString();
+                        int id = (int)obj;
+                        return id.ToString();
                     }
                 }
                 catch (SqlCeException ex)

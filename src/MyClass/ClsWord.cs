@@ -11,7 +11,7 @@ using System.Windows.Xps.Serialization;
 using System.Data.SqlServerCe;
 using System.Security.AccessControl;
 using System.Text.RegularExpressions;
-using IoCmP = Microsoft.Office.Interop.Word;
+using Word = Microsoft.Office.Interop.Word;
 using Microsoft.Win32;
 
 
@@ -20,10 +20,10 @@ namespace CalriTix.MyClass
     public sealed partial class ClsWord
     {
         #region 変数
-        static object TRUE = (object)true;
-        static object FALSE = (object)false;
+        static object TRUE = true;
+        static object FALSE = false;
         static object MISSING = System.Type.Missing;
-        static object openFormat = IoCmP.WdOpenFormat.wdOpenFormatDocument;
+        static object openFormat = Word.WdOpenFormat.wdOpenFormatDocument;
 
         #endregion
         #region "プレビュー作成"
@@ -53,12 +53,12 @@ namespace CalriTix.MyClass
             try
             {
                 //掲載する画像に変換を行います
-                object format = IoCmP.WdSaveFormat.wdFormatXPS;
-                IoCmP.Document doc = Globals.ThisAddIn.Application.Documents.Open(ref fullPath, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING
+                object format = Word.WdSaveFormat.wdFormatXPS;
+                Word.Document doc = Globals.ThisAddIn.Application.Documents.Open(ref fullPath, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING
                     , ref FALSE, ref MISSING, ref MISSING, ref MISSING, ref MISSING);
 
                 doc.Activate();
-                doc.ActiveWindow.View.Type = IoCmP.WdViewType.wdPrintView;
+                doc.ActiveWindow.View.Type = Word.WdViewType.wdPrintView;
 
                 //出力対象外のセクションは削除する
                 try
@@ -77,7 +77,7 @@ namespace CalriTix.MyClass
                         {
                             // The primary header of the kept section is blanked so the page images
                             // show only the section body.
-                            doc.Sections[i].Headers[IoCmP.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range.Text = null;
+                            doc.Sections[i].Headers[Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range.Text = null;
                         }
                     }
                 }
@@ -89,7 +89,7 @@ namespace CalriTix.MyClass
                 // Saved is set to true and the close uses wdDoNotSaveChanges, so Word never
                 // prompts and the trimmed temp .docx is not rewritten.
                 doc.Saved = true;
-                object missEnd = IoCmP.WdSaveOptions.wdDoNotSaveChanges;
+                object missEnd = Word.WdSaveOptions.wdDoNotSaveChanges;
                 doc.Close(ref missEnd, ref MISSING, ref MISSING);
 
                 // The XPS is opened only after Word has closed the document, so the file is
@@ -167,18 +167,18 @@ namespace CalriTix.MyClass
             try
             {
                 //掲載する画像に変換を行います
-                object format = IoCmP.WdSaveFormat.wdFormatXPS;
-                IoCmP.Document doc = Globals.ThisAddIn.Application.Documents.Open(ref fname_WD, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING
+                object format = Word.WdSaveFormat.wdFormatXPS;
+                Word.Document doc = Globals.ThisAddIn.Application.Documents.Open(ref fname_WD, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING
                     , ref FALSE, ref MISSING, ref MISSING, ref MISSING, ref MISSING);
 
                 doc.Activate();
-                doc.ActiveWindow.View.Type = IoCmP.WdViewType.wdPrintView;
+                doc.ActiveWindow.View.Type = Word.WdViewType.wdPrintView;
 
                 doc.SaveAs2(ref fname, ref format, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING,
                     ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING);
 
                 doc.Saved = true;
-                object missEnd = IoCmP.WdSaveOptions.wdDoNotSaveChanges;
+                object missEnd = Word.WdSaveOptions.wdDoNotSaveChanges;
                 doc.Close(ref missEnd, ref MISSING, ref MISSING);
 
                 // The XPS is opened only after Word has closed it.
@@ -1090,7 +1090,7 @@ namespace CalriTix.MyClass
                 iRet2 = ClsDB.PropertySave2(strKyokaID, strMondaiID, "1013", value1013);
             }
 
-            IoCmP.Document wdDoc2 = Globals.ThisAddIn.Application.ActiveDocument;
+            Word.Document wdDoc2 = Globals.ThisAddIn.Application.ActiveDocument;
 
             //SysavelJH内の各replicaのquestionsテーブルにも登録
             string conString = ClsDB.GetConnectStringKyoka(strKyokaID);
@@ -1178,7 +1178,7 @@ namespace CalriTix.MyClass
                 ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, 
                 ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, 
                 ref MISSING, ref MISSING);
-            IoCmP.Document wDoc = Globals.ThisAddIn.Application.ActiveDocument;
+            Word.Document wDoc = Globals.ThisAddIn.Application.ActiveDocument;
 
             int sectCnt = wDoc.Sections.Count;
             // The trailing space inside the format becomes part of the temp file names.
@@ -1298,7 +1298,7 @@ namespace CalriTix.MyClass
             object fileName = fullPath;
             try
             {
-                IoCmP.Document wDoc = Globals.ThisAddIn.Application.Documents.Open(ref fileName, ref MISSING, ref MISSING, ref MISSING, ref MISSING 
+                Word.Document wDoc = Globals.ThisAddIn.Application.Documents.Open(ref fileName, ref MISSING, ref MISSING, ref MISSING, ref MISSING 
                     , ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING 
                     , ref FALSE, ref MISSING, ref MISSING, ref MISSING, ref MISSING);
 
@@ -1352,7 +1352,7 @@ namespace CalriTix.MyClass
                 writer.Write(strXml);
                 writer.Close();
 
-                object doNotSaveChanges = IoCmP.WdSaveOptions.wdDoNotSaveChanges;
+                object doNotSaveChanges = Word.WdSaveOptions.wdDoNotSaveChanges;
                 wDoc.Close(ref doNotSaveChanges, ref MISSING, ref MISSING);
 
                 string account = System.Environment.UserDomainName + @"\" + System.Environment.UserName;                
@@ -1371,7 +1371,7 @@ namespace CalriTix.MyClass
         }
 
         // アクティブなセクションに最後に表示されていた問題文の何行目に入力位置があるかを調べます
-        public static int GetMondaiLineCnt(IoCmP.Document wdoc)
+        public static int GetMondaiLineCnt(Word.Document wdoc)
         {
             // Estimates the line index of the last paragraph of section 1 from its vertical
             // position, using the grid pitch. For example, width 595.3 with 72+72 margins over 40
@@ -1379,22 +1379,22 @@ namespace CalriTix.MyClass
             // gives (300−72)/19.1 ≈ 11.9, which rounds to 12.
             int lastLine = 0;
 
-            wdoc.ActiveWindow.View.Type = IoCmP.WdViewType.wdPrintView;
+            wdoc.ActiveWindow.View.Type = Word.WdViewType.wdPrintView;
 
             int iParagraph = wdoc.Sections[1].Range.Paragraphs.Count;
             // Selecting the paragraph moves the user's selection as a side effect.
             wdoc.Sections[1].Range.Paragraphs[iParagraph].Range.Select();
-            float fLogicalY = Convert.ToSingle(wdoc.Application.Selection.Information[IoCmP.WdInformation.wdVerticalPositionRelativeToPage]);
-            float fPage = Convert.ToSingle(wdoc.Application.Selection.Information[IoCmP.WdInformation.wdActiveEndAdjustedPageNumber]);
+            float fLogicalY = Convert.ToSingle(wdoc.Application.Selection.Information[Word.WdInformation.wdVerticalPositionRelativeToPage]);
+            float fPage = Convert.ToSingle(wdoc.Application.Selection.Information[Word.WdInformation.wdActiveEndAdjustedPageNumber]);
 
-            float fLinesPage = (float)wdoc.PageSetup.LinesPage;
-            float fPageHeight = (float)wdoc.PageSetup.PageHeight;
-            float fTopMargin = (float)wdoc.PageSetup.TopMargin;
-            float fBottomMargin = (float)wdoc.PageSetup.BottomMargin;
-            float fCharsLine = (float)wdoc.PageSetup.CharsLine;
-            float fPageWidth = (float)wdoc.PageSetup.PageWidth;
-            float fLeftMargin = (float)wdoc.PageSetup.LeftMargin;
-            float fRightMargin = (float)wdoc.PageSetup.RightMargin;
+            float fLinesPage = wdoc.PageSetup.LinesPage;
+            float fPageHeight = wdoc.PageSetup.PageHeight;
+            float fTopMargin = wdoc.PageSetup.TopMargin;
+            float fBottomMargin = wdoc.PageSetup.BottomMargin;
+            float fCharsLine = wdoc.PageSetup.CharsLine;
+            float fPageWidth = wdoc.PageSetup.PageWidth;
+            float fLeftMargin = wdoc.PageSetup.LeftMargin;
+            float fRightMargin = wdoc.PageSetup.RightMargin;
 
             double fHorizontal = fPageWidth - (fLeftMargin + fRightMargin);
             double fFion = ToHalfAdjust(fHorizontal / fCharsLine, 1);
@@ -1571,7 +1571,7 @@ namespace CalriTix.MyClass
 
                 //書式ファイルがクライアント側に複数保存されるのを防止する為、保存した文章を閉じる
                 object missing = System.Reflection.Missing.Value;
-                object missEnd = IoCmP.WdSaveOptions.wdDoNotSaveChanges;
+                object missEnd = Word.WdSaveOptions.wdDoNotSaveChanges;
                 Globals.ThisAddIn.Application.ActiveDocument.Close(ref missEnd, ref missing, ref missing);
 
                 Globals.ThisAddIn.formSettings.SetGridView1(Globals.ThisAddIn.NamesTitle, WordFolder);

@@ -37,14 +37,14 @@ namespace CalriTix.MyClass
         public static void CreateQuestionPreview(string fname, string path, string idname, string kyokaID, int secno)
         {
             object fullPath;
-            object WD_fname;
+            object xpsFileName;
             string account;
 
             // The Word file is copied to a temp name so that sections can be deleted without
             // touching the caller's document. The name comes from a separate DateTime.Now call
             // than the .xps name on the next line, so the two stems can differ.
             fullPath = System.IO.Path.GetTempPath() + "resta_" + System.DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-ffff ") + ".docx";
-            WD_fname = System.IO.Path.GetTempPath() + "resta_" + System.DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-ffff ") + ".xps";
+            xpsFileName = System.IO.Path.GetTempPath() + "resta_" + System.DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-ffff ") + ".xps";
 
             // The copy overwrites any existing temp file. If the source is missing, this throws
             // before the try block, so the caller sees the exception.
@@ -83,7 +83,7 @@ namespace CalriTix.MyClass
                 }
                 catch { }
 
-                doc.SaveAs2(ref WD_fname, ref format, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING,
+                doc.SaveAs2(ref xpsFileName, ref format, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING,
                       ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING);
 
                 // Saved is set to true and the close uses wdDoNotSaveChanges, so Word never
@@ -94,7 +94,7 @@ namespace CalriTix.MyClass
 
                 // The XPS is opened only after Word has closed the document, so the file is
                 // complete and no longer held by Word.
-                XpsDocument xpsDocument = new XpsDocument(WD_fname.ToString(), System.IO.FileAccess.Read);
+                XpsDocument xpsDocument = new XpsDocument(xpsFileName.ToString(), System.IO.FileAccess.Read);
 
                 try
                 {
@@ -138,8 +138,8 @@ namespace CalriTix.MyClass
             account = System.Environment.UserDomainName + @"\" + System.Environment.UserName;    
             try
             {
-                AddFileSecurity(WD_fname.ToString(), account, FileSystemRights.FullControl, AccessControlType.Allow);
-                File.Delete(WD_fname.ToString());
+                AddFileSecurity(xpsFileName.ToString(), account, FileSystemRights.FullControl, AccessControlType.Allow);
+                File.Delete(xpsFileName.ToString());
 
                 AddFileSecurity(fullPath.ToString(), account, FileSystemRights.FullControl, AccessControlType.Allow);
                 File.Delete(fullPath.ToString());
@@ -391,9 +391,9 @@ namespace CalriTix.MyClass
             {
                 // A name without "." makes LastIndexOf return -1, so Substring throws and the
                 // method returns false.
-                string strFullPath = strDocName.Substring(0, strDocName.LastIndexOf( "."));
+                string strBaseName = strDocName.Substring(0, strDocName.LastIndexOf( "."));
 
-                if (Globals.ThisAddIn.DocumentsList.Contains(strFullPath))
+                if (Globals.ThisAddIn.DocumentsList.Contains(strBaseName))
                 {
                     return true;
                 }
@@ -415,18 +415,18 @@ namespace CalriTix.MyClass
 
             try
             {
-                string strFullPath = strDocName.Substring(0, strDocName.LastIndexOf("."));
-                int n = strFullPath.LastIndexOf("_");
-                string strNumber = strFullPath.Substring(n + 1);
+                string strBaseName = strDocName.Substring(0, strDocName.LastIndexOf("."));
+                int n = strBaseName.LastIndexOf("_");
+                string strNumber = strBaseName.Substring(n + 1);
 
                 // "プリント" is tested before "問題", so a name containing both maps to a print panel.
                 // If it contains neither, strPanelMoto stays null, no title matches, and null is
                 // returned.
-                if (strFullPath.Contains("プリント"))
+                if (strBaseName.Contains("プリント"))
                 {
                     strPanelMoto = "プリント作成_" + strNumber;
                 }
-                else if(strFullPath.Contains("問題"))
+                else if(strBaseName.Contains("問題"))
                 {
                     strPanelMoto = "問題作成_" + strNumber;
                 }
@@ -464,10 +464,10 @@ namespace CalriTix.MyClass
                     string strTitle = Globals.ThisAddIn.CustomTaskPanes[i].Title;
                     strTitle = strTitle.Replace("作成", "");
 
-                    string strFullPath = strDocName.Substring(0, strDocName.LastIndexOf("."));
-                    strFullPath = strFullPath.Replace("新規", "");
+                    string strBaseName = strDocName.Substring(0, strDocName.LastIndexOf("."));
+                    strBaseName = strBaseName.Replace("新規", "");
 
-                    if (strTitle == strFullPath)
+                    if (strTitle == strBaseName)
                     {
                         Globals.ThisAddIn.CustomTaskPanes.RemoveAt(i);
                         // Setting i to Count ends the loop after one removal, so at most one pane
@@ -636,11 +636,11 @@ namespace CalriTix.MyClass
                     return -9;
                 }
 
-                string strQuestionID = ClsDB.GetPrintIDFromTitle(strKyokaID, strPrintTitle);
-                string oldDirectoryCode = ClsDB.GetPrintDataSetGrid(strKyokaID, strQuestionID, 1).Rows[0]["directory_code"].ToString();
+                string oldPrintID = ClsDB.GetPrintIDFromTitle(strKyokaID, strPrintTitle);
+                string oldDirectoryCode = ClsDB.GetPrintDataSetGrid(strKyokaID, oldPrintID, 1).Rows[0]["directory_code"].ToString();
 
-                int iRet = ClsDB.DeletePrint(strKyokaID, strQuestionID, 1);
-                int iRet2 = ClsDB.DeletePrintList(strKyokaID, strQuestionID, 1);
+                int iRet = ClsDB.DeletePrint(strKyokaID, oldPrintID, 1);
+                int iRet2 = ClsDB.DeletePrintList(strKyokaID, oldPrintID, 1);
 
                 // If either delete reports non-zero, -1 is returned before any file is touched.
                 if (iRet != 0 || iRet2 != 0)
@@ -649,11 +649,11 @@ namespace CalriTix.MyClass
                 }
 
                 // DeleteWord copies the old files into TempFolder\BACK before deleting them.
-                DeleteWord(strKyokaID, strQuestionID, strPrintTitleDuplicat, oldDirectoryCode);
+                DeleteWord(strKyokaID, oldPrintID, strPrintTitleDuplicat, oldDirectoryCode);
 
-                printID = strQuestionID;
+                printID = oldPrintID;
                 Globals.ThisAddIn.OverWrite_F = true;
-                Globals.ThisAddIn.OverWrite_ID = strQuestionID;
+                Globals.ThisAddIn.OverWrite_ID = oldPrintID;
             }
 
             string conString = ClsDB.GetConnectStringKyoka(strKyokaID);
@@ -996,11 +996,11 @@ namespace CalriTix.MyClass
                         foreach(System.Windows.Forms.Control ctl in tagContents.Controls)
                         {
                             //コントロールが属するクラスの名前を取得する
-                            string panelName = ctl.GetType().ToString();
+                            string childControlName = ctl.GetType().ToString();
                             //名前の最後から0文字目の場所＋1までの文字列を取りだす
-                            panelName = panelName.Substring(panelName.LastIndexOf(".")+1);
+                            childControlName = childControlName.Substring(childControlName.LastIndexOf(".")+1);
                             //コントロールが属するクラスの名前に指定した文字列があるか調べる
-                            switch (panelName)
+                            switch (childControlName)
                             {
                                 case "CheckBox":
                                     System.Windows.Forms.CheckBox flowChk = (System.Windows.Forms.CheckBox)ctl;
@@ -1182,15 +1182,15 @@ namespace CalriTix.MyClass
 
             int sectCnt = wDoc.Sections.Count;
             // The trailing space inside the format becomes part of the temp file names.
-            string pngName = System.DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-ffff ") + ".docx";
+            string copyName = System.DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-ffff ") + ".docx";
 
             //保存
-            object sourceFileName1 = System.IO.Path.GetTempPath() + "resta1_" + pngName;
+            object sourceFileName1 = System.IO.Path.GetTempPath() + "resta1_" + copyName;
             // Each section gets its own copy because CreateAXml deletes other sections from the
             // copy and then deletes the file itself.
             System.IO.File.Copy(lp_saveFileName.ToString(), sourceFileName1.ToString(), true);
 
-            object sourceFileName2 = System.IO.Path.GetTempPath() + "resta2_" + pngName;
+            object sourceFileName2 = System.IO.Path.GetTempPath() + "resta2_" + copyName;
             System.IO.File.Copy(lp_saveFileName.ToString(), sourceFileName2.ToString(), true);
 
             object sourceFileName3 = null;
@@ -1198,7 +1198,7 @@ namespace CalriTix.MyClass
             // not trimmed to one section.
             if (sectCnt > 2)
             {
-                sourceFileName3 = System.IO.Path.GetTempPath() + "resta3_" + pngName;
+                sourceFileName3 = System.IO.Path.GetTempPath() + "resta3_" + copyName;
                 System.IO.File.Copy(lp_saveFileName.ToString(), sourceFileName3.ToString(), true);
             }
 
@@ -1397,9 +1397,9 @@ namespace CalriTix.MyClass
             float fRightMargin = wdoc.PageSetup.RightMargin;
 
             double fHorizontal = fPageWidth - (fLeftMargin + fRightMargin);
-            double fFion = ToHalfAdjust(fHorizontal / fCharsLine, 1);
+            double fCharPitch = ToHalfAdjust(fHorizontal / fCharsLine, 1);
             double fVertical = fPageHeight - (fTopMargin + fBottomMargin);
-            double fPitch = ToHalfAdjust((fVertical - fFion) / fLinesPage, 1);
+            double fPitch = ToHalfAdjust((fVertical - fCharPitch) / fLinesPage, 1);
             double fLogicalV = ToHalfAdjust((fLogicalY - fTopMargin) / fPitch, 0);
 
             lastLine = (int)fLogicalV;
@@ -1766,9 +1766,9 @@ namespace CalriTix.MyClass
             int result = 0;
             // RowCount − 1 leaves out the last grid row. Positions are written as 1-based: row 0
             // is stored as 1.
-            int lp_MaxColumn = dgv.RowCount - 1;
+            int lp_MaxRow = dgv.RowCount - 1;
             int iRow;
-            for (iRow = 0; iRow < lp_MaxColumn; iRow++)
+            for (iRow = 0; iRow < lp_MaxRow; iRow++)
             {
                 // A null Column_ID value throws here instead of returning a code.
                 string questionID = dgv.Rows[iRow].Cells["Column_ID"].Value.ToString();
@@ -1888,12 +1888,12 @@ namespace CalriTix.MyClass
                 //XMLデータPathの取得と、フォルダパス補正
                 string xmlPath = kyokaPath + "\\print_directory.xml";
                 ClsXml xDoc = new ClsXml(xmlPath);
-                string ID = xDoc.GetXmlFullPath(directoryCode, "マイプリント");
-                ID = ID.Replace(">", @"\");
+                string strFolder = xDoc.GetXmlFullPath(directoryCode, "マイプリント");
+                strFolder = strFolder.Replace(">", @"\");
 
                 //Wordデータファイル削除
                 string newWordPath = ClsDB.GetPathNameNew(inkyokaID, "my_print", true);
-                newWordPath = newWordPath + "\\" + ID + "\\" + fileName;
+                newWordPath = newWordPath + "\\" + strFolder + "\\" + fileName;
                 String account = @"" + System.Environment.UserDomainName + @"\" + System.Environment.UserName;
                 string TemptPath = ClsDB.GetSettings("TempFolder") + "\\BACK";
                 foreach (string sfName in System.IO.Directory.GetFiles(TemptPath))

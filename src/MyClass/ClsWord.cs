@@ -11,7 +11,7 @@ using System.Windows.Xps.Serialization;
 using System.Data.SqlServerCe;
 using System.Security.AccessControl;
 using System.Text.RegularExpressions;
-using IoCmP = Microsoft.Office.Interop.Word;
+using Word = Microsoft.Office.Interop.Word;
 using Microsoft.Win32;
 
 
@@ -20,10 +20,10 @@ namespace CalriTix.MyClass
     public sealed partial class ClsWord
     {
         #region 変数
-        static object TRUE = (object)true;
-        static object FALSE = (object)false;
+        static object TRUE = true;
+        static object FALSE = false;
         static object MISSING = System.Type.Missing;
-        static object openFormat = IoCmP.WdOpenFormat.wdOpenFormatDocument;
+        static object openFormat = Word.WdOpenFormat.wdOpenFormatDocument;
 
         #endregion
         #region "プレビュー作成"
@@ -37,14 +37,14 @@ namespace CalriTix.MyClass
         public static void CreateQuestionPreview(string fname, string path, string idname, string kyokaID, int secno)
         {
             object fullPath;
-            object WD_fname;
+            object xpsFileName;
             string account;
 
             // The Word file is copied to a temp name so that sections can be deleted without
             // touching the caller's document. The name comes from a separate DateTime.Now call
             // than the .xps name on the next line, so the two stems can differ.
             fullPath = System.IO.Path.GetTempPath() + "resta_" + System.DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-ffff ") + ".docx";
-            WD_fname = System.IO.Path.GetTempPath() + "resta_" + System.DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-ffff ") + ".xps";
+            xpsFileName = System.IO.Path.GetTempPath() + "resta_" + System.DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-ffff ") + ".xps";
 
             // The copy overwrites any existing temp file. If the source is missing, this throws
             // before the try block, so the caller sees the exception.
@@ -53,12 +53,12 @@ namespace CalriTix.MyClass
             try
             {
                 //掲載する画像に変換を行います
-                object format = IoCmP.WdSaveFormat.wdFormatXPS;
-                IoCmP.Document doc = Globals.ThisAddIn.Application.Documents.Open(ref fullPath, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING
+                object format = Word.WdSaveFormat.wdFormatXPS;
+                Word.Document doc = Globals.ThisAddIn.Application.Documents.Open(ref fullPath, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING
                     , ref FALSE, ref MISSING, ref MISSING, ref MISSING, ref MISSING);
 
                 doc.Activate();
-                doc.ActiveWindow.View.Type = IoCmP.WdViewType.wdPrintView;
+                doc.ActiveWindow.View.Type = Word.WdViewType.wdPrintView;
 
                 //出力対象外のセクションは削除する
                 try
@@ -77,24 +77,24 @@ namespace CalriTix.MyClass
                         {
                             // The primary header of the kept section is blanked so the page images
                             // show only the section body.
-                            doc.Sections[i].Headers[IoCmP.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range.Text = null;
+                            doc.Sections[i].Headers[Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range.Text = null;
                         }
                     }
                 }
                 catch { }
 
-                doc.SaveAs2(ref WD_fname, ref format, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING,
+                doc.SaveAs2(ref xpsFileName, ref format, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING,
                       ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING);
 
                 // Saved is set to true and the close uses wdDoNotSaveChanges, so Word never
                 // prompts and the trimmed temp .docx is not rewritten.
                 doc.Saved = true;
-                object missEnd = IoCmP.WdSaveOptions.wdDoNotSaveChanges;
+                object missEnd = Word.WdSaveOptions.wdDoNotSaveChanges;
                 doc.Close(ref missEnd, ref MISSING, ref MISSING);
 
                 // The XPS is opened only after Word has closed the document, so the file is
                 // complete and no longer held by Word.
-                XpsDocument xpsDocument = new XpsDocument(WD_fname.ToString(), System.IO.FileAccess.Read);
+                XpsDocument xpsDocument = new XpsDocument(xpsFileName.ToString(), System.IO.FileAccess.Read);
 
                 try
                 {
@@ -138,8 +138,8 @@ namespace CalriTix.MyClass
             account = System.Environment.UserDomainName + @"\" + System.Environment.UserName;    
             try
             {
-                AddFileSecurity(WD_fname.ToString(), account, FileSystemRights.FullControl, AccessControlType.Allow);
-                File.Delete(WD_fname.ToString());
+                AddFileSecurity(xpsFileName.ToString(), account, FileSystemRights.FullControl, AccessControlType.Allow);
+                File.Delete(xpsFileName.ToString());
 
                 AddFileSecurity(fullPath.ToString(), account, FileSystemRights.FullControl, AccessControlType.Allow);
                 File.Delete(fullPath.ToString());
@@ -167,18 +167,18 @@ namespace CalriTix.MyClass
             try
             {
                 //掲載する画像に変換を行います
-                object format = IoCmP.WdSaveFormat.wdFormatXPS;
-                IoCmP.Document doc = Globals.ThisAddIn.Application.Documents.Open(ref fname_WD, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING
+                object format = Word.WdSaveFormat.wdFormatXPS;
+                Word.Document doc = Globals.ThisAddIn.Application.Documents.Open(ref fname_WD, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING
                     , ref FALSE, ref MISSING, ref MISSING, ref MISSING, ref MISSING);
 
                 doc.Activate();
-                doc.ActiveWindow.View.Type = IoCmP.WdViewType.wdPrintView;
+                doc.ActiveWindow.View.Type = Word.WdViewType.wdPrintView;
 
                 doc.SaveAs2(ref fname, ref format, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING,
                     ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING);
 
                 doc.Saved = true;
-                object missEnd = IoCmP.WdSaveOptions.wdDoNotSaveChanges;
+                object missEnd = Word.WdSaveOptions.wdDoNotSaveChanges;
                 doc.Close(ref missEnd, ref MISSING, ref MISSING);
 
                 // The XPS is opened only after Word has closed it.
@@ -391,9 +391,9 @@ namespace CalriTix.MyClass
             {
                 // A name without "." makes LastIndexOf return -1, so Substring throws and the
                 // method returns false.
-                string strFullPath = strDocName.Substring(0, strDocName.LastIndexOf( "."));
+                string strBaseName = strDocName.Substring(0, strDocName.LastIndexOf( "."));
 
-                if (Globals.ThisAddIn.DocumentsList.Contains(strFullPath))
+                if (Globals.ThisAddIn.DocumentsList.Contains(strBaseName))
                 {
                     return true;
                 }
@@ -415,18 +415,18 @@ namespace CalriTix.MyClass
 
             try
             {
-                string strFullPath = strDocName.Substring(0, strDocName.LastIndexOf("."));
-                int n = strFullPath.LastIndexOf("_");
-                string strNumber = strFullPath.Substring(n + 1);
+                string strBaseName = strDocName.Substring(0, strDocName.LastIndexOf("."));
+                int n = strBaseName.LastIndexOf("_");
+                string strNumber = strBaseName.Substring(n + 1);
 
                 // "プリント" is tested before "問題", so a name containing both maps to a print panel.
                 // If it contains neither, strPanelMoto stays null, no title matches, and null is
                 // returned.
-                if (strFullPath.Contains("プリント"))
+                if (strBaseName.Contains("プリント"))
                 {
                     strPanelMoto = "プリント作成_" + strNumber;
                 }
-                else if(strFullPath.Contains("問題"))
+                else if(strBaseName.Contains("問題"))
                 {
                     strPanelMoto = "問題作成_" + strNumber;
                 }
@@ -464,10 +464,10 @@ namespace CalriTix.MyClass
                     string strTitle = Globals.ThisAddIn.CustomTaskPanes[i].Title;
                     strTitle = strTitle.Replace("作成", "");
 
-                    string strFullPath = strDocName.Substring(0, strDocName.LastIndexOf("."));
-                    strFullPath = strFullPath.Replace("新規", "");
+                    string strBaseName = strDocName.Substring(0, strDocName.LastIndexOf("."));
+                    strBaseName = strBaseName.Replace("新規", "");
 
-                    if (strTitle == strFullPath)
+                    if (strTitle == strBaseName)
                     {
                         Globals.ThisAddIn.CustomTaskPanes.RemoveAt(i);
                         // Setting i to Count ends the loop after one removal, so at most one pane
@@ -636,11 +636,11 @@ namespace CalriTix.MyClass
                     return -9;
                 }
 
-                string strQuestionID = ClsDB.GetPrintIDFromTitle(strKyokaID, strPrintTitle);
-                string oldDirectoryCode = ClsDB.GetPrintDataSetGrid(strKyokaID, strQuestionID, 1).Rows[0]["directory_code"].ToString();
+                string oldPrintID = ClsDB.GetPrintIDFromTitle(strKyokaID, strPrintTitle);
+                string oldDirectoryCode = ClsDB.GetPrintDataSetGrid(strKyokaID, oldPrintID, 1).Rows[0]["directory_code"].ToString();
 
-                int iRet = ClsDB.DeletePrint(strKyokaID, strQuestionID, 1);
-                int iRet2 = ClsDB.DeletePrintList(strKyokaID, strQuestionID, 1);
+                int iRet = ClsDB.DeletePrint(strKyokaID, oldPrintID, 1);
+                int iRet2 = ClsDB.DeletePrintList(strKyokaID, oldPrintID, 1);
 
                 // If either delete reports non-zero, -1 is returned before any file is touched.
                 if (iRet != 0 || iRet2 != 0)
@@ -649,11 +649,11 @@ namespace CalriTix.MyClass
                 }
 
                 // DeleteWord copies the old files into TempFolder\BACK before deleting them.
-                DeleteWord(strKyokaID, strQuestionID, strPrintTitleDuplicat, oldDirectoryCode);
+                DeleteWord(strKyokaID, oldPrintID, strPrintTitleDuplicat, oldDirectoryCode);
 
-                printID = strQuestionID;
+                printID = oldPrintID;
                 Globals.ThisAddIn.OverWrite_F = true;
-                Globals.ThisAddIn.OverWrite_ID = strQuestionID;
+                Globals.ThisAddIn.OverWrite_ID = oldPrintID;
             }
 
             string conString = ClsDB.GetConnectStringKyoka(strKyokaID);
@@ -996,11 +996,11 @@ namespace CalriTix.MyClass
                         foreach(System.Windows.Forms.Control ctl in tagContents.Controls)
                         {
                             //コントロールが属するクラスの名前を取得する
-                            string panelName = ctl.GetType().ToString();
+                            string childControlName = ctl.GetType().ToString();
                             //名前の最後から0文字目の場所＋1までの文字列を取りだす
-                            panelName = panelName.Substring(panelName.LastIndexOf(".")+1);
+                            childControlName = childControlName.Substring(childControlName.LastIndexOf(".")+1);
                             //コントロールが属するクラスの名前に指定した文字列があるか調べる
-                            switch (panelName)
+                            switch (childControlName)
                             {
                                 case "CheckBox":
                                     System.Windows.Forms.CheckBox flowChk = (System.Windows.Forms.CheckBox)ctl;
@@ -1090,7 +1090,7 @@ namespace CalriTix.MyClass
                 iRet2 = ClsDB.PropertySave2(strKyokaID, strMondaiID, "1013", value1013);
             }
 
-            IoCmP.Document wdDoc2 = Globals.ThisAddIn.Application.ActiveDocument;
+            Word.Document wdDoc2 = Globals.ThisAddIn.Application.ActiveDocument;
 
             //SysavelJH内の各replicaのquestionsテーブルにも登録
             string conString = ClsDB.GetConnectStringKyoka(strKyokaID);
@@ -1178,19 +1178,19 @@ namespace CalriTix.MyClass
                 ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, 
                 ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, 
                 ref MISSING, ref MISSING);
-            IoCmP.Document wDoc = Globals.ThisAddIn.Application.ActiveDocument;
+            Word.Document wDoc = Globals.ThisAddIn.Application.ActiveDocument;
 
             int sectCnt = wDoc.Sections.Count;
             // The trailing space inside the format becomes part of the temp file names.
-            string pngName = System.DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-ffff ") + ".docx";
+            string copyName = System.DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-ffff ") + ".docx";
 
             //保存
-            object sourceFileName1 = System.IO.Path.GetTempPath() + "resta1_" + pngName;
+            object sourceFileName1 = System.IO.Path.GetTempPath() + "resta1_" + copyName;
             // Each section gets its own copy because CreateAXml deletes other sections from the
             // copy and then deletes the file itself.
             System.IO.File.Copy(lp_saveFileName.ToString(), sourceFileName1.ToString(), true);
 
-            object sourceFileName2 = System.IO.Path.GetTempPath() + "resta2_" + pngName;
+            object sourceFileName2 = System.IO.Path.GetTempPath() + "resta2_" + copyName;
             System.IO.File.Copy(lp_saveFileName.ToString(), sourceFileName2.ToString(), true);
 
             object sourceFileName3 = null;
@@ -1198,7 +1198,7 @@ namespace CalriTix.MyClass
             // not trimmed to one section.
             if (sectCnt > 2)
             {
-                sourceFileName3 = System.IO.Path.GetTempPath() + "resta3_" + pngName;
+                sourceFileName3 = System.IO.Path.GetTempPath() + "resta3_" + copyName;
                 System.IO.File.Copy(lp_saveFileName.ToString(), sourceFileName3.ToString(), true);
             }
 
@@ -1298,7 +1298,7 @@ namespace CalriTix.MyClass
             object fileName = fullPath;
             try
             {
-                IoCmP.Document wDoc = Globals.ThisAddIn.Application.Documents.Open(ref fileName, ref MISSING, ref MISSING, ref MISSING, ref MISSING 
+                Word.Document wDoc = Globals.ThisAddIn.Application.Documents.Open(ref fileName, ref MISSING, ref MISSING, ref MISSING, ref MISSING 
                     , ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING, ref MISSING 
                     , ref FALSE, ref MISSING, ref MISSING, ref MISSING, ref MISSING);
 
@@ -1352,7 +1352,7 @@ namespace CalriTix.MyClass
                 writer.Write(strXml);
                 writer.Close();
 
-                object doNotSaveChanges = IoCmP.WdSaveOptions.wdDoNotSaveChanges;
+                object doNotSaveChanges = Word.WdSaveOptions.wdDoNotSaveChanges;
                 wDoc.Close(ref doNotSaveChanges, ref MISSING, ref MISSING);
 
                 string account = System.Environment.UserDomainName + @"\" + System.Environment.UserName;                
@@ -1371,7 +1371,7 @@ namespace CalriTix.MyClass
         }
 
         // アクティブなセクションに最後に表示されていた問題文の何行目に入力位置があるかを調べます
-        public static int GetMondaiLineCnt(IoCmP.Document wdoc)
+        public static int GetMondaiLineCnt(Word.Document wdoc)
         {
             // Estimates the line index of the last paragraph of section 1 from its vertical
             // position, using the grid pitch. For example, width 595.3 with 72+72 margins over 40
@@ -1379,27 +1379,27 @@ namespace CalriTix.MyClass
             // gives (300−72)/19.1 ≈ 11.9, which rounds to 12.
             int lastLine = 0;
 
-            wdoc.ActiveWindow.View.Type = IoCmP.WdViewType.wdPrintView;
+            wdoc.ActiveWindow.View.Type = Word.WdViewType.wdPrintView;
 
             int iParagraph = wdoc.Sections[1].Range.Paragraphs.Count;
             // Selecting the paragraph moves the user's selection as a side effect.
             wdoc.Sections[1].Range.Paragraphs[iParagraph].Range.Select();
-            float fLogicalY = Convert.ToSingle(wdoc.Application.Selection.Information[IoCmP.WdInformation.wdVerticalPositionRelativeToPage]);
-            float fPage = Convert.ToSingle(wdoc.Application.Selection.Information[IoCmP.WdInformation.wdActiveEndAdjustedPageNumber]);
+            float fLogicalY = Convert.ToSingle(wdoc.Application.Selection.Information[Word.WdInformation.wdVerticalPositionRelativeToPage]);
+            float fPage = Convert.ToSingle(wdoc.Application.Selection.Information[Word.WdInformation.wdActiveEndAdjustedPageNumber]);
 
-            float fLinesPage = (float)wdoc.PageSetup.LinesPage;
-            float fPageHeight = (float)wdoc.PageSetup.PageHeight;
-            float fTopMargin = (float)wdoc.PageSetup.TopMargin;
-            float fBottomMargin = (float)wdoc.PageSetup.BottomMargin;
-            float fCharsLine = (float)wdoc.PageSetup.CharsLine;
-            float fPageWidth = (float)wdoc.PageSetup.PageWidth;
-            float fLeftMargin = (float)wdoc.PageSetup.LeftMargin;
-            float fRightMargin = (float)wdoc.PageSetup.RightMargin;
+            float fLinesPage = wdoc.PageSetup.LinesPage;
+            float fPageHeight = wdoc.PageSetup.PageHeight;
+            float fTopMargin = wdoc.PageSetup.TopMargin;
+            float fBottomMargin = wdoc.PageSetup.BottomMargin;
+            float fCharsLine = wdoc.PageSetup.CharsLine;
+            float fPageWidth = wdoc.PageSetup.PageWidth;
+            float fLeftMargin = wdoc.PageSetup.LeftMargin;
+            float fRightMargin = wdoc.PageSetup.RightMargin;
 
             double fHorizontal = fPageWidth - (fLeftMargin + fRightMargin);
-            double fFion = ToHalfAdjust(fHorizontal / fCharsLine, 1);
+            double fCharPitch = ToHalfAdjust(fHorizontal / fCharsLine, 1);
             double fVertical = fPageHeight - (fTopMargin + fBottomMargin);
-            double fPitch = ToHalfAdjust((fVertical - fFion) / fLinesPage, 1);
+            double fPitch = ToHalfAdjust((fVertical - fCharPitch) / fLinesPage, 1);
             double fLogicalV = ToHalfAdjust((fLogicalY - fTopMargin) / fPitch, 0);
 
             lastLine = (int)fLogicalV;
@@ -1571,7 +1571,7 @@ namespace CalriTix.MyClass
 
                 //書式ファイルがクライアント側に複数保存されるのを防止する為、保存した文章を閉じる
                 object missing = System.Reflection.Missing.Value;
-                object missEnd = IoCmP.WdSaveOptions.wdDoNotSaveChanges;
+                object missEnd = Word.WdSaveOptions.wdDoNotSaveChanges;
                 Globals.ThisAddIn.Application.ActiveDocument.Close(ref missEnd, ref missing, ref missing);
 
                 Globals.ThisAddIn.formSettings.SetGridView1(Globals.ThisAddIn.NamesTitle, WordFolder);
@@ -1766,9 +1766,9 @@ namespace CalriTix.MyClass
             int result = 0;
             // RowCount − 1 leaves out the last grid row. Positions are written as 1-based: row 0
             // is stored as 1.
-            int lp_MaxColumn = dgv.RowCount - 1;
+            int lp_MaxRow = dgv.RowCount - 1;
             int iRow;
-            for (iRow = 0; iRow < lp_MaxColumn; iRow++)
+            for (iRow = 0; iRow < lp_MaxRow; iRow++)
             {
                 // A null Column_ID value throws here instead of returning a code.
                 string questionID = dgv.Rows[iRow].Cells["Column_ID"].Value.ToString();
@@ -1888,12 +1888,12 @@ namespace CalriTix.MyClass
                 //XMLデータPathの取得と、フォルダパス補正
                 string xmlPath = kyokaPath + "\\print_directory.xml";
                 ClsXml xDoc = new ClsXml(xmlPath);
-                string ID = xDoc.GetXmlFullPath(directoryCode, "マイプリント");
-                ID = ID.Replace(">", @"\");
+                string strFolder = xDoc.GetXmlFullPath(directoryCode, "マイプリント");
+                strFolder = strFolder.Replace(">", @"\");
 
                 //Wordデータファイル削除
                 string newWordPath = ClsDB.GetPathNameNew(inkyokaID, "my_print", true);
-                newWordPath = newWordPath + "\\" + ID + "\\" + fileName;
+                newWordPath = newWordPath + "\\" + strFolder + "\\" + fileName;
                 String account = @"" + System.Environment.UserDomainName + @"\" + System.Environment.UserName;
                 string TemptPath = ClsDB.GetSettings("TempFolder") + "\\BACK";
                 foreach (string sfName in System.IO.Directory.GetFiles(TemptPath))

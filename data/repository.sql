@@ -32,7 +32,7 @@ CREATE TABLE questions (
     uppdate       int
 );
 
--- prints: ExcelPrintSave, ClsWord.SavePrint, Form_PrintMentenance.3 DbPrintAdd.
+-- prints: ExcelPrintSave, ClsWord.SavePrint, Form_PrintMentenance.CsvAndWord DbPrintAdd.
 -- directory_code: 'default' for provided prints, else a print_directory.xml Tag ('1', '1-1', ...);
 -- category_code: a print_category.xml Tag. GetPrintDataSetGrid hides MATH code '1' and, for other
 -- subjects, codes starting with 1-4. template_id -> templates.id; name_id / name_col_id /
@@ -52,7 +52,7 @@ CREATE TABLE prints (
     filename       nvarchar(200)
 );
 
--- print_list: WritePrintList, ClsWord.SavePrintList, Form_PrintMentenance.2/.3.
+-- print_list: WritePrintList, ClsWord.SavePrintList, Form_PrintMentenance.EditAndExport/.CsvAndWord.
 CREATE TABLE print_list (
     print_id    int NOT NULL,
     sort        int,

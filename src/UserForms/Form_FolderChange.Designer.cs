@@ -143,7 +143,7 @@ namespace CalriTix.UserForms
             this.button_Delete.TabIndex = 11;
             this.button_Delete.Text = "フォルダ削除";
             this.button_Delete.UseVisualStyleBackColor = true;
-            this.button_Delete.Click += new System.EventHandler(this.button1_Click);
+            this.button_Delete.Click += new System.EventHandler(this.button_Delete_Click);
             // 
             // splitContainer1
             // 

@@ -108,7 +108,7 @@ namespace CalriTix.UserForms
                     string strChildTag = childNode.Tag.ToString();
                     NNum = Math.Max(NNum, int.Parse(strChildTag.Substring(strChildTag.LastIndexOf('-') + 1)) + 1);
                 }
-                newNode.Tag = (strParentTag + "-" + NNum).ToString();
+                newNode.Tag = strParentTag + "-" + NNum;
             }
             catch (Exception err_Msg)
             {
@@ -254,7 +254,7 @@ namespace CalriTix.UserForms
         }
 
         //フォルダを削除する
-        private void button1_Click(object sender, EventArgs e)
+        private void button_Delete_Click(object sender, EventArgs e)
         {
             // ルートフォルダは削除できない
             if (treeView_MyPrint.SelectedNode.Parent == null)
@@ -298,7 +298,7 @@ namespace CalriTix.UserForms
             }
             catch (Exception err_Message)
             {
-                MessageBox.Show(err_Message.Message.ToString());
+                MessageBox.Show(err_Message.Message);
                 return;
             }
             // The node is dropped and the XML rewritten only after the directory delete succeeded,
@@ -375,12 +375,12 @@ namespace CalriTix.UserForms
                 }
 
                 // DragDropイベントの引数ee（DragEventArgs型）からドラッグの付帯情報を取得
-                string printTitle = (string)e.Data.GetData(typeof(string));
+                string printCount = (string)e.Data.GetData(typeof(string));
                 //ドロップイベント発生時に一回だけ処理をするフラグ
                 string strMsg;
-                // printTitle holds the checked-item count that the drag passed as a string, not a
-                // title, so the message reads as "N items".
-                strMsg = "選択したプリント" + printTitle + "件を [" + (node != null ? node.Text : "") + "] に移動しますか？";
+                // printCount holds the checked-item count that the drag passed as a string, so the
+                // message reads as "N items".
+                strMsg = "選択したプリント" + printCount + "件を [" + (node != null ? node.Text : "") + "] に移動しますか？";
                 // First_F is set only when a drag starts from the checked list, so a drag from
                 // label2 never reaches the prompt. Clearing it here means each drag asks at most
                 // once.
@@ -404,7 +404,7 @@ namespace CalriTix.UserForms
                         {
                             strMotoTagID = strTag;
                             DispListBox(strTag);
-                            strMsg = "選択したプリント" + printTitle + "件を [" + node.Text + "] に移動しました！";
+                            strMsg = "選択したプリント" + printCount + "件を [" + node.Text + "] に移動しました！";
                             MessageBox.Show(strMsg);
                         }
                         else
@@ -579,7 +579,7 @@ namespace CalriTix.UserForms
             {
                 if (titleList[i] == strTitle)
                 {
-                    printID = idList[i].ToString();
+                    printID = idList[i];
                 }
             }
             return printID;

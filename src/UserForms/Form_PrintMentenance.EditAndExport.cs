@@ -137,7 +137,7 @@ namespace CalriTix.UserForms
         /// <summary>
         ///プリントタイトルの左端ラベルをクリックしたときにプリントタイトル以下の入力エリアの内容欄の背景をハイライトする
         /// </summary>
-        private void label3_Click(object sender, EventArgs e)
+        private void fieldLabel_Click(object sender, EventArgs e)
         {
             Label clickedLabel = sender as Label;
             string clickTag = clickedLabel.Tag.ToString();
@@ -862,8 +862,8 @@ namespace CalriTix.UserForms
             // from the main category node alone.
             comboBoxCatego2.Text = null;
 
-            string filename= "提供プリント\\" + comboBoxCatego1.Text;
-            SetCategoryCode(filename);
+            string strPath = "提供プリント\\" + comboBoxCatego1.Text;
+            SetCategoryCode(strPath);
         }
 
         /// <summary>
@@ -871,8 +871,8 @@ namespace CalriTix.UserForms
         /// </summary>
         private void comboBoxCatego2_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string filename = "提供プリント\\" + comboBoxCatego1.Text + "\\" + comboBoxCatego2.Text;
-            SetCategoryCode(filename);
+            string strPath = "提供プリント\\" + comboBoxCatego1.Text + "\\" + comboBoxCatego2.Text;
+            SetCategoryCode(strPath);
         }
 
         /// <summary>

@@ -154,7 +154,7 @@ namespace CalriTix.UserForms
             this.treeView_Categories.Nodes.Clear();
 
             ClsXml myClsXml = new ClsXml(xmlFilePath);
-            this.treeView_Categories.Nodes.Add((TreeNode)myClsXml.TNode);
+            this.treeView_Categories.Nodes.Add(myClsXml.TNode);
             // For SCIENCE only the branch tagged "6-1" is opened and selected. Other subjects get
             // the whole tree expanded.
             if (strKyokaID == "SCIENCE")
@@ -759,7 +759,7 @@ namespace CalriTix.UserForms
 
                 this.treeView_Categories.Nodes.Clear();
                 ClsXml myClsXml = new ClsXml(xmlFilePath);
-                this.treeView_Categories.Nodes.Add((TreeNode)myClsXml.TNode);
+                this.treeView_Categories.Nodes.Add(myClsXml.TNode);
                 if (strKyokaID == "SCIENCE")
                 {
                     TreeNode n = this.treeView_Categories.Nodes[0];

@@ -249,7 +249,7 @@ namespace CalriTix.UserForms
             {
                 nCID = "1000";
             }
-            DataGridView piece_dic = Globals.ThisAddIn.formPrintMnt.GetDataGrid();
+            DataGridView questionGrid = Globals.ThisAddIn.formPrintMnt.GetDataGrid();
 
             //ここから------------------------
             Globals.ThisAddIn.OverWrite_F = false;
@@ -314,7 +314,7 @@ namespace CalriTix.UserForms
                     }
                     command.ExecuteNonQuery();
                     //3 Print_Itemsに登録する
-                    if (this.SavePrintList(piece_dic, strKyokaID, printID) != 0)
+                    if (this.SavePrintList(questionGrid, strKyokaID, printID) != 0)
                     {
                         // 文書と画像は触らずに、データベースを戻させる
                         return -1;

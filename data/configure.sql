@@ -57,7 +57,7 @@ INSERT INTO repositories VALUES
 -- PropertyConv: code <-> display value per property. Read with SELECT * and BY POSITION, so the
 -- column order is fixed:
 --   [0] id, [1] bunrui (property name, WHERE bunrui = @BUNRUI),
---   [2] kigo  (the CSV code; ClsDB.2 ConvertItemValue looks up by kigo, Form_QuestionMentenance.4
+--   [2] kigo  (the CSV code; ClsDB.2 ConvertItemValue looks up by kigo, Form_QuestionMentenance.Csv
 --             ConvertItemValue returns [2] when looking up by value),
 --   [3] value (the display value stored in property_values; ClsDB.2 returns "[4]|[3]"),
 --   [4] kubun (exactly ONE character: callers cut "[4]|" off with Substring(2); for 問題種 it is the

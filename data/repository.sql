@@ -88,7 +88,7 @@ CREATE TABLE property_types (
     sort         int
 );
 
--- property_values: PropertySave/PropertySave2, Form_QuestionMentenance.3. `id` is read by
+-- property_values: PropertySave/PropertySave2, Form_QuestionMentenance.UpdateDelete. `id` is read by
 -- Page3keta/IsInstalProperty; the inserts leave it out (an IDENTITY in SQL Server Compact), so the
 -- trigger below numbers rows inserted without one. It is not a key: DbMarge copies rows with their
 -- ids from the user copy into Current.
@@ -170,7 +170,7 @@ CREATE TABLE series (
 
 -- Property types 1001-1030. Names looked up by GetTypeID in ExcelPropertySave, ids used directly
 -- (1004 年度, 1005 収録冊子（分類）, 1007 ページ, 1013, 1015 sort, 1016, 1017-1019, 1021, 1022, 1030 ...),
--- GridTbl columns read by Form_QuestionMentenance.2/.4. "予備" rows: ids no code names; kept so the
+-- GridTbl columns read by Form_QuestionMentenance.Load/.Csv. "予備" rows: ids no code names; kept so the
 -- block and the GridTbl columns are contiguous.
 INSERT INTO property_types
     (id, name, input_method, input_option, auth, memo, created, modified,

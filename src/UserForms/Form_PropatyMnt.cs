@@ -82,7 +82,7 @@ namespace CalriTix.UserForms
             DataSet ds = new DataSet("KihonData");
             SqlCeDataAdapter adapter;
 
-            DataTable dtTuika = null;
+            DataTable dtKihon = null;
 
             //教科DBに接続
             using (SqlCeConnection cnKyoka = new SqlCeConnection(pathKyoka))
@@ -95,7 +95,7 @@ namespace CalriTix.UserForms
                     string strSql = "SELECT * FROM property_types WHERE (basic = 1) ORDER BY sort";
                     adapter = new SqlCeDataAdapter(strSql, cnKyoka);
                     adapter.Fill(ds, "Kihon");
-                    dtTuika = ds.Tables["Kihon"];
+                    dtKihon = ds.Tables["Kihon"];
 
                 }
                 catch (SqlCeException ex)
@@ -110,12 +110,12 @@ namespace CalriTix.UserForms
                     }
                 }
 
-                // If the query threw, dtTuika is still null and the list stays empty.
-                if (dtTuika != null && dtTuika.Rows.Count > 0)
+                // If the query threw, dtKihon is still null and the list stays empty.
+                if (dtKihon != null && dtKihon.Rows.Count > 0)
                 {
-                    for (int i = 0; i < dtTuika.Rows.Count; i++)
+                    for (int i = 0; i < dtKihon.Rows.Count; i++)
                     {
-                        listBox1.Items.Add(dtTuika.Rows[i]["name"].ToString());
+                        listBox1.Items.Add(dtKihon.Rows[i]["name"].ToString());
                     }
                     listBox1.SelectedIndex = 0;
                 }
@@ -575,14 +575,14 @@ namespace CalriTix.UserForms
             try
             {
 
-                string labelNum; //コントロールの型名
+                string strType; //コントロールの型名
                 string text;// コントロールのTag(列名)
                 foreach (Control ctrl in this.splitContainer1.Panel2.Controls)
                 {
-                    labelNum = ctrl.GetType().ToString(); //()内は型
-                    labelNum = labelNum.Substring(labelNum.LastIndexOf(".") + 1); //型名だけを取り出す
+                    strType = ctrl.GetType().ToString(); //()内は型
+                    strType = strType.Substring(strType.LastIndexOf(".") + 1); //型名だけを取り出す
 
-                    switch (labelNum)
+                    switch (strType)
                     {
                         case "TextBox":         //テキストボックスのとき。
                             TextBox txtObj = (TextBox)ctrl;
@@ -700,16 +700,16 @@ namespace CalriTix.UserForms
         /// </summary>
         private void ClearControl()
         {
-            string labelNum; //コントロールの型名
+            string strType; //コントロールの型名
 
             try
             {
                 foreach (Control ctrl in splitContainer1.Panel2.Controls)
                 {
-                    labelNum = ctrl.GetType().ToString();
-                    labelNum = labelNum.Substring(labelNum.LastIndexOf(".") + 1);
+                    strType = ctrl.GetType().ToString();
+                    strType = strType.Substring(strType.LastIndexOf(".") + 1);
                        
-                    switch (labelNum)
+                    switch (strType)
                     {
                         case "TextBox":         //テキストボックスのとき。
                             TextBox txtObj = (TextBox)ctrl;
@@ -948,7 +948,7 @@ namespace CalriTix.UserForms
                     //条件式
                     strSql += " WHERE id = @ID";
 
-                    SqlCeCommand Selectcmd = new SqlCeCommand(strSql, cnKyoka);
+                    SqlCeCommand cmdUpdate = new SqlCeCommand(strSql, cnKyoka);
 
                     //WHERE文の対象
                     List<SqlCeParameter> parameters = new List<SqlCeParameter>()
@@ -959,15 +959,15 @@ namespace CalriTix.UserForms
 
                     foreach (SqlCeParameter p in valueParameters)
                     {
-                        Selectcmd.Parameters.Add(p);
+                        cmdUpdate.Parameters.Add(p);
                     }
 
                     foreach (SqlCeParameter p in parameters)
                     {
-                        Selectcmd.Parameters.Add(p);
+                        cmdUpdate.Parameters.Add(p);
                     }
 
-                    Selectcmd.ExecuteNonQuery();
+                    cmdUpdate.ExecuteNonQuery();
                     rtn = 0;
                 }
                 catch (SqlCeException ex)

@@ -441,12 +441,12 @@ namespace CalriTix.UserForms
             int ix = 0;
             
             //CSVファイル作成先
-            string strCsvPath, strPath_from, strPath_to;
+            string strQuestionPath, strPath_from, strPath_to;
 
-            strCsvPath = ClsDB.GetPathNameNew(strID, "question", false);
+            strQuestionPath = ClsDB.GetPathNameNew(strID, "question", false);
 
             string majorFolder = ClsDB.GetSaveFolder(strQid);
-            strPath_from = strCsvPath + @"\" + majorFolder ;
+            strPath_from = strQuestionPath + @"\" + majorFolder ;
             strPath_to = strCsvFolder + @"\" + majorFolder ;
 
             string[] files;
@@ -567,7 +567,7 @@ namespace CalriTix.UserForms
         private int DatabaseKosin(string wpath,string[] fields)
         {
             int iRed = 0;
-            // Column layout matches MakeCsv: 0 is subject, 3 is school type, 4 is booklet
+            // Column layout matches MakeCsv: 0 is subject, 3 is year, 4 is booklet
             // category, 12 is file name, 13 is title, 14 is category path, 24 is source question
             // id.
             string wFile = fields[12];
@@ -575,13 +575,13 @@ namespace CalriTix.UserForms
             string strKyoka, strMID, strWID;
             string chID = fields[0];
 
-            string chkana = fields[3];
+            string chNendo = fields[3];
             string chsyu = fields[4];
 
-            // Drops the first two characters of the school-type field and appends a tail digit
-            // from the booklet category, e.g. "JH05" with "EX" becomes "053". A field shorter than
+            // Drops the first two characters of the year field and appends a tail digit
+            // from the booklet category, e.g. "2016" with "EX" becomes "163". A field shorter than
             // two characters throws.
-            string Cnumber = chkana.Substring(2);
+            string Cnumber = chNendo.Substring(2);
             string chTail = "1";
             string strQuestionPath;
             string strSaveFolder;

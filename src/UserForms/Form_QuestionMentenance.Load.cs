@@ -175,7 +175,7 @@ namespace CalriTix.UserForms
             flowLayoutPanel1.Controls.Clear();
 
             DataTable dt = ClsDB.GetDataSetPropatys(strID);
-            string memo, prent, name;
+            string memo, inputMethod, name;
             int textHeight;
             int tabIndex = 1;
             int propatys = dt.Rows.Count;
@@ -313,10 +313,10 @@ namespace CalriTix.UserForms
                 myLabels[i].Size = new System.Drawing.Size(70, 12);
                 flowLayoutPanel1.Controls.Add(myLabels[i]);
                 flowLayoutPanel1.SetFlowBreak(myLabels[i], false);
-                // prent reads the same column as intInputMethod. Values other than 1 to 4 give a
+                // inputMethod reads the same column as intInputMethod. Values other than 1 to 4 give a
                 // label with no input.
-                prent = dt.Rows[i]["input_method"].ToString();
-                if (prent == "1")
+                inputMethod = dt.Rows[i]["input_method"].ToString();
+                if (inputMethod == "1")
                 {
                     textHeight = 12;
                     switch (name)
@@ -631,25 +631,25 @@ namespace CalriTix.UserForms
             {
                 if (cb.Tag.ToString() == "1030")
                 {
-                    ComboBox kamoku = GetComboBox("1017");
+                    ComboBox cb1017 = GetComboBox("1017");
                     string path = "提供問題" + "\\" + cb.Text;
                     string[] items = GetTreeItems(path);
-                    kamoku.Items.Clear();
-                    kamoku.Items.AddRange(items);
+                    cb1017.Items.Clear();
+                    cb1017.Items.AddRange(items);
                     // When the new level has no items, its text is cleared so a stale value from
                     // the old parent does not remain.
                     if (items.Length == 0)
-                        kamoku.Text = null;
+                        cb1017.Text = null;
                 }
 
                 if (cb.Tag.ToString() == "1017")
                 {
                     string path = "提供問題";
-                    ComboBox chapter2 = GetComboBox("1030");
+                    ComboBox cb1030 = GetComboBox("1030");
                     // The 1030 text joins the path only when 1030 shows one (it has no items when
                     // it shows the grade of the question on display).
-                    if (chapter2.Text != "")
-                        path += "\\" + chapter2.Text;
+                    if (cb1030.Text != "")
+                        path += "\\" + cb1030.Text;
                     path = path + "\\" + cb.Text;
                     ComboBox cbSetsu = GetComboBox("1018");
                     string[] items = GetTreeItems(path);
@@ -667,12 +667,12 @@ namespace CalriTix.UserForms
                     if (cbKoumou != null)
                     {
                         string path = "提供問題";
-                        ComboBox chapter2 = GetComboBox("1030");
-                        if (chapter2.Text != "")
-                            path += "\\" + chapter2.Text;
-                        ComboBox chapter3 = GetComboBox("1017");
-                        if (chapter3.Items.Count > 0)
-                            path = path + "\\" + chapter3.Text;
+                        ComboBox cb1030 = GetComboBox("1030");
+                        if (cb1030.Text != "")
+                            path += "\\" + cb1030.Text;
+                        ComboBox cb1017 = GetComboBox("1017");
+                        if (cb1017.Items.Count > 0)
+                            path = path + "\\" + cb1017.Text;
                         path = path + "\\" + cb.Text;
                         string[] items = GetTreeItems(path);
                         cbKoumou.Items.Clear();

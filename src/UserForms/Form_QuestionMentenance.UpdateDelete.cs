@@ -109,7 +109,7 @@ namespace CalriTix.UserForms
         int DBUpdate(int sw)
         {
             int intResult;
-            bool my_flg = false;
+            bool hasProperties = false;
 
             string sID = null;
             try
@@ -163,13 +163,13 @@ namespace CalriTix.UserForms
                         foreach (var updinfo in dbUpdateArry)
                         {
                             string s1 = updinfo.Key;
-                            // A key starting with "1" also sets my_flg, which later triggers the
+                            // A key starting with "1" also sets hasProperties, which later triggers the
                             // property_values upsert; an empty key would throw here and roll back
                             // nothing, since the exception is not a SqlCeException.
                             if (s1.Substring(0, 1) == "1")
                             {
                                 s1 = "K" + s1;
-                                my_flg = true;
+                                hasProperties = true;
                             }
                             strSql = strSql + s1 + " = @VALUE" + s1 + ",";
                         }
@@ -267,7 +267,7 @@ namespace CalriTix.UserForms
 
                         // Property fields live as separate rows in property_values, so each one
                         // has to be checked per question and then inserted or updated.
-                        if (my_flg)
+                        if (hasProperties)
                         {
                             int nn = dataGridView1.Rows.Count;
                             if (sw == 0)

@@ -889,9 +889,9 @@ namespace CalriTix.UserForms
         private void button_DBSave_Click(object sender, System.EventArgs e)
         {
             //入力チェック
-            int strVal = NyuryokuCheck();
+            int intCheck = NyuryokuCheck();
             // NyuryokuCheck shows its own messages, so a non-zero result just ends the save here.
-            if (strVal != 0)
+            if (intCheck != 0)
             {
                 return;
             }

@@ -203,7 +203,7 @@ namespace CalriTix.UserForms
             Cursor.Current = Cursors.WaitCursor;
             this.Refresh(); // 最後にカーソルを通常に戻すこと
 
-            int row;
+            int intResult;
             string ID;
 
 
@@ -214,7 +214,7 @@ namespace CalriTix.UserForms
             
             // Stays 0 unless a section fails. Any other value leads to the restore-and-error
             // branch at the end.
-            row = 0;
+            intResult = 0;
 
 
             ID = textBoxID.Text;
@@ -348,7 +348,7 @@ namespace CalriTix.UserForms
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
-                row = -1;
+                intResult = -1;
             }
 
 
@@ -365,9 +365,9 @@ namespace CalriTix.UserForms
             string strStreamFileName;
             string strPreviewName;
             // Word's Sections collection is 1-based. An exception in one section shows its message
-            // and sets row to -1, but the loop still goes on with the remaining sections. After a
+            // and sets intResult to -1, but the loop still goes on with the remaining sections. After a
             // failed save above no section is written.
-            if (row == 0)
+            if (intResult == 0)
             for (j = 1; j <= doc.Sections.Count; j++)
             {
                 try
@@ -463,14 +463,14 @@ namespace CalriTix.UserForms
 
                     MessageBox.Show(ex.Message);
 
-                    row = -1;
+                    intResult = -1;
 
                 }
             }
             Cursor.Current = Cursors.Default;
             // On success, Sushiki30_F selects a separate dialog instead of the plain message, and
             // the flag is cleared once that dialog has been shown.
-            if (row == 0)
+            if (intResult == 0)
             {
 
                 Globals.ThisAddIn.Application.ActiveDocument.Saved = true;
@@ -497,7 +497,7 @@ namespace CalriTix.UserForms
             }
             else
             {
-                if (row == -9)
+                if (intResult == -9)
                 {
                     return;
                 }

@@ -215,13 +215,13 @@ namespace CalriTix.UserForms
             string PathName = "C:\\Documents and Settings\\All Users\\Application Data\\SysavelJH\\MATH_問題\\0000\\10034-Que.xml";
             object missing = System.Type.Missing;
             object filename = PathName;
-            object readOnly = false;
+            object confirmConversions = false;
 
             Microsoft.Office.Interop.Word.Document doc;
             Microsoft.Office.Interop.Word.Document CreateA3doc;
-            // readOnly fills Documents.Open's second positional argument, which is
+            // confirmConversions fills Documents.Open's second positional argument, which is
             // ConfirmConversions.
-            doc = Globals.ThisAddIn.Application.Documents.Open(ref filename, ref readOnly, ref missing,
+            doc = Globals.ThisAddIn.Application.Documents.Open(ref filename, ref confirmConversions, ref missing,
                 ref missing, ref missing, ref missing, ref missing,
                 ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing,
                 ref missing, ref missing);
@@ -454,7 +454,7 @@ namespace CalriTix.UserForms
 
             string wordfile = wpath + "\\" + fields[12];
             object filename = wordfile;
-            string kamoku,iryoID,newfName,savepath;
+            string kamoku,mondaiID,newfName,savepath;
             string 所属教科 = fields[0];
             string 分野 = fields[3];
             string 問題形式 = fields[4];
@@ -496,20 +496,20 @@ namespace CalriTix.UserForms
             }
 
             //ファイル名で問題を検索
-            iryoID = CalriTix.MyClass.ClsDB.ExcelQuestionExist(kamoku, fields);
+            mondaiID = CalriTix.MyClass.ClsDB.ExcelQuestionExist(kamoku, fields);
             //存在しないときIDのみ取得
-            if (iryoID == null)
+            if (mondaiID == null)
             {
                 // A question already registered under this file keeps its ID, so a re-import
                 // overwrites its files; only a new question gets a fresh ID from GetMondaiID2
                 // under ParentID.
-                iryoID = CalriTix.MyClass.ClsDB.GetMondaiID2(kamoku, ParentID, 2);
+                mondaiID = CalriTix.MyClass.ClsDB.GetMondaiID2(kamoku, ParentID, 2);
             }
             //問題保存場所を取得して、格納　末尾に￥　￥はファイル名取得で利用する
             savepath = CalriTix.MyClass.ClsDB.GetPathNameNew(kamoku,"question",false);
             // GetSaveFolder maps the ID to a subfolder name, and savepath plus that name is
             // created on first use; tyName is reused here to hold the subfolder name.
-            tyName = CalriTix.MyClass.ClsDB.GetSaveFolder(iryoID);
+            tyName = CalriTix.MyClass.ClsDB.GetSaveFolder(mondaiID);
             //フォルダ名付加して作る
             savepath = savepath + "\\" + tyName;
             if (System.IO.Directory.Exists(savepath) == false)
@@ -523,14 +523,14 @@ namespace CalriTix.UserForms
             if (checkBoxPonly.Checked)
             {
                 //プロパティのみ登録
-                rtn = CalriTix.MyClass.ClsDB.ExcelQuestionSave(kamoku, iryoID, fields);
+                rtn = CalriTix.MyClass.ClsDB.ExcelQuestionSave(kamoku, mondaiID, fields);
                 if (rtn != 0)
                 {
                     System.Windows.Forms.MessageBox.Show("問題　" + wordfile + "　でDB登録エラーが発生しました！");
                     return -1;
                 }
-                rtn = CalriTix.MyClass.ClsDB.DeleteQuestionList(kamoku, iryoID, 2);
-                rtn = CalriTix.MyClass.ClsDB.ExcelPropertySave(kamoku, iryoID, fields);
+                rtn = CalriTix.MyClass.ClsDB.DeleteQuestionList(kamoku, mondaiID, 2);
+                rtn = CalriTix.MyClass.ClsDB.ExcelPropertySave(kamoku, mondaiID, fields);
                 return 0;
             }
             else
@@ -548,7 +548,7 @@ namespace CalriTix.UserForms
 
                 // Question and property rows are saved before any file is written, so a failure
                 // later in the section loop leaves these database rows in place.
-                rtn = CalriTix.MyClass.ClsDB.ExcelQuestionSave(kamoku, iryoID, fields);
+                rtn = CalriTix.MyClass.ClsDB.ExcelQuestionSave(kamoku, mondaiID, fields);
                 if (rtn != 0)
                 {
                     System.Windows.Forms.MessageBox.Show("問題　" + wordfile + "　でDB登録エラーが発生しました！");
@@ -556,7 +556,7 @@ namespace CalriTix.UserForms
                     ((Microsoft.Office.Interop.Word._Document)hDoc).Close(ref farg4, ref MISSING, ref MISSING);
                     return -1;
                 }
-                rtn = CalriTix.MyClass.ClsDB.ExcelPropertySave(kamoku, iryoID, fields);
+                rtn = CalriTix.MyClass.ClsDB.ExcelPropertySave(kamoku, mondaiID, fields);
 
                 //セクションのチェック
                 int ch = 2;
@@ -613,7 +613,7 @@ namespace CalriTix.UserForms
                             case 3: newfName = "Ans"; break;
                             default: newfName = "XXX"; break;
                         }
-                        string xmlName = savepath + "\\" + iryoID + "-" + newfName + ".xml";
+                        string xmlName = savepath + "\\" + mondaiID + "-" + newfName + ".xml";
                         if (i == 1)
                         {
                             CalriTix.MyClass.ClsWord.CreateAXml(tmpNameA, xmlName, MaxSec, 1);
@@ -626,7 +626,7 @@ namespace CalriTix.UserForms
                         {
                             CalriTix.MyClass.ClsWord.CreateAXml(tmpNameC, xmlName, MaxSec, 3); 
                         }
-                        string idName = iryoID + "-" + newfName;
+                        string idName = mondaiID + "-" + newfName;
                         // CreatePreview copies Word's active document, the one activated above,
                         // keeps only section i, and writes PNGs named like 500-Que-0.png into
                         // savepath.
@@ -943,7 +943,7 @@ namespace CalriTix.UserForms
 
             string wordfile = wpath + "\\" + fields[1] + ".docx";
             object filename = wordfile;
-            string kamoku, iryoID, newfName, savepath;
+            string kamoku, printID, newfName, savepath;
 
             string 所属教科 = fields[0];
             switch (所属教科)
@@ -959,17 +959,17 @@ namespace CalriTix.UserForms
             }
 
             //ファイル名でプリントを検索
-            iryoID = CalriTix.MyClass.ClsDB.ExcelPrintExist(kamoku, fields);
+            printID = CalriTix.MyClass.ClsDB.ExcelPrintExist(kamoku, fields);
             //存在しない場合プリントIDのみ取得
-            if (iryoID == null)
+            if (printID == null)
             {
-                iryoID = CalriTix.MyClass.ClsDB.GetPrintID2(kamoku,code3,2);
+                printID = CalriTix.MyClass.ClsDB.GetPrintID2(kamoku,code3,2);
             }
             //プリント保存場所を取得して、格納　末尾に￥　￥はファイル名取得で利用する
             savepath = CalriTix.MyClass.ClsDB.GetPathNameNew(kamoku, "print", false);
             // GetSaveFolder turns the ID into a subfolder of the print folder; it is created when
             // missing so the previews and the copy have somewhere to go.
-            string ty = CalriTix.MyClass.ClsDB.GetSaveFolder(iryoID);
+            string ty = CalriTix.MyClass.ClsDB.GetSaveFolder(printID);
             //フォルダ名付加して作る
             savepath = savepath + "\\" + ty;
             if (System.IO.Directory.Exists(savepath) == false)
@@ -978,7 +978,7 @@ namespace CalriTix.UserForms
             }
             
             //プロパティ登録
-            rtn = CalriTix.MyClass.ClsDB.ExcelPrintSave(kamoku, iryoID, fields);
+            rtn = CalriTix.MyClass.ClsDB.ExcelPrintSave(kamoku, printID, fields);
             // A failed property save returns -1 before Word is opened, so no preview or copy is
             // made for that row.
             if (rtn != 0)
@@ -1002,14 +1002,14 @@ namespace CalriTix.UserForms
 
             newfName = "Prn";
 
-            string idName = iryoID + "-" + newfName;
+            string idName = printID + "-" + newfName;
             CreatePrintPreview(savepath, idName, wordfile, kamoku);
             object missing1 = System.Type.Missing;
             object farg2 = Microsoft.Office.Interop.Word.WdSaveOptions.wdDoNotSaveChanges;
             ((Microsoft.Office.Interop.Word._Document)hDoc).Close(ref farg2, ref missing1, ref missing1);
 
             //IDでコピーして保存
-            string strFname = savepath + "\\" + iryoID + ".docx";
+            string strFname = savepath + "\\" + printID + ".docx";
             // The copy is taken from the file on disk after the document is closed and overwrites
             // any earlier ID.docx.
             System.IO.File.Copy(wordfile, strFname, true);
@@ -1302,7 +1302,7 @@ namespace CalriTix.UserForms
             wordfile = wpath + "\\" + wordfile + ".docx";
 
             object filename = wordfile;
-            string kamoku, iryoID, newfName, savepath;
+            string kamoku, printID, newfName, savepath;
 
             // Substring(0, 1) would throw on an empty first field, but the caller only passes rows
             // whose first field contains M or S, so there is always a first letter.
@@ -1320,15 +1320,15 @@ namespace CalriTix.UserForms
             }
 
             //ファイル名でプリントを検索
-            iryoID = CalriTix.MyClass.ClsDB.ExcelPrintExist(kamoku, fields);
+            printID = CalriTix.MyClass.ClsDB.ExcelPrintExist(kamoku, fields);
             //存在しない場合プリントIDのみ取得
-            if (iryoID == null)
+            if (printID == null)
             {
-                iryoID = CalriTix.MyClass.ClsDB.GetPrintID2(kamoku,Code3,2);
+                printID = CalriTix.MyClass.ClsDB.GetPrintID2(kamoku,Code3,2);
             }
             //プリント保存場所を取得して、格納　末尾に￥　￥はファイル名取得で利用する
             savepath = CalriTix.MyClass.ClsDB.GetPathNameNew(kamoku, "print", false);
-            string ty = CalriTix.MyClass.ClsDB.GetSaveFolder(iryoID);
+            string ty = CalriTix.MyClass.ClsDB.GetSaveFolder(printID);
             //フォルダ名付加して作る
             savepath = savepath + "\\" + ty;
             if (System.IO.Directory.Exists(savepath) == false)
@@ -1340,7 +1340,7 @@ namespace CalriTix.UserForms
             fields[4] = "指定なし"; //出題範囲
             // fields[4] was overwritten with 指定なし just before this save; the array is the one held
             // in the caller's list, so the change stays with that row.
-            rtn = CalriTix.MyClass.ClsDB.ExcelPrintSave(kamoku, iryoID, fields);
+            rtn = CalriTix.MyClass.ClsDB.ExcelPrintSave(kamoku, printID, fields);
             if (rtn != 0)
             {
                 System.Windows.Forms.MessageBox.Show("プリント　" + wordfile + "　でDB登録エラーが発生しました！");
@@ -1360,14 +1360,14 @@ namespace CalriTix.UserForms
 
             newfName = "Prn";
 
-            string idName = iryoID + "-" + newfName;
+            string idName = printID + "-" + newfName;
             CreatePrintPreview(savepath, idName, wordfile, kamoku);
             object missing1 = System.Type.Missing;
             object farg2 = Microsoft.Office.Interop.Word.WdSaveOptions.wdDoNotSaveChanges;
             ((Microsoft.Office.Interop.Word._Document)hDoc).Close(ref farg2, ref missing1, ref missing1);
 
             //IDでコピーして保存
-            string strFname = savepath + "\\" + iryoID + ".docx";
+            string strFname = savepath + "\\" + printID + ".docx";
             System.IO.File.Copy(wordfile, strFname, true);
 
             return rtn;
@@ -1828,15 +1828,15 @@ namespace CalriTix.UserForms
                             //K1018 ; aryCategory[i, 2]
                             //K1019 ; aryCategory[i, 3]
                             //無いときは　""　にする
-                            string s1016 = aryCategory[t, 1];
-                            string s1017;
+                            string s1017 = aryCategory[t, 1];
+                            string s1018;
                             if (aryCategory[t, 2].Length > 0)
                             {
-                                s1017 = aryCategory[t, 2];
+                                s1018 = aryCategory[t, 2];
                             }
                             else
                             {
-                                s1017 = "";
+                                s1018 = "";
                             }
                             string s1019;
                             if (aryCategory[t, 3].Length > 0)
@@ -1855,8 +1855,8 @@ namespace CalriTix.UserForms
                             strSQL += " Where id = @id";
        
                             cd = new System.Data.SqlServerCe.SqlCeCommand(strSQL, cnn);
-                            cd.Parameters.AddWithValue("@k1017", s1016);
-                            cd.Parameters.AddWithValue("@k1018", s1017);
+                            cd.Parameters.AddWithValue("@k1017", s1017);
+                            cd.Parameters.AddWithValue("@k1018", s1018);
                             cd.Parameters.AddWithValue("@k1019", s1019);
                             cd.Parameters.AddWithValue("@id", strid);
                             cd.ExecuteNonQuery();
@@ -1864,14 +1864,14 @@ namespace CalriTix.UserForms
                             strSQL = "UPDATE property_values SET value = @value";
                             strSQL += " Where type_id = 1017 AND question_id = @id";
                             cd = new System.Data.SqlServerCe.SqlCeCommand(strSQL, cnn);
-                            cd.Parameters.AddWithValue("@value", s1016);
+                            cd.Parameters.AddWithValue("@value", s1017);
                             cd.Parameters.AddWithValue("@id", strid);
                             cd.ExecuteNonQuery();
                             cd.Dispose();
                             strSQL = "UPDATE property_values SET value = @value";
                             strSQL += " Where type_id = 1018 AND question_id = @id";
                             cd = new System.Data.SqlServerCe.SqlCeCommand(strSQL, cnn);
-                            cd.Parameters.AddWithValue("@value", s1017);
+                            cd.Parameters.AddWithValue("@value", s1018);
                             cd.Parameters.AddWithValue("@id", strid);
                             cd.ExecuteNonQuery();
                             cd.Dispose();

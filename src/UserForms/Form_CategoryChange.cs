@@ -58,10 +58,10 @@ namespace CalriTix.UserForms
 		private void Form_CategoryChange_Load(object sender, System.EventArgs e)
 		{
 			//文章用カテゴリの作成
-			string nenji_path		= ClsDB.GetKyokaID();
+			string kyoka_id		= ClsDB.GetKyokaID();
 			string root_path		= ClsDB.GetSysavelRoot();
 
-			string dir_path			= root_path + @"\SysavelJH\" + nenji_path;
+			string dir_path			= root_path + @"\SysavelJH\" + kyoka_id;
 			string category_path	= dir_path  + @"\print_category.xml";
 
 			// Clears the designer's sample tree so only the tree loaded from the subject's XML

@@ -347,13 +347,13 @@ namespace CalriTix.UserForms
                 System.IO.Directory.CreateDirectory(DataFolder);
             }
 
-            string DBFolder = DataFolder + "\\" + sUserID;
-            if (!System.IO.Directory.Exists(DBFolder))
+            string DataUserFolder = DataFolder + "\\" + sUserID;
+            if (!System.IO.Directory.Exists(DataUserFolder))
             {
-                System.IO.Directory.CreateDirectory(DBFolder);
+                System.IO.Directory.CreateDirectory(DataUserFolder);
             }
 
-            string newKyokaFolder = DBFolder + "\\" + Kyoka;
+            string newKyokaFolder = DataUserFolder + "\\" + Kyoka;
             if (!System.IO.Directory.Exists(newKyokaFolder))
             {
                 System.IO.Directory.CreateDirectory(newKyokaFolder);
@@ -438,10 +438,10 @@ namespace CalriTix.UserForms
             {
                 System.IO.Directory.CreateDirectory(newDBBackupFolder);
             }
-            string newQuestionsFolder = newDBUIDFolder + "\\names";
-            if (!System.IO.Directory.Exists(newQuestionsFolder))
+            string newNamesFolder = newDBUIDFolder + "\\names";
+            if (!System.IO.Directory.Exists(newNamesFolder))
             {
-                System.IO.Directory.CreateDirectory(newQuestionsFolder);
+                System.IO.Directory.CreateDirectory(newNamesFolder);
             }
             //プリント原稿
             string newTemplatesFolder = newDBUIDFolder + "\\templates";

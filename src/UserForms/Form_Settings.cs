@@ -354,13 +354,13 @@ namespace CalriTix.UserForms
                 }
 
                 //DATAフォルダコピー
-                string fromPath = copyToFolder2;
-                string toUserData = Globals.ThisAddIn.UserPath;
-                string toPath = toUserData + @"\SysavelDB\" + pcId;
+                string toPath = copyToFolder2;
+                string userData = Globals.ThisAddIn.UserPath;
+                string fromPath = userData + @"\SysavelDB\" + pcId;
                 progressBar2.Visible = true;
-                // The variable names are swapped here: toPath is the live source and fromPath the
+                // Here fromPath is the live source and toPath the
                 // backup destination.
-                CopyDirectory(toPath + @"\", fromPath + @"\", true);
+                CopyDirectory(fromPath + @"\", toPath + @"\", true);
                 progressBar2.Visible = false;
 
                 string copyToFolder3 = "";
@@ -373,11 +373,11 @@ namespace CalriTix.UserForms
                         Directory.CreateDirectory(copyToFolder3);
                     }
 
-                    fromPath = copyToFolder3;
-                    toPath = drv + @"\SysavelJH\MATH\" + pcId;
+                    toPath = copyToFolder3;
+                    fromPath = drv + @"\SysavelJH\MATH\" + pcId;
 
                     progressBar2.Visible = true;
-                    CopyDirectory(toPath + @"\", fromPath + @"\", true);
+                    CopyDirectory(fromPath + @"\", toPath + @"\", true);
                     progressBar2.Visible = false;                  
                 }
 
@@ -390,11 +390,11 @@ namespace CalriTix.UserForms
                         Directory.CreateDirectory(copyToFolder3);
                     }
 
-                    fromPath = copyToFolder3;
-                    toPath = drv + @"\SysavelJH\SCIENCE\" + pcId;
+                    toPath = copyToFolder3;
+                    fromPath = drv + @"\SysavelJH\SCIENCE\" + pcId;
 
                     progressBar2.Visible = true;
-                    CopyDirectory(toPath + @"\", fromPath + @"\", true);
+                    CopyDirectory(fromPath + @"\", toPath + @"\", true);
                     progressBar2.Visible = false;                  
                 }
             }

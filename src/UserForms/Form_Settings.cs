@@ -358,8 +358,6 @@ namespace CalriTix.UserForms
                 string userData = Globals.ThisAddIn.UserPath;
                 string fromPath = userData + @"\SysavelDB\" + pcId;
                 progressBar2.Visible = true;
-                // Here fromPath is the live source and toPath the
-                // backup destination.
                 CopyDirectory(fromPath + @"\", toPath + @"\", true);
                 progressBar2.Visible = false;
 

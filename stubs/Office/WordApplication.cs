@@ -146,7 +146,7 @@ namespace Microsoft.Office.Interop.Word
             return OpenFile(Convert.ToString(FileName), Visible);
         }
 
-        /// <summary>The same call with the options passed by value (as Form_PrintMentenance.3 does).</summary>
+        /// <summary>The same call with the options passed by value (as Form_PrintMentenance.CsvAndWord does).</summary>
         public Document Open(ref object FileName, object ConfirmConversions, object ReadOnly,
             object AddToRecentFiles, object PasswordDocument, object PasswordTemplate,
             object Revert, object WritePasswordDocument, object WritePasswordTemplate,

@@ -219,8 +219,6 @@ namespace CalriTix.UserForms
 
             Microsoft.Office.Interop.Word.Document doc;
             Microsoft.Office.Interop.Word.Document CreateA3doc;
-            // confirmConversions fills Documents.Open's second positional argument, which is
-            // ConfirmConversions.
             doc = Globals.ThisAddIn.Application.Documents.Open(ref filename, ref confirmConversions, ref missing,
                 ref missing, ref missing, ref missing, ref missing,
                 ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing,

@@ -91,8 +91,9 @@ namespace CalriTix.Tests
                     UserControl_MakePrint pane = Dialogs.All(host).OfType<UserControl_MakePrint>().SingleOrDefault();
                     if (d.Messages.Any(m => m.Contains("ReachFramework")))
                     {
+                        // Closed a tick later: a close from inside the message box's own loop would end that loop, not the host's.
+                        if (closed) host.Close();
                         closed = true;
-                        host.Close();
                     }
                     else if (pane == null && !asked)
                     {

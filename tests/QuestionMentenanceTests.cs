@@ -264,6 +264,24 @@ namespace CalriTix.Tests
         }
 
         [Fact]
+        public void CsvExportAndImportOfAQuestionWithNoBookletNameKeepItsOtherProperties()
+        {
+            TestRoot.Sql(Provided, "DELETE FROM property_values WHERE question_id = 16100001 AND type_id = 1006; UPDATE GridTbl SET K1006 = NULL WHERE id = 16100001");
+            const string others = "SELECT type_id, value FROM property_values WHERE question_id = 16100001 AND type_id <> 1006 ORDER BY type_id";
+            string before = TestRoot.Sql(Provided, others);
+            Open();
+            string csv = ExportRows(0);
+
+            using (var d = new Dialogs())
+            {
+                AnswerFileDialog(d, csv);
+                Get<Button>("buttonCsvIn").PerformClick();
+                Assert.Equal(new[] { "CSVインポート完了しました！" }, d.Messages);
+            }
+            Assert.Equal(before, TestRoot.Sql(Provided, others));
+        }
+
+        [Fact]
         public void CsvImportBringsQuestionsWithTheirPropertiesGridRowsAndFilesIn()
         {
             Open();

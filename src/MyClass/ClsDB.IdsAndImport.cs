@@ -496,9 +496,8 @@ namespace CalriTix.MyClass {
 
 			//収録冊子（名称）
 			str = fields[5];
-			// Drops the first four characters of the booklet name. This throws if fields[5] is
-			// shorter than four characters or null.
-			str = str.Substring(4); //2013/09名称は、４桁が付加
+			// Drops the four-character code that a booklet name starts with; an empty field stays empty.
+			if (str.Length >= 4) str = str.Substring(4); //2013/09名称は、４桁が付加
 			TypeID = GetTypeID(kyokaID, "収録冊子（名称）");
 			if (TypeID != null) result = PropertySave(kyokaID, mondaiID, TypeID, str);
 

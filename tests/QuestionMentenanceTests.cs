@@ -81,6 +81,17 @@ namespace CalriTix.Tests
             return csv;
         }
 
+        /// <summary>Imports csv with CSV取込 and expects it to report completion.</summary>
+        private void ImportCsv(string csv)
+        {
+            using (var d = new Dialogs())
+            {
+                AnswerFileDialog(d, csv);
+                Get<Button>("buttonCsvIn").PerformClick();
+                Assert.Equal(new[] { "CSVインポート完了しました！" }, d.Messages);
+            }
+        }
+
         [Fact]
         public void OpeningListsSubjectsCategoriesQuestionsAndSearchItemsAndShowsTheFirstQuestion()
         {
@@ -254,12 +265,7 @@ namespace CalriTix.Tests
             Open();
             string csv = ExportRows(0);
 
-            using (var d = new Dialogs())
-            {
-                AnswerFileDialog(d, csv);
-                Get<Button>("buttonCsvIn").PerformClick();
-                Assert.Equal(new[] { "CSVインポート完了しました！" }, d.Messages);
-            }
+            ImportCsv(csv);
             Assert.Equal("正負の数の加法, まとめ|1-1-2-1|M_2016_S01_001.docx", TestRoot.Sql(Provided, "SELECT title, category_code, filename FROM questions WHERE id = 16100001"));
         }
 
@@ -272,12 +278,7 @@ namespace CalriTix.Tests
             Open();
             string csv = ExportRows(0);
 
-            using (var d = new Dialogs())
-            {
-                AnswerFileDialog(d, csv);
-                Get<Button>("buttonCsvIn").PerformClick();
-                Assert.Equal(new[] { "CSVインポート完了しました！" }, d.Messages);
-            }
+            ImportCsv(csv);
             Assert.Equal(before, TestRoot.Sql(Provided, others));
         }
 
@@ -291,12 +292,7 @@ namespace CalriTix.Tests
             File.AppendAllText(csv, row.Replace("M_2016_S01_001.docx,正負の数の加法", "M_2016_S01_009.docx,新しい問題") + "\r\n", sjis);
             File.WriteAllText(csv, File.ReadAllText(csv, sjis).Replace(",正負の数の加法,", ",正負の数の加法（改）,"), sjis);
 
-            using (var d = new Dialogs())
-            {
-                AnswerFileDialog(d, csv);
-                Get<Button>("buttonCsvIn").PerformClick();
-                Assert.Equal(new[] { "CSVインポート完了しました！" }, d.Messages);
-            }
+            ImportCsv(csv);
 
             Assert.Equal("16100001|正負の数の加法（改）|1-1-2-1;16100004|新しい問題|1-1-2-1",
                 TestRoot.Sql(Provided, "SELECT id, title, category_code FROM questions WHERE id IN (16100001, 16100004) ORDER BY id"));
